@@ -1,0 +1,13 @@
+namespace RENMENO.EvbeZa.Contracts.Types
+{
+    /// <summary>
+    /// Values are powers of two but the enum has no Flags attribute.
+    /// </summary>
+    public enum DisplayType
+    {
+        MessageBox = 1,
+        MessageBoxPerSession = 2,
+        ResultView = 4,
+        Help = 8
+    }
+}

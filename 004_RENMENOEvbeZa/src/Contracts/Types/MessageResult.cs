@@ -1,0 +1,13 @@
+namespace RENMENO.EvbeZa.Contracts.Types
+{
+    /// <summary>
+    /// None is the default when no answer was given.
+    /// </summary>
+    public enum MessageResult
+    {
+        None,
+        Yes,
+        No,
+        Ok
+    }
+}

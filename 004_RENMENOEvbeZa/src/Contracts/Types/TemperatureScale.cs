@@ -1,0 +1,8 @@
+namespace RENMENO.EvbeZa.Contracts.Types
+{
+    public enum TemperatureScale : int
+    {
+        Celsius,
+        Fahrenheit
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENMENO.EvbeZa.Contracts.Types
+{
+    public enum WeatherDataFormat : int
+    {
+        CSV,
+        EPW,
+        Meteonorm
+    }
+}

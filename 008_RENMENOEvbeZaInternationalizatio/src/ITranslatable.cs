@@ -1,0 +1,10 @@
+namespace RENMENO.EvbeZa.Internationalization
+{
+    /// <summary>
+    /// Implemented by objects that refresh their own texts.
+    /// </summary>
+    public interface ITranslatable
+    {
+        void Translate();
+    }
+}

@@ -1,0 +1,13 @@
+namespace RENMENO.EvbeZa.Reporting
+{
+    /// <summary>
+    /// Different report formats.
+    /// </summary>
+    public enum ReportFormat
+    {
+        /// <summary>
+        /// Portable Document Format (*.pdf).
+        /// </summary>
+        PdfFile = 0,
+    }
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using RENMENO.EvbeZa.PresentationAdapter;
+using RENMENO.EvbeZa.Domain.ProjectEntities;
+using RENMENO.EvbeZa.Domain.MiscEntities;
+
+namespace BraveVex.UserControls.MiscInfoDialogues
+{
+    /// <summary>
+    /// Interaction logic for InverterInfo.xaml
+    /// </summary>
+    public partial class InverterInfo : UserControl
+    {
+        /// <summary>
+        /// No code-behind logic; the whole view comes from InverterInfo.xaml.
+        /// </summary>
+        public InverterInfo()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace RENMENO.EvbeZa.Domain.Calculation
+{
+    /// <summary>
+    /// Common base for calculation results, carrying only the validity flag.
+    /// </summary>
+    public abstract class ResultBase : Common.ICalculationResult
+    {
+        public bool IsValid { get; set; }
+    }
+}
