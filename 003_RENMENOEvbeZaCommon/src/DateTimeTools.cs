@@ -335,7 +335,7 @@ namespace RENMENO.EvbeZa.Common
         /// </summary>
         /// <param name="str">The string to parse into DateTime in German style</param>
         /// <returns>The parsed DateTime</returns>
-        public static DateTime ParseDE(string str)
+        public static DateTime ParseDE(this string str)
         {
             // Day comes before month: "09.10.2005" is 9 October 2005. Throws FormatException for
             // unparsable text and ArgumentNullException for null.
