@@ -173,7 +173,7 @@ namespace RENMENO.EvbeZa.Update
 
         private void InitializeUpdateSources()
         {
-            var types = Enum.GetValues(typeof(UpdateType)).ToList<UpdateType>()
+            var types = Enum.GetValues(typeof(UpdateType)).Cast<UpdateType>()
                             .Where(x => x != UpdateType.NoUpdate && x != UpdateType.FullUpdate);
 
             foreach (UpdateType type in types)

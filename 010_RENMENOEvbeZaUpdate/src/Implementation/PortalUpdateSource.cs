@@ -23,7 +23,7 @@ namespace RENMENO.EvbeZa.Update.Implementation
             this._type = type;
             this.DeviceId = GetDeviceID();
             this._wcfClient = new UpdateWebServiceWCF();
-            this._wcfClient.Url = "http://update.portal.example/UpdateWebService";
+            this._wcfClient.Url = Properties.Settings.Default.SDesign_Update_Portal_UpdateWebServiceWCF;
         }
 
         public PortalUpdateSource(UpdateType type, Version currentVersion, WebProxy proxy)

@@ -16,7 +16,7 @@ namespace RENMENO.EvbeZa.Update.Properties {
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp://update.portal.example/UpdateWebService/tcp")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://update.portal.example/UpdateWebService")]
         public string SDesign_Update_Portal_UpdateWebServiceWCF {
             get {
                 return ((string)(this["SDesign_Update_Portal_UpdateWebServiceWCF"]));

@@ -1,0 +1,13 @@
+namespace RENMENO.EvbeZa.Update
+{
+    /// <summary>
+    /// Events reported to the update service (availability checked, download started, succeeded, failed).
+    /// </summary>
+    public enum UpdateEvents
+    {
+        AvalChkIstl,
+        UpdDwldStr,
+        UpdDwldOk,
+        DownloadNok
+    }
+}
