@@ -91,7 +91,7 @@ namespace RENMENO.EvbeZa.Data.Binary
         public void AddWeatherData(WeatherData data)
         {          
             //Check whether the file already exists.
-            string filePath = DataPath + "\\" + Praefix + data.ID.ToString() + Extension;
+            string filePath = Path.Combine(DataPath, Praefix + data.ID.ToString() + Extension);
 
             // The path is built the same way GetFile(Guid) builds it, so existing files are
             // detected by the same name.

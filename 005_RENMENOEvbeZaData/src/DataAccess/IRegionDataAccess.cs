@@ -17,8 +17,6 @@ namespace RENMENO.EvbeZa.Data.DataAccess
 
     Guid UpdateRegion(Region region);
 
-    void DeleteRegion(Guid id);
-
     IList<Region> GetRegions();
   }
 }

@@ -5,21 +5,15 @@ namespace RENMENO.EvbeZa.Data.DataAccess
 {
   public interface IWeatherDataAccess : IDataAccess
   {
-    Func<WeatherData> FnGetNewWeatherData {set;}
-
-    Func<WeatherFrame> FnGetNewWeatherFrame {set;}
-
-    Func<WeatherSource> FnGetNewWeatherSource {set;}
+    Func<WeatherData> FnGetNew {set;}
 
     WeatherData GetWeatherData(Guid guid);
 
+    void AddWeatherData(WeatherData data);
+
     /// <summary>
-    /// Highest numeric weather data ID now stored.
+    /// Keyed by the weather data id, as GetWeatherData.
     /// </summary>
-    Int32 GetWeatherDataMaxRenmenoId();
-
-    void StoreWeatherData(WeatherData data);
-
     bool WeatherDataExists(Guid guid);
   }
 }

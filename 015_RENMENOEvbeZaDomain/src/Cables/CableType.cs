@@ -46,7 +46,7 @@ namespace RENMENO.EvbeZa.Domain.Cables
         /// <param name="crossSection">The section size.</param>
         /// <param name="preferredSystem">The preferred system.</param>
 		private CableType(string name, double crossSection, UnitOfMeasureSystem preferredSystem)
-			: this (name, crossSection, preferredSystem, CableAvailability.Both)
+			: this (name, crossSection, preferredSystem, CableAvailability.ACDC)
 		{
 		}
 		
@@ -97,92 +97,92 @@ namespace RENMENO.EvbeZa.Domain.Cables
         /// <summary>
         /// Defines a 1.5 mm² CableType.
         /// </summary>
-		public static CableType Metric1_5 = new CableType("1,5 mm²", 1.5, UnitOfMeasureSystem.Si, CableAvailability.All);
+		public static CableType Metric1_5 = new CableType("1,5 mm²", 1.5, UnitOfMeasureSystem.SI, CableAvailability.ACDC);
 
 		/// <summary>
         /// Defines a 2.5 mm² CableType.
         /// </summary>
-		public static CableType Metric2_5 = new CableType("2,5 mm²", 2.5, UnitOfMeasureSystem.Si);
+		public static CableType Metric2_5 = new CableType("2,5 mm²", 2.5, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 4 mm² CableType.
         /// </summary>
-		public static CableType Metric4 = new CableType("4 mm²", 4.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric4 = new CableType("4 mm²", 4.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 6 mm² CableType.
         /// </summary>
-		public static CableType Metric6 = new CableType("6 mm²", 6.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric6 = new CableType("6 mm²", 6.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 10 mm² CableType.
         /// </summary>
-		public static CableType Metric10 = new CableType("10 mm²", 10.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric10 = new CableType("10 mm²", 10.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 16 mm² CableType.
         /// </summary>
-		public static CableType Metric16 = new CableType("16 mm²", 16.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric16 = new CableType("16 mm²", 16.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 25 mm² CableType.
         /// </summary>
-		public static CableType Metric25 = new CableType("25 mm²", 25.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric25 = new CableType("25 mm²", 25.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 35 mm² CableType.
         /// </summary>
-		public static CableType Metric35 = new CableType("35 mm²", 35.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric35 = new CableType("35 mm²", 35.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 50 mm² CableType.
         /// </summary>
-		public static CableType Metric50 = new CableType("50 mm²", 50.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric50 = new CableType("50 mm²", 50.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 70 mm² CableType.
         /// </summary>
-		public static CableType Metric70 = new CableType("70 mm²", 70.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric70 = new CableType("70 mm²", 70.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 95 mm² CableType.
         /// </summary>
-		public static CableType Metric95 = new CableType("95 mm²", 95.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric95 = new CableType("95 mm²", 95.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 120 mm² CableType.
         /// </summary>
-		public static CableType Metric120 = new CableType("120 mm²", 120.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric120 = new CableType("120 mm²", 120.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 150 mm² CableType.
         /// </summary>
-		public static CableType Metric150 = new CableType("150 mm²", 150.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric150 = new CableType("150 mm²", 150.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 185 mm² CableType.
         /// </summary>
-		public static CableType Metric185 = new CableType("185 mm²", 185.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric185 = new CableType("185 mm²", 185.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 240 mm² CableType.
         /// </summary>
-		public static CableType Metric240 = new CableType("240 mm²", 240.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric240 = new CableType("240 mm²", 240.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 300 mm² CableType.
         /// </summary>
-		public static CableType Metric300 = new CableType("300 mm²", 300.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric300 = new CableType("300 mm²", 300.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 400 mm² CableType.
         /// </summary>
-		public static CableType Metric400 = new CableType("400 mm²", 400.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric400 = new CableType("400 mm²", 400.0, UnitOfMeasureSystem.SI);
 
 		/// <summary>
         /// Defines a 500 mm² CableType.
         /// </summary>
-		public static CableType Metric500 = new CableType("500 mm²", 500.0, UnitOfMeasureSystem.Si);
+		public static CableType Metric500 = new CableType("500 mm²", 500.0, UnitOfMeasureSystem.SI);
 
 		#endregion
 
@@ -321,7 +321,7 @@ namespace RENMENO.EvbeZa.Domain.Cables
         /// <summary>
         /// Contains all cables which match the preferred SI unit of measure system.
         /// </summary>
-        public static readonly IList<CableType> SiCables = AllCables.Where(x => x.PreferredSystem == UnitOfMeasureSystem.Si).ToList().AsReadOnly();
+        public static readonly IList<CableType> SiCables = AllCables.Where(x => x.PreferredSystem == UnitOfMeasureSystem.SI).ToList().AsReadOnly();
 
         /// <summary>
         /// Contains all cables which match the preferred Anglo / American unit of measure system.

@@ -5,8 +5,8 @@ namespace RENMENO.EvbeZa.Domain.Calculation
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using SubinstallationCalculations;
-    using SubgeneratorCalculations;
+    using static SubinstallationCalculations;
+    using static SubgeneratorCalculations;
 
     /// <summary>
     /// Helperfunktion die erlauben aus der Liste der vorhandenen Module, Wechselrichter und Module eine liste von

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
-using RENMENO.EvbeZa.Domain.ProjectValueObjects;
 
 
 namespace RENMENO.EvbeZa.Domain.CalculationValues

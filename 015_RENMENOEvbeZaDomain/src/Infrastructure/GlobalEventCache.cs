@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using RENMENO.EvbeZa.Common.Infrastructure.EventDispatching;
 using RENMENO.EvbeZa.Domain.Infrastructure;
 
 namespace RENMENO.EvbeZa.Domain.Infrastructure

@@ -1,6 +1,5 @@
 using System;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.Recalculation;
 using RENMENO.EvbeZa.Domain.Strategy;
 
 namespace RENMENO.EvbeZa.Domain.ManagedEntities

@@ -67,7 +67,7 @@ namespace RENMENO.EvbeZa.Domain.ManagedEntities
                 return settings.LinearMeasurementSystem;
             }
 
-            return Common.UnitsOfMeasure.UnitOfMeasureSystem.Metric;
+            return Common.UnitsOfMeasure.UnitOfMeasureSystem.SI;
         }
 
         protected override void ConfigureLocation(Location location)

@@ -5,8 +5,6 @@ namespace RENMENO.EvbeZa.Domain.ObjectIndices
     using System.Diagnostics.CodeAnalysis;
     using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
-    using RENMENO.EvbeZa.Contracts.Services;
-    using RENMENO.EvbeZa.Domain.Queries;
     using RENMENO.EvbeZa.Domain.ProjectEntities;
 
     /// <summary>

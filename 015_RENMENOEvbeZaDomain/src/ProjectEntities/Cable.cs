@@ -2,7 +2,6 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
 {
     using System.Linq;
     using System.Xml.Serialization;
-    using RENMENO.EvbeZa.Common.Diagnostics;
     using RENMENO.EvbeZa.Domain.Calculation;
     using RENMENO.EvbeZa.Domain.Cables;
     using RENMENO.EvbeZa.Domain.ManagedEntities;
@@ -209,7 +208,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
         /// </summary>
         public static Cable GetDefault(Common.UnitsOfMeasure.UnitOfMeasureSystem sys)
         {
-            if (sys == Common.UnitsOfMeasure.UnitOfMeasureSystem.US)
+            if (sys == Common.UnitsOfMeasure.UnitOfMeasureSystem.AngloAmerican)
             {
                 return GetDefaultUS();
             }

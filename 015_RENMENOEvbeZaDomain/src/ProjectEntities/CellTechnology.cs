@@ -9,7 +9,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
 
         public string Name { get; set; }
 
-        private SDCalculationModell _calculationModell = SDCalculationModell.CrystIllumConstant;
+        private SDCalculationModell _calculationModell = SDCalculationModell.Standard;
         public SDCalculationModell CalculationModell
         {
             get
@@ -40,7 +40,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
         /// Thin film cell technology; the model stays ThinFilmTempIrradConstant because the setter
         /// ignores assignments.
         /// </summary>
-        private SDCalculationModell _calculationModell = SDCalculationModell.ThinFilmTempIrradConstant;
+        private SDCalculationModell _calculationModell = SDCalculationModell.ThinFilmCell;
         public SDCalculationModell CalculationModell
         {
             get

@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using System.Xml.Serialization;
 using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.Domain.CalculationValues;
-using RENMENO.EvbeZa.Domain.ChangeTracking;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectRules.Evaluation;
 using RENMENO.EvbeZa.Domain.ProjectState;

@@ -238,7 +238,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
         {
             // Name and description stay null until set; only the key gets an empty default.
             this.nameKey = string.Empty;
-            this.profileType = ProfileType.UNDEFINED;
+            this.profileType = ProfileType.None;
             this.parameters = new double[0];
         }
 

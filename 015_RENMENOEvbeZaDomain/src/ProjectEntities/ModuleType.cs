@@ -214,7 +214,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
             // Throws a NullReferenceException when CellTechnology is null. That makes
             // ChooseStrategies and anything else reading IsThinFilm depend on CellTechnology being
             // assigned first.
-            get { return CellTechnology.CalculationModell == SDCalculationModell.ThinFilm; }
+            get { return CellTechnology.CalculationModell == SDCalculationModell.ThinFilmCell; }
         }
 
 		/// <summary>
@@ -440,11 +440,11 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
             {
                 // The general flag alone means both poles. A pole-specific flag narrows it, and
                 // positive wins if both pole flags are set.
-                grounding = Grounding.BothPolesGround;
+                grounding = Grounding.Grounding;
                 if (groundable.IsPositiveGeneratorGroundRequired == true)
-                    grounding = Grounding.PositivePoleGround;
+                    grounding = Grounding.PositiveGrounding;
                 else if (groundable.IsNegativeGeneratorGroundRequired == true)
-                    grounding = Grounding.NegativePoleGround;
+                    grounding = Grounding.NegativeGrounding;
             }
             return grounding;
         }
@@ -465,19 +465,19 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
                 groundable.IsNegativeGeneratorGroundRequired = false;
                 groundable.IsPositiveGeneratorGroundRequired = false;
             }
-            else if (grounding == Grounding.BothPolesGround)
+            else if (grounding == Grounding.Grounding)
             {
                 groundable.IsGeneratorGroundRequired = true;
                 groundable.IsNegativeGeneratorGroundRequired = false;
                 groundable.IsPositiveGeneratorGroundRequired = false;
             }
-            else if (grounding == Grounding.PositivePoleGround)
+            else if (grounding == Grounding.PositiveGrounding)
             {
                 groundable.IsGeneratorGroundRequired = true;
                 groundable.IsNegativeGeneratorGroundRequired = false;
                 groundable.IsPositiveGeneratorGroundRequired = true;
             }
-            else if (grounding == Grounding.NegativePoleGround)
+            else if (grounding == Grounding.NegativeGrounding)
             {
                 groundable.IsGeneratorGroundRequired = true;
                 groundable.IsNegativeGeneratorGroundRequired = true;

@@ -1,9 +1,7 @@
 #region Using Directives
 using System.Xml.Serialization;
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.Contracts.Manager;
 using RENMENO.EvbeZa.Contracts.Types;
-using RENMENO.EvbeZa.Domain.Areas.Common.Entities;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 #endregion
 

@@ -1,8 +1,5 @@
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.Domain.Extensions;
-using RENMENO.EvbeZa.Domain.Quantities;
 using RENMENO.EvbeZa.Domain.Utilities;
-using RENMENO.EvbeZa.Resources.DomainStrings;
 
 
 namespace RENMENO.EvbeZa.Domain.ProjectEntities

@@ -1,6 +1,5 @@
 using System;
 
-using RENMENO.EvbeZa.Contracts.Helpers;
 using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.Domain.Calculation;
 using RENMENO.EvbeZa.Domain.ManagedEntities;

@@ -20,6 +20,8 @@ using RENMENO.EvbeZa.Domain.Strategy;
 
 namespace RENMENO.EvbeZa.Domain.ProjectManager
 {
+    using SubgeneratorCalculations = RENMENO.EvbeZa.Domain.Calculation.SubgeneratorCalculations;
+    using SubinstallationCalculations = RENMENO.EvbeZa.Domain.Calculation.SubinstallationCalculations;
     /// <summary>
     /// Provides a way of accessing projects, see IProjectAccess
     /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using RENMENO.EvbeZa.Common.Conversion;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Common.Reflection;
 using RENMENO.EvbeZa.Domain.ProjectEntities;

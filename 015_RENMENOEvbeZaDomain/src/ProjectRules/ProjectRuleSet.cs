@@ -43,7 +43,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules
         public ProjectRuleSet()
         {
             this.CountryIds = new List<Guid>();
-            this.GridCode = GridCode.Undefined;
+            this.GridCode = GridCode.None;
             this._isActive = x => true;
         }
 

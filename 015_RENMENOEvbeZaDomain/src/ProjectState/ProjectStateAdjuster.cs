@@ -174,22 +174,22 @@ namespace RENMENO.EvbeZa.Domain.ProjectState {
                     // 1. UGen0Tmin <= USysMax
                     retVal.SetValueState(SDChecklistState.UGen0TminCheck, subGenerator.UGen0TMin.Value <= usysmax);
                     // 1a. Inverter input maximum voltage
-                    retVal.SetValueState(SDChecklistState.UInvDCmaxCheck, inverterType.UInvDCmax == usysmax);
+                    retVal.SetValueState(SDChecklistState.USysMaxCheckInv, inverterType.UInvDCmax == usysmax);
                     // 1b. Max voltage while operation
-                    retVal.SetValueState(SDChecklistState.MinUModMaxCheck, UModmax == usysmax);
+                    retVal.SetValueState(SDChecklistState.USysMaxCheckPV, UModmax == usysmax);
 
                     // 2. UGenMPPdes verify
                     double minMPPVoltage = subinstallation.MinMPPVoltage ?? 0;
                     // A missing MinMPPVoltage becomes 0, so both MPP voltage checks then pass for
                     // any non-negative voltage.
-                    retVal.SetValueState(SDChecklistState.UGenMPPDesCheck, subGenerator.UGenMPPdes >= minMPPVoltage);
+                    retVal.SetValueState(SDChecklistState.UGenMPPdesCheck, subGenerator.UGenMPPdes >= minMPPVoltage);
 
                     // 3. UGenMPPmin verify
-                    retVal.SetValueState(SDChecklistState.UGenMPPMinCheck, subGenerator.UGenMPPmin >= minMPPVoltage);
+                    retVal.SetValueState(SDChecklistState.UGenMPPminCheck, subGenerator.UGenMPPmin >= minMPPVoltage);
 
                     // 4. UgenMPPmin with Ugrid in reality verify
                     double ugenmppminac100 = inverterType.GetMinMPPvoltage(gridVoltage * (1 + project.GridVoltageTolerance), subinstallation.PowerFactor.Value);
-                    retVal.SetValueState(SDChecklistState.UGenMPPMinACCheck, subGenerator.UGenMPPmin >= ugenmppminac100);
+                    retVal.SetValueState(SDChecklistState.UGenMPPminACCheck, subGenerator.UGenMPPmin >= ugenmppminac100);
 
                     // C_0201
                     retVal.SetValueState(SDChecklistState.IGenDCmaxCheck, subGenerator.IGenDCMax.Value <= mppTracker.IInverterDCMaxPerm.Value);

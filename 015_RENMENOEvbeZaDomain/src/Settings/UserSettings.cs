@@ -248,9 +248,9 @@ namespace RENMENO.EvbeZa.Domain.Settings
             // The value prints as "0.0".
             this.SkipMessageVersion = new Version();
 
-            this.LayoutRecommendation = RecommendationType.MaxYield;
+            this.LayoutRecommendation = RecommendationType.Energetic;
             this.InverterInvestmentPercentage = 10;
-            this.PropositionConfiguration = PropositionConfigurations.MediumRange;
+            this.PropositionConfiguration = PropositionConfigurations.Default;
             this.MaxNumberOfVirtualSubprojects = 10;
             this.ShowVirtualSubprojects = false;
             this.ShowMessagesOverview = true;

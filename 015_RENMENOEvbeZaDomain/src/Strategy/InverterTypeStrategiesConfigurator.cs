@@ -62,10 +62,10 @@ namespace RENMENO.EvbeZa.Domain.Strategy
 
             switch (inverterType.PInvDCCalculationCode)
             {
-                case PInvDCCalculationCode.SC_Range_Class_CP:
+                case PInvDCCalculationCode.TemperatureDependentCP:
                     inverterType.MaxDCPowerTempStrategy = scCPInvMaxDCPowerTempStrategy;
                     break;
-                case PInvDCCalculationCode.SC_Range_Class_HE11:
+                case PInvDCCalculationCode.TemperatureDependentHE11:
                     inverterType.MaxDCPowerTempStrategy = scHE11InvMaxDCPowerTempStrategy;
                     break;
                 // Any code other than the two Sunny Central classes falls back to the default

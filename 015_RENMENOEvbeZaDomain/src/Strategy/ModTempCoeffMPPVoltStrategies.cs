@@ -1,5 +1,4 @@
 using RENMENO.EvbeZa.Domain.Calculation;
-using RENMENO.EvbeZa.Domain.CalculationModel.Abstract;
 using RENMENO.EvbeZa.Domain.Infrastructure;
 
 namespace RENMENO.EvbeZa.Domain.Strategy {

@@ -33,6 +33,12 @@ namespace RENMENO.EvbeZa.Domain.Utilities
         
         InvertersOnPhase = new int[3];
       }
+
+      public PhaseDistribution(Subinstallation subinstallation)
+        : this(subinstallation.Inverter, subinstallation.InverterCount.GetValueOrDefault())
+      {
+        this.Subinstallation = subinstallation;
+      }
     }
   
   

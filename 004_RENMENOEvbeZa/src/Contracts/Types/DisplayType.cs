@@ -8,6 +8,11 @@ namespace RENMENO.EvbeZa.Contracts.Types
         MessageBox = 1,
         MessageBoxPerSession = 2,
         ResultView = 4,
-        Help = 8
+        Help = 8,
+        List = 16,
+        Note = 32,
+        Icon = 64,
+        PanelView = 128,
+        ProjectPrint = 256
     }
 }

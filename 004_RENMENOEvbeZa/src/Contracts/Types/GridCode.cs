@@ -33,6 +33,8 @@ namespace RENMENO.EvbeZa.Contracts.Types
         SplitPhase_120Vx240V = 8388608,
         SplitPhase_101Vx202V = 16777216,
         SplitPhase_110Vx220V = 33554432,
+        Default = 67108864,
+        VDEARN4105 = 134217728,
 
         /// <summary>
         /// Union of every defined code; any newly added code must also be added here, or tests
@@ -63,6 +65,8 @@ namespace RENMENO.EvbeZa.Contracts.Types
       TriPhase_240Vx415V |
       SplitPhase_120Vx240V |
       SplitPhase_101Vx202V |
-      SplitPhase_110Vx220V
+      SplitPhase_110Vx220V |
+      Default |
+      VDEARN4105
     }
 }

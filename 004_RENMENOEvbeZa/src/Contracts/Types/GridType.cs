@@ -7,6 +7,8 @@ namespace RENMENO.EvbeZa.Contracts.Types
     {
         None = 0,
         SplitPhase = 1,
-        TriPhase = 2
+        TriPhase = 2,
+        Island = 3,
+        PublicGrid = 4
     }
 }

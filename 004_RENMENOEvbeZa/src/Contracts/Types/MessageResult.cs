@@ -8,6 +8,7 @@ namespace RENMENO.EvbeZa.Contracts.Types
         None,
         Yes,
         No,
-        Ok
+        Ok,
+        Abort
     }
 }

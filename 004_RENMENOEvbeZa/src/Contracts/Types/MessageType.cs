@@ -7,6 +7,11 @@ namespace RENMENO.EvbeZa.Contracts.Types
     {
         Error,
         Warning,
-        Info
+        Info,
+        Alert,
+        Optimal,
+        Hint,
+        Violation,
+        Confirmation
     }
 }

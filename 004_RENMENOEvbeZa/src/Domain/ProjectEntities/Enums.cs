@@ -19,6 +19,8 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
         Default = 0,
         TemperatureDependentCP = 1,
         TemperatureDependentHE11 = 2,
+        ACPower_AdjustACPowerRatio = 3,
+        ACPowerMustContainACPowerNom = 4,
     }
 
     /// <summary>

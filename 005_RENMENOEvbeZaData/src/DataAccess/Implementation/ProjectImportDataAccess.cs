@@ -165,7 +165,7 @@ namespace RENMENO.EvbeZa.Data.DataAccess.Implementation
                generator.Subgenerators.Add(GetSingleSubgenerator(generator, xml, index));
 
                //oldftype: da bisher keine Array-Montage
-               generator.Installation = SDPvInstallation.FreeInclinedRoof;
+               generator.Installation = SDPvInstallation.ROOF;
 
                return generator;
           }
@@ -225,7 +225,7 @@ namespace RENMENO.EvbeZa.Data.DataAccess.Implementation
 
                // The AC cable is marked as a standard cable, and the DC cables below as
                // user-defined.
-               return Cable.CreateFromCalculationData(ccd, UnitsOfMeasure.UnitOfMeasureSystem.Euro, CableAvailability.StandardCable);
+               return Cable.CreateFromCalculationData(ccd, Common.UnitsOfMeasure.UnitOfMeasureSystem.SI, CableAvailability.AC);
           }
 
           private void LoadAllMPPTrackers(Subproject target, XElement userValueXml)
@@ -286,7 +286,7 @@ namespace RENMENO.EvbeZa.Data.DataAccess.Implementation
                }
                ccd.CompleteCableLength = DoubleTools.ParseInvariant(GetIndexedValue(userValueXml, "DC_CableLengths", index));
 
-               return Cable.CreateFromCalculationData(ccd, UnitsOfMeasure.UnitOfMeasureSystem.Euro, CableAvailability.UserDefinedCable);
+               return Cable.CreateFromCalculationData(ccd, Common.UnitsOfMeasure.UnitOfMeasureSystem.SI, CableAvailability.DC);
           }
 
           private void RemoveInvalidGenerators(Subproject subproject)

@@ -6,8 +6,6 @@ using RENMENO.EvbeZa.Data.DataAccess;
 using RENMENO.EvbeZa.Data.DataAccess.Implementation;
 using RENMENO.EvbeZa.Data.Decorators;
 using RENMENO.EvbeZa.Domain.SearchResults;
-using RENMENO.EvbeZa.Common.Mediation;
-using RENMENO.EvbeZa.ProjectDomain.Events;
 
 namespace EvbeZa.Data
 {

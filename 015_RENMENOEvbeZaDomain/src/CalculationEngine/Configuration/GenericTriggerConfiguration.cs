@@ -3,7 +3,6 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.Configuration
 	using System;
 	using System.Collections;
 	using System.Linq.Expressions;
-	using RENMENO.EvbeZa.Domain.DomainServices.Priority;
 	using RENMENO.EvbeZa.Domain.ProjectEntities;
 	using RENMENO.EvbeZa.Domain.ProjectManager;
 	using ProjectEntities = RENMENO.EvbeZa.Domain.ProjectEntities;

@@ -50,7 +50,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.GeneratorModules
 					Project.LocalMinimumTemperature.Value,
 					Project.LocalDesignTemperature.Value,
 					Project.LocalMaximumTemperature.Value,
-					Generator.Installation);
+					(int)Generator.Installation);
 			}
 			else
 			{

@@ -2,11 +2,11 @@ using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.Calculation;
-using RENMENO.EvbeZa.Domain.Calculation.GeneratorCalculations;
-using RENMENO.EvbeZa.Domain.CalculationResult;
+using static RENMENO.EvbeZa.Domain.Calculation.GeneratorCalculations;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.GeneratorModules
 {
+    using GeneratorCalculations = RENMENO.EvbeZa.Domain.Calculation.GeneratorCalculations;
     /// <summary>
     /// Derives the module voltages at the minimum, design and maximum cell temperatures, together
     /// with an adjusted minimum temperature, from the PV module and the generator's temperatures.

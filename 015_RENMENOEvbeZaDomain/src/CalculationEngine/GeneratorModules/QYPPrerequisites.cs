@@ -2,7 +2,6 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.GeneratorModules
 {	
 	using RENMENO.EvbeZa.Domain.CalculationEngine.Configuration;
 	using RENMENO.EvbeZa.Domain.CalculationValues;
-	using RENMENO.EvbeZa.Domain.DomainServices.ProjectItemFactory;
 	using RENMENO.EvbeZa.Domain.ManagedEntities;
 	using RENMENO.EvbeZa.Domain.ProjectEntities;
 	using RENMENO.EvbeZa.Domain.ProjectManager;

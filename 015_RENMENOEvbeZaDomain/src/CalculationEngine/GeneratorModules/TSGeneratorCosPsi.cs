@@ -18,11 +18,11 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.GeneratorModules
 
         public TSGeneratorCosPsi(Generator generator, ICalculationResourceProvider resources, IManagedEntityRepository repository) : base(generator, resources, repository)
         {
-            Invalidate.WhenTargetObject<Project>(base.Project).ChangesItsProperty<object>((Expression<Func<Project, object>>) (x => x.LocationCalculationValues));
-            Invalidate.WhenTargetObject<Generator>(base.Generator).ChangesItsProperty<object>((Expression<Func<Generator, object>>) (x => x.Azimuth));
-            Invalidate.WhenTargetObject<Generator>(base.Generator).ChangesItsProperty<object>((Expression<Func<Generator, object>>) (x => x.Inclination));
-            Invalidate.WhenTargetObject<Generator>(base.Generator).ChangesItsProperty<object>((Expression<Func<Generator, object>>) (x => x.TrackingAzimuth));
-            Invalidate.WhenTargetObject<Generator>(base.Generator).ChangesItsProperty<object>((Expression<Func<Generator, object>>) (x => x.TrackingInclination));
+            Invalidate.WhenTargetObject<Project>(base.Project).ChangesItsProperty((Expression<Func<Project, object>>) (x => x.LocationCalculationValues));
+            Invalidate.WhenTargetObject<Generator>(base.Generator).ChangesItsProperty((Expression<Func<Generator, object>>) (x => x.Azimuth));
+            Invalidate.WhenTargetObject<Generator>(base.Generator).ChangesItsProperty((Expression<Func<Generator, object>>) (x => x.Inclination));
+            Invalidate.WhenTargetObject<Generator>(base.Generator).ChangesItsProperty((Expression<Func<Generator, object>>) (x => x.TrackingAzimuth));
+            Invalidate.WhenTargetObject<Generator>(base.Generator).ChangesItsProperty((Expression<Func<Generator, object>>) (x => x.TrackingInclination));
         }
 
         public override void CalculateResultSet()

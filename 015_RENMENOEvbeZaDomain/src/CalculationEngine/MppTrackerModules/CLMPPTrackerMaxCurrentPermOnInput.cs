@@ -9,6 +9,7 @@ using RENMENO.EvbeZa.Domain.Calculation;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.MppTrackerModules
 {
+    using SubgeneratorCalculations = RENMENO.EvbeZa.Domain.Calculation.SubgeneratorCalculations;
     /// <summary>
     /// Derives the maximum permitted DC input current for one tracker of the inverter.
     /// </summary>

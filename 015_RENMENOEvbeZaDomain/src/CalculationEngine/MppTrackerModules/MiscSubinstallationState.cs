@@ -38,24 +38,24 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.MppTrackerModules
 
             // Each check stores a boolean per checklist entry; ApplyResultInternal maps it to Ok,
             // Warning or Error.
-            result.SetValueState(SDChecklistState.UGen0TMinCheck, this.ConnectedSubgenerator.UGen0TMin <= this.Subinstallation.USysMax);
-            result.SetValueState(SDChecklistState.USysMaxCheck, Inverter.UInvDCmax == this.Subinstallation.USysMax);
-            result.SetValueState(SDChecklistState.UMinUModMaxCheck, this.Subinstallation.MinUModMax == this.Subinstallation.USysMax);
+            result.SetValueState(SDChecklistState.UGen0TminCheck, this.ConnectedSubgenerator.UGen0TMin <= this.Subinstallation.USysMax);
+            result.SetValueState(SDChecklistState.USysMaxCheckInv, Inverter.UInvDCmax == this.Subinstallation.USysMax);
+            result.SetValueState(SDChecklistState.USysMaxCheckPV, this.Subinstallation.MinUModMax == this.Subinstallation.USysMax);
 
             // With no minimum MPP voltage set, the limit is 0, so both MPP checks below pass for
             // any non-negative voltage.
             double minimalMPPTvoltage = this.Subinstallation.MinMPPVoltage ?? 0;
 
-            result.SetValueState(SDChecklistState.MPPTrackerMaxCheck, this.ConnectedSubgenerator.UGenMPPdes >= minimalMPPTvoltage);
+            result.SetValueState(SDChecklistState.UGenMPPdesCheck, this.ConnectedSubgenerator.UGenMPPdes >= minimalMPPTvoltage);
 
-            result.SetValueState(SDChecklistState.MPPTrackerMinCheck, this.ConnectedSubgenerator.UGenMPPmin >= minimalMPPTvoltage);
+            result.SetValueState(SDChecklistState.UGenMPPminCheck, this.ConnectedSubgenerator.UGenMPPmin >= minimalMPPTvoltage);
 
             // The grid voltage is raised by its tolerance before the inverter derives its minimum
             // MPP voltage; e.g. 400 with tolerance 0.1 gives 440. With no grid voltage the input
             // is 0.
             double minMPPVoltage = this.Inverter.GetMinMPPvoltage((this.Project.InternalGridVoltage ?? 0) * (1 + this.Project.GridVoltageTolerance), this.Subinstallation.PowerFactor.Value);
 
-            result.SetValueState(SDChecklistState.MPPTrackerMinACCheck, this.ConnectedSubgenerator.UGenMPPmin >= minMPPVoltage);
+            result.SetValueState(SDChecklistState.UGenMPPminACCheck, this.ConnectedSubgenerator.UGenMPPmin >= minMPPVoltage);
 
             result.SetValueState(SDChecklistState.IGenDCmaxCheck, this.ConnectedSubgenerator.IGenDCMax <= this.MppTracker.IInverterDCMaxPerm);
 

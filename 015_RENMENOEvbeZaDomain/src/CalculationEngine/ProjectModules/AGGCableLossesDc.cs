@@ -4,7 +4,6 @@ using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.Calculation;
-using RENMENO.EvbeZa.Domain.CalculationModel.Abstract;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.ProjectModules
 {

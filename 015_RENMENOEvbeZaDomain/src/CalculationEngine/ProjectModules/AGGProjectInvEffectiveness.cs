@@ -2,11 +2,7 @@ using System.Linq;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;
-using RENMENO.EvbeZa.Domain.ProjectResult;
-using RENMENO.EvbeZa.Domain.ProjectResult.Ext;
-using RENMENO.EvbeZa.Domain.ResultAccess;
 using RENMENO.EvbeZa.Contracts.Types;
-using RENMENO.EvbeZa.Domain.Utilities.Invalidation;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.ProjectModules
 {

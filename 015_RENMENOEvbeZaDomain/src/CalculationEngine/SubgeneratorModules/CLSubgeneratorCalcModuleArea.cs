@@ -6,6 +6,7 @@ using RENMENO.EvbeZa.Domain.DesignProposition.GeneratorMatrix;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubgeneratorModules
 {
+  using SubgeneratorCalculations = RENMENO.EvbeZa.Domain.Calculation.SubgeneratorCalculations;
   /// <summary>
   /// Computes the area covered by a subgenerator's modules.
   /// </summary>

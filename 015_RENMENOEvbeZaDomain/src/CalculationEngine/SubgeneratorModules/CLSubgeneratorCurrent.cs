@@ -5,6 +5,7 @@ using RENMENO.EvbeZa.Domain.ProjectManager;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubgeneratorModules
 {
+    using SubgeneratorCalculations = RENMENO.EvbeZa.Domain.Calculation.SubgeneratorCalculations;
     /// <summary>
     /// Berechnung für „Pt.8“: Strom im MPP und im Kurzschlussfall bei Nenneinstrahlung in einem String unter STC-Bedingungen (mit definiertem individuellen IN-Wert)
     /// bzw. der Strom im MPP und im Kurzschlussfall bei Nenneinstrahlung in einem String unter STC-Bedingungen (wenn kein IN bekannt ist).

@@ -5,6 +5,7 @@ using RENMENO.EvbeZa.Domain.ManagedEntities;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubgeneratorModules
 {
+  using SubgeneratorCalculations = RENMENO.EvbeZa.Domain.Calculation.SubgeneratorCalculations;
   /// <summary>
   /// Computes the minimum and maximum number of modules per string allowed for a subgenerator on
   /// its connected inverter.

@@ -6,6 +6,7 @@ using RENMENO.EvbeZa.Domain.ProjectManager;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubgeneratorModules
 {
+    using SubgeneratorCalculations = RENMENO.EvbeZa.Domain.Calculation.SubgeneratorCalculations;
     /// <summary>
     /// Computes PGen of a subgenerator from the module power, modules per string and string count.
     /// </summary>

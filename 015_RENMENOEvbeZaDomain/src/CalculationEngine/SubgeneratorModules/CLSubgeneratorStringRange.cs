@@ -34,7 +34,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubgeneratorModules
 		{
 			// The tracker index is passed on, so the result depends on which input of the inverter
 			// the subgenerator is wired to.
-			this.result = SubgeneratorCalculations.CalculateStringsCount(
+			this.result = (int)SubgeneratorCalculations.CalculateStringsCount(
 				this.ConnectedInverter, 
 				this.ConnectedMppTracker.Index, 
 				this.Generator.PvModule);

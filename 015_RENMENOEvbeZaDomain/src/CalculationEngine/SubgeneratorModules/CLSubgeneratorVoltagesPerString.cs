@@ -1,17 +1,13 @@
 using System.Linq;
 using RENMENO.EvbeZa.Domain.Calculation;
-using RENMENO.EvbeZa.Domain.Calculation.Interfaces.EventLogging;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;
-using RENMENO.EvbeZa.Domain.ProjectResult.Ext;
-using RENMENO.EvbeZa.Domain.ResultAccess;
-using RENMENO.EvbeZa.Domain.ResultAccess.CalcResults;
 using RENMENO.EvbeZa.Contracts.Types;
-using RENMENO.EvbeZa.Domain.Utilities.Invalidation;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubgeneratorModules
 {
+	using SubgeneratorCalculations = RENMENO.EvbeZa.Domain.Calculation.SubgeneratorCalculations;
 	// Calculates subgenerator specific voltages.
 	internal class CLSubgeneratorVoltagesPerString : AbstractSubgeneratorModule
 	{

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using RENMENO.EvbeZa.Common.CollectionProjections;
 using RENMENO.EvbeZa.Common.Serialization;
-using RENMENO.EvbeZa.Domain.ConditionsStates;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;

@@ -1,11 +1,11 @@
 using RENMENO.EvbeZa.Domain.Calculation;
-using RENMENO.EvbeZa.Domain.CalculationResult;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
 {
+    using SubinstallationCalculations = RENMENO.EvbeZa.Domain.Calculation.SubinstallationCalculations;
     /// <summary>
     /// Derives the subinstallation's nominal power ratio from the effective DC inverter power and
     /// the generator power per inverter.

@@ -2,7 +2,6 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
 {
     using System;
     using System.Linq;
-    using RENMENO.EvbeZa.Common.Diagnostics;
     using RENMENO.EvbeZa.Domain.ManagedEntities;
     using RENMENO.EvbeZa.Domain.ProjectEntities;
     using RENMENO.EvbeZa.Domain.ProjectManager;

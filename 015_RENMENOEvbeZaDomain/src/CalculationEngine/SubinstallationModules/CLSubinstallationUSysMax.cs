@@ -19,12 +19,12 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
 
         public CLSubinstallationUSysMax(RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation subinstallation, ICalculationResourceProvider resources, IManagedEntityRepository repository) : base(subinstallation, resources, repository)
         {
-            Invalidate.WhenTargetObject<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation>(base.Subinstallation).ChangesItsProperty<object>((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation, object>>) (x => x.Inverter));
-            Invalidate.WhenTargetObject<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation>(base.Subinstallation).ChangesItsProperty<object>((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation, object>>) (x => x.MPPTrackers));
-            Invalidate.WhenAnyObjectOfType<RENMENO.EvbeZa.Domain.ProjectEntities.MPPTracker>().ThatIsPartOf(base.Subinstallation).ChangesItsProperty<object>((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.MPPTracker, object>>) (x => x.ConnectedSubgenerator));
+            Invalidate.WhenTargetObject<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation>(base.Subinstallation).ChangesItsProperty((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation, object>>) (x => x.Inverter));
+            Invalidate.WhenTargetObject<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation>(base.Subinstallation).ChangesItsProperty((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation, object>>) (x => x.MPPTrackers));
+            Invalidate.WhenAnyObjectOfType<RENMENO.EvbeZa.Domain.ProjectEntities.MPPTracker>().ThatIsPartOf(base.Subinstallation).ChangesItsProperty((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.MPPTracker, object>>) (x => x.ConnectedSubgenerator));
             // Subscribes to module changes on the generators that are connected at the time this
             // constructor runs.
-            Invalidate.WhenAnyObjectOfType<RENMENO.EvbeZa.Domain.ProjectEntities.Generator>().ThatIsMemberOf(this.ConnectedGenerators).ChangesItsProperty<object>((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Generator, object>>) (x => x.PvModule));
+            Invalidate.WhenAnyObjectOfType<RENMENO.EvbeZa.Domain.ProjectEntities.Generator>().ThatIsMemberOf(this.ConnectedGenerators).ChangesItsProperty((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Generator, object>>) (x => x.PvModule));
         }
 
         public override void CalculateResultSet()

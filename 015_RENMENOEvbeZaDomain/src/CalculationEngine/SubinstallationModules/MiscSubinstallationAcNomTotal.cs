@@ -1,6 +1,5 @@
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
 {
-    using RENMENO.EvbeZa.Common.Diagnostics;
     using RENMENO.EvbeZa.Domain.ManagedEntities;
     using RENMENO.EvbeZa.Domain.ProjectEntities;
     using RENMENO.EvbeZa.Domain.ProjectManager;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using RENMENO.EvbeZa.Domain.Calculation;
-using RENMENO.EvbeZa.Domain.CalculationResult;
 using RENMENO.EvbeZa.Domain.CalculationValues;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;

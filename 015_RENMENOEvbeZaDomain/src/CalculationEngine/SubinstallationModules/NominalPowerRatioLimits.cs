@@ -7,6 +7,7 @@ using RENMENO.EvbeZa.Domain.ProjectManager;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
 {
+    using SubinstallationCalculations = RENMENO.EvbeZa.Domain.Calculation.SubinstallationCalculations;
     /// <summary>
     /// Sets the lower and upper bounds for the ratio of inverter power to array power in one
     /// subinstallation.

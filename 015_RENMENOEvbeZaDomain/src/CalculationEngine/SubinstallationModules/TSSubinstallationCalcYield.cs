@@ -1,13 +1,10 @@
 using System.Linq;
 using RENMENO.EvbeZa.Domain.Calculation;
 using RENMENO.EvbeZa.Domain.CalculationEngine.Configuration;
-using RENMENO.EvbeZa.Domain.CalculationEngine.ParameterCheck;
 using RENMENO.EvbeZa.Domain.CalculationValues;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;
-using RENMENO.EvbeZa.Domain.References;
-using RENMENO.EvbeZa2.CalculationLib;
 
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
 {

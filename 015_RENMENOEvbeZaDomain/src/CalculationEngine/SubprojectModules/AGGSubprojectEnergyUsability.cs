@@ -20,9 +20,9 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubprojectModules
         {
             // Recalculates when the subinstallation set changes or when any member's yield or
             // usability changes.
-            Invalidate.WhenTargetObject<RENMENO.EvbeZa.Domain.ProjectEntities.Subproject>(base.Subproject).ChangesItsProperty<object>((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subproject, object>>) (x => x.Subinstallations));
-            Invalidate.WhenAnyObjectOfType<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation>().ThatIsPartOf(base.Subproject).ChangesItsProperty<object>((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation, object>>) (x => x.YearlyEnergyYield));
-            Invalidate.WhenAnyObjectOfType<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation>().ThatIsPartOf(base.Subproject).ChangesItsProperty<object>((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation, object>>) (x => x.EnergyUsability));
+            Invalidate.WhenTargetObject<RENMENO.EvbeZa.Domain.ProjectEntities.Subproject>(base.Subproject).ChangesItsProperty((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subproject, object>>) (x => x.Subinstallations));
+            Invalidate.WhenAnyObjectOfType<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation>().ThatIsPartOf(base.Subproject).ChangesItsProperty((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation, object>>) (x => x.YearlyEnergyYield));
+            Invalidate.WhenAnyObjectOfType<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation>().ThatIsPartOf(base.Subproject).ChangesItsProperty((Expression<Func<RENMENO.EvbeZa.Domain.ProjectEntities.Subinstallation, object>>) (x => x.EnergyUsability));
         }
 
         public override void CalculateResultSet()

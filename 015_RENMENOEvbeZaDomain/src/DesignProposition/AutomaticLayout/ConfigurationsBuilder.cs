@@ -4,13 +4,11 @@ namespace RENMENO.EvbeZa.Domain.DesignProposition.AutomaticLayout
     using System.Collections.Generic;
     using System.Linq;
     using RENMENO.EvbeZa.Contracts.Types;
-    using RENMENO.EvbeZa.DAL;
-    using RENMENO.EvbeZa.Domain.Calculation.SubinstallationCalculations;
-    using RENMENO.EvbeZa.Domain.DesignProposition.UseScenario;
+    using RENMENO.EvbeZa.Domain.Calculation;
+    using static RENMENO.EvbeZa.Domain.Calculation.SubinstallationCalculations;
     using RENMENO.EvbeZa.Domain.ProjectEntities;
     using RENMENO.EvbeZa.Domain.QuickYieldPrognosis;
     using RENMENO.EvbeZa.Domain.Utilities;
-    using RENMENO.EvbeZa2.CalculationLib;
 
     /// <summary>
     /// Creates a configuration for a project by the specified parameters.
@@ -368,7 +366,7 @@ namespace RENMENO.EvbeZa.Domain.DesignProposition.AutomaticLayout
         /// <param name="configuration">The configuration.</param>
         private void CalculateFinalRanking(SubinstallationConfig configuration)
         {
-            if (this._valueProvider.Config.RecommendationType == RecommendationType.WeightProductivity)
+            if (this._valueProvider.Config.RecommendationType == RecommendationType.Economic)
             {
                 // The yearly yield is divided by 1000 before it is passed to the productivity
                 // formula.

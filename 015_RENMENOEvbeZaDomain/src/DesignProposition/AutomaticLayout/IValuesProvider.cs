@@ -1,4 +1,3 @@
-using RENMENO.EvbeZa.Domain.Quantities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.DesignProposition.AutomaticLayout;
 using RENMENO.EvbeZa.Domain.QuickYieldPrognosis;

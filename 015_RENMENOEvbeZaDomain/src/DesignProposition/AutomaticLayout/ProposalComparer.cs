@@ -1,4 +1,4 @@
-using RENMENO.EvbeZa.Domain.Calculation.SubinstallationCalculations;
+using static RENMENO.EvbeZa.Domain.Calculation.SubinstallationCalculations;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -290,7 +290,7 @@ namespace RENMENO.EvbeZa.Domain.DesignProposition.GeneratorMatrix
 
     private void CalculateConfigurationRanking(SubinstallationConfig config)
     {
-      if (valueProvider.Config.RecommendationType == RecommendationType.NominalPower)
+      if (valueProvider.Config.RecommendationType == RecommendationType.Economic)
         config.Ranking =
           SubinstallationCalculations.CalculateProductivity(
             config.QypResult.YearlyYield * config.InverterCount / 1000.0,

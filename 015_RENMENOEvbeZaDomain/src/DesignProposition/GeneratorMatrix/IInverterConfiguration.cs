@@ -1,7 +1,5 @@
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.Domain.Extensions;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.Quantities;
 using RENMENO.EvbeZa.Domain.Utilities;
 
 namespace RENMENO.EvbeZa.Domain.DesignProposition.GeneratorMatrix

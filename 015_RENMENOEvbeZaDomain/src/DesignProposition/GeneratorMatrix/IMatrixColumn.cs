@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.Quantities;
 using RENMENO.EvbeZa.Domain.Utilities;
 
 namespace RENMENO.EvbeZa.Domain.DesignProposition.GeneratorMatrix

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.Quantities;
 using RENMENO.EvbeZa.Domain.Utilities;
 
 namespace RENMENO.EvbeZa.Domain.DesignProposition.GeneratorMatrix

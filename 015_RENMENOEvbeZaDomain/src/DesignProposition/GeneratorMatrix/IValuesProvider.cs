@@ -1,5 +1,4 @@
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.Quantities;
 using RENMENO.EvbeZa.Domain.QuickYieldPrognosis;
 using RENMENO.EvbeZa.Domain.Utilities;
 

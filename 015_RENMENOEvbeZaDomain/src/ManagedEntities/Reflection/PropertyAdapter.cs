@@ -4,7 +4,6 @@ namespace RENMENO.EvbeZa.Domain.ManagedEntities.Reflection
     using System.Collections.Generic;
     using System.Linq.Expressions;
 
-    using RENMENO.EvbeZa.Common.Contract;
 
     /// <summary>
     /// Stellt die Informationen für potentiell gemappten Properties einer Quellklasse und einer Zielklasse bereit. Die Logik für eine Zuordnungsdefinition wird im PropertyAdapter-Builder definiert.

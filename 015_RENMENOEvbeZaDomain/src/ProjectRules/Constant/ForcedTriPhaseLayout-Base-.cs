@@ -6,8 +6,6 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Constant
     using System.Reflection.Emit;
     using System.Collections.Generic;
     using RENMENO.EvbeZa.Contracts.Types;
-    using RENMENO.EvbeZa.Contracts.Resources.Types;
-    using RENMENO.EvbeZa.Domain.Resources.Types;
     using RENMENO.EvbeZa.Domain.Infrastructure;
     using RENMENO.EvbeZa.Domain.ProjectRules;
     using RENMENO.EvbeZa.Domain.ProjectEntities;

@@ -5,8 +5,6 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Constant
     using System.Runtime.CompilerServices;
     using System.Reflection.Emit;
     using RENMENO.EvbeZa.Contracts.Types;
-    using RENMENO.EvbeZa.Contracts.Resources.Types;
-    using RENMENO.EvbeZa.Domain.Resources.Types;
     using RENMENO.EvbeZa.Domain.Infrastructure;
     using RENMENO.EvbeZa.Domain.ProjectRules;
     using RENMENO.EvbeZa.Domain.ProjectEntities;

@@ -25,10 +25,10 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Evaluation
             : this(new EvaluationMessage(messageType, displayType, context, messageKey)) { }
 
         public EvaluationRule(MessageType messageType, DisplayType displayType, string messageKey)
-            : this(messageType, displayType, MessageContext.Undefined, messageKey) { }
+            : this(messageType, displayType, MessageContext.Public, messageKey) { }
 
         public EvaluationRule(MessageType messageType, string messageKey)
-            : this(messageType, DisplayType.Popup, messageKey) { }
+            : this(messageType, DisplayType.MessageBox, messageKey) { }
 
         public EvaluationRule(EvaluationMessage message)
         {

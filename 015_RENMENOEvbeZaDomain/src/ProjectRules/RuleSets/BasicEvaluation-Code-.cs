@@ -37,12 +37,12 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
             // they split on UsesTriPhaseLayout.
             AddProjectRule(new ProjectMessage(MessageType.Error, "FehlerTxt27")
                                 {
-                                    DisplayType = DisplayType.Notification
+                                    DisplayType = DisplayType.MessageBox
                                 }.ShowWhen(x => (x.Project.HasImbalanceOverload &&
                                                  x.Project.UsesTriPhaseLayout)));
             AddProjectRule(new ProjectMessage(MessageType.Error, "FehlerTxt24")
                                 {
-                                    DisplayType = DisplayType.Notification
+                                    DisplayType = DisplayType.MessageBox
                                 }.ShowWhen(x => (x.Project.HasImbalanceOverload &&
                                                  !x.Project.UsesTriPhaseLayout)));
             // PowerGrid is checked for null before it is read. Any() on the subinstallations is
@@ -67,7 +67,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
             // ModulesLeft equal to ModuleCount means none of the generator's modules is placed
             // yet. The alert shows only for a grounded module in that state.
             AddProjectRule(new GeneratorMessage(MessageType.Alert, DisplayType.List, "FehlerTxt21")
-                                .ShowWhen(x => (x.Generator.PvModule != null && (x.Generator.PvModule.Grounding != GroundingType.NOGROUNDING) &&
+                                .ShowWhen(x => (x.Generator.PvModule != null && (x.Generator.PvModule.Grounding != Grounding.None) &&
                                                 x.Generator.ModulesLeft == x.Generator.ModuleCount)));
         }
 
@@ -129,11 +129,11 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
             // Paired with the next rule: a grounded module on an inverter without a transformer is
             // an error, and with a transformer it is an alert.
             AddProjectRule(new SubinstallationMessage(MessageType.Error, "FehlerTxt9") { DisplayType = DisplayType.Note | DisplayType.List }
-                                .ShowWhen(x => (x.Generator.PvModule != null && (x.Generator.PvModule.Grounding != GroundingType.NOGROUNDING) &&
+                                .ShowWhen(x => (x.Generator.PvModule != null && (x.Generator.PvModule.Grounding != Grounding.None) &&
                                                 x.Subinstallation.Inverter.IsWithoutTransformer)));
 
             AddProjectRule(new SubinstallationMessage(MessageType.Alert, "FehlerTxt21") { DisplayType = DisplayType.Note }
-                                .ShowWhen(x => (x.Generator.PvModule != null && (x.Generator.PvModule.Grounding != GroundingType.NOGROUNDING) &&
+                                .ShowWhen(x => (x.Generator.PvModule != null && (x.Generator.PvModule.Grounding != Grounding.None) &&
                                                 x.Subinstallation.Inverter.IsWithTransformer)));
 
 

@@ -29,25 +29,25 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
 
             AddProjectRule(
                 new ProjectMessage(MessageType.Info, "Info_EEG2012_100kWp") {
-                    DisplayType = DisplayType.Dialog
+                    DisplayType = DisplayType.MessageBox
                 }
                 .ShowWhen(x => x.Project.GeneratorPeakPower > 100000d));
 
             AddProjectRule(
                 new ProjectMessage(MessageType.Info, "Info_EEG2012_30_100kWp") {
-                    DisplayType = DisplayType.Dialog
+                    DisplayType = DisplayType.MessageBox
                 }
                 .ShowWhen(x => x.Project.GeneratorPeakPower > 30000d && x.Project.GeneratorPeakPower < 100000d));
 
             AddProjectRule(
                 new ProjectMessage(MessageType.Info, "Info_EEG2012_30kWohne") {
-                    DisplayType = DisplayType.Dialog
+                    DisplayType = DisplayType.MessageBox
                 }
                 .ShowWhen(x => x.Project.GeneratorPeakPower <= 30000d && !x.Project.ApplyEffectivePowerCutoff));
 
             AddProjectRule(
                 new ProjectMessage(MessageType.Hint, "Info_EEG2012_30kWmit") {
-                    DisplayType = DisplayType.Dialog
+                    DisplayType = DisplayType.MessageBox
                 }
                 .ShowWhen(x => x.Project.GeneratorPeakPower <= 30000d && x.Project.ApplyEffectivePowerCutoff && x.Project.EffectivePowerRatio > 0.7)
                 );

@@ -1,4 +1,3 @@
-using RENMENO.EvbeZa.Domain.Validation.Infrastructure;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Contracts.Entities;
 

@@ -1,6 +1,5 @@
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using System;
-using RENMENO.EvbeZa.Domain.Validation.Infrastructure;
 using RENMENO.EvbeZa.Contracts.Types;
 using System.Linq.Expressions;
 

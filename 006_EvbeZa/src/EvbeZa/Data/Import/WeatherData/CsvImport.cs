@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Data.Import;
 using RENMENO.EvbeZa.Data.Import.WeatherData;
-using RENMENO.EvbeZa.Data.Export.WeatherData;
 using RENMENO.EvbeZa.Contracts.Types;
 using domain_WeatherData = RENMENO.EvbeZa.Domain.ProjectEntities.WeatherData;
 
@@ -31,7 +30,7 @@ namespace EvbeZa.Data.Import.WeatherData
         {
             weatherData = new domain_WeatherData();
             weatherData.SourceFile = Path.GetFileName(path);
-            weatherData.SourceFormat = WeatherDataFormat.EvbeZa;
+            weatherData.SourceFormat = WeatherDataFormat.CSV;
             weatherData.ScaleFactor = 1;
             // Used only when there is no metadata row; SetMetaData overwrites it.
             weatherData.TimeZone = TimeZoneInfo.Local.BaseUtcOffset.TotalMinutes / 60; ;
@@ -114,5 +113,9 @@ namespace EvbeZa.Data.Import.WeatherData
                 tempSurroundingList.Add(WeatherDataTools.ToDouble(csvData[i][1], options.DecimalMarker));
             }
         }
+    }
+
+    public struct WeatherDataImportParameters
+    {
     }
 }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Data.Import;
 using RENMENO.EvbeZa.Data.Import.WeatherData;
-using RENMENO.EvbeZa.Data.Export.WeatherData;
 using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.Common;
 using domain_WeatherData = RENMENO.EvbeZa.Domain.ProjectEntities.WeatherData;
@@ -40,7 +39,7 @@ namespace EvbeZa.Data.Import.WeatherData
             nextDate = "01.01.1900 00:00:00".ParseDE();
             weatherData = new domain_WeatherData();
             weatherData.SourceFile = Path.GetFileName(path);
-            weatherData.SourceFormat = WeatherDataFormat.EnergyPlus;
+            weatherData.SourceFormat = WeatherDataFormat.EPW;
             weatherData.ScaleFactor = 1;
             // Fixed -0.5 hour shift for this format.
             weatherData.TimeAdjust = -0.5;

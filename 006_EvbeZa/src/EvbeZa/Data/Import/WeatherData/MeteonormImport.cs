@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Data.Import;
 using RENMENO.EvbeZa.Data.Import.WeatherData;
-using RENMENO.EvbeZa.Data.Export.WeatherData;
 using RENMENO.EvbeZa.Contracts.Types;
 using domain_WeatherData = RENMENO.EvbeZa.Domain.ProjectEntities.WeatherData;
 

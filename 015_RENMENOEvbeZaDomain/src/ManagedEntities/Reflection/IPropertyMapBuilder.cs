@@ -1,0 +1,6 @@
+namespace RENMENO.EvbeZa.Domain.ManagedEntities.Reflection
+{
+    public interface IPropertyMapBuilder
+    {
+    }
+}
