@@ -12,8 +12,6 @@ using System.Windows.Input;
 using RENMENO.EvbeZa.Contracts.Types;
 using System.Data.OleDb;
 using BraveVex.ApplicationState;
-using RENMENO.EvbeZa.PresentationAdapter.Facades.PVGeneratorFacade;
-using RENMENO.EvbeZa.PresentationAdapter.Facades.ProjectFacade;
 using System.Threading;
 using System.Windows.Controls;
 using RENMENO.EvbeZa.WpfCommon.Commands;
@@ -23,8 +21,6 @@ using BraveVex.Templates;
 using BraveVex.UserControls.MessageBox;
 using RENMENO.EvbeZa.Business;
 using BraveVex.Dialogs;
-using RENMENO.EvbeZa.PresentationAdapter.Facades.ParameterSetFacade;
-using RENMENO.EvbeZa.PresentationAdapter.Facades.LockValueFacade;
 
 namespace BraveVex {
     /// <summary>

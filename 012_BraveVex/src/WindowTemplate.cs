@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using RENMENO.EvbeZa.Localization;
-using RENMENO.EvbeZa.Localization.WPF.ViewModel;
 using BraveVex.Translations;
 
 namespace BraveVex

@@ -10,7 +10,7 @@ namespace BraveVex.ApplicationState
     /// Shows one indicator across nested busy sections: the shared counter shows it on the first
     /// Start of any instance and hides it on the last Stop.
     /// </summary>
-    public abstract class AbstractStateIndicator : IApplicationStateIndicator, IShowAppInWaitStateExecutor
+    public abstract class AbstractStateIndicator : IApplicationStateIndicator, IShowAppInWaitStateExecutor, IDisposable
     {
         /// <summary>
         /// Static, so the count is shared by all instances and subclasses; each instance adds at

@@ -150,8 +150,8 @@ namespace BraveVex.Controllers
             CommandHandler.Register(ApplicationCommands.Save, () => (Project != null) && !Project.Validate().HasErrors, SaveProject);
             CommandHandler.Register(ApplicationCommands.SaveAs, () => (Project != null) && !Project.Validate().HasErrors, SaveProjectAs);
             CommandHandler.Register(ApplicationCommands.Close, () => (Project != null), CloseProject);
-            CommandHandler.Register(ApplicationCommands.Print, () => (Project != null), () => { new PrintDialog(true).RunOnce(); });
-            CommandHandler.Register(GeneralCommands.ShowPdfDialog, () => (Project != null), () => { new PrintDialog(false).RunOnce(); });
+            CommandHandler.Register(ApplicationCommands.Print, () => (Project != null), () => { new Dialogs.PrintDialog(true).RunOnce(); });
+            CommandHandler.Register(GeneralCommands.ShowPdfDialog, () => (Project != null), () => { new Dialogs.PrintDialog(false).RunOnce(); });
             CommandHandler.Register(GeneralCommands.ShutDown, ExitApplication);
             
             CommandHandler.Register<string>(ProjectCommands.OpenRecentProject, (x) => true, OpenRecentProject);
@@ -183,7 +183,7 @@ namespace BraveVex.Controllers
             
             // The matrix is offered only when some sibling generator in the same subproject is
             // configured.
-            CommandHandler.Register<GeneratorPresentationAdapter>(SubprojectCommands.ShowModulesMatrix, (generator) => (generator != null) && generator.Parent.Generators.Any(x => x.IsConfigured), (generator) =>
+            CommandHandler.Register<GeneratorPresentationAdapter>(SubprojectCommands.ShowModulesMatrix, (generator) => (generator != null) && ((SubprojectPresentationAdapter)generator.Parent).Generators.Any(x => x.IsConfigured), (generator) =>
                                                                                                                                                 {
                                                                                                                                                     var subproject = ((SubprojectPresentationAdapter)generator.Parent);
                                                                                                                                                     var project = ((ProjectPresentationAdapter)subproject.Parent);
@@ -236,7 +236,7 @@ namespace BraveVex.Controllers
             // TranslationManager language stays.
             var settings = BusinessAccess.UserSettingsFacade.GetUserSetting();
             if(string.IsNullOrEmpty(settings.CurrentLanguage) == false)
-                TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo(settings.CurrentLanguage);
+                TranslationManager.CurrentLanguage = new System.Globalization.CultureInfo(settings.CurrentLanguage);
             
             Main.Show();
     

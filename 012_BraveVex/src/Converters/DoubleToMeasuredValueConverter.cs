@@ -51,7 +51,7 @@ namespace BraveVex.Converters
             {
                 return new Presentation.AngleValueContainer();
             }
-            else if (dimension == Business.UnitOfMeasureDimension.ElectricCurrent)
+            else if (dimension == Business.UnitOfMeasureDimension.Current)
             {
                 return new Presentation.CurrentValueContainer();
             }
@@ -63,7 +63,7 @@ namespace BraveVex.Converters
             {
                 return new Presentation.MassValueContainer();
             }
-            else if (dimension == Business.UnitOfMeasureDimension.Percentage)
+            else if (dimension == Business.UnitOfMeasureDimension.Number)
             {
                 return new Presentation.PercentageValueContainer();
             }

@@ -6,7 +6,6 @@ using RENMENO.EvbeZa.WpfCommon.Commands;
 using RENMENO.EvbeZa.Common;
 using System.Diagnostics;
 using System.IO;
-using BusinessAccess;
 
 namespace BraveVex.Dialogs
 {
@@ -40,7 +39,7 @@ namespace BraveVex.Dialogs
             }
             catch
             {
-                MessageDispatcher.TriggerErrorMessage((TranslationKey)"FehlerTxt20", false);
+                BusinessAccess.MessageDispatcher.TriggerErrorMessage((TranslationKey)"FehlerTxt20", false);
             }
         }
     }

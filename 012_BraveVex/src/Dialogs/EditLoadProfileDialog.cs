@@ -2,7 +2,6 @@ using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.Domain.Validation;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using RENMENO.EvbeZa.WpfCommon.Commands;
-using RENMENO.EvbeZa.WpfCommon.Forms;
 using BraveVex.ApplicationState;
 using BraveVex.ErrorModels;
 using LoadProfilePA = RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters.LoadProfilePresentationAdapter;
@@ -51,7 +50,7 @@ namespace BraveVex.Dialogs
             }
         }
 
-        public EditLoadProfileDialog(LoadProfilePA loadProfile = null, ProfileType profileType = ProfileType.Year)
+        public EditLoadProfileDialog(LoadProfilePA loadProfile = null, ProfileType profileType = ProfileType.UserDefined)
         {
             // With no profile given, a new one is created and starts with a measured energy usage
             // of 1000; an existing profile instead has its stored consumption data loaded.

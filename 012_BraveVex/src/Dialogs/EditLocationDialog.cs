@@ -4,16 +4,13 @@ namespace BraveVex.Dialogs
 
     using Microsoft.Win32;
     using EvbeZa.Common;
-    using EvbeZa.Common.Extensions;
     using EvbeZa.Common.Files;
-    using EvbeZa.Common.Tools;
-    using EvbeZa.WpfCommon.Commands;
+    using RENMENO.EvbeZa.WpfCommon.Commands;
     using RENMENO.EvbeZa.Common;
     using RENMENO.EvbeZa.Domain;
     using RENMENO.EvbeZa.Domain.Validation;
     using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
     using BraveVex.ErrorModels;
-    using BraveVex.Tools;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -339,7 +336,7 @@ namespace BraveVex.Dialogs
             if (locations.Any(x => validatedName == x.NationalName || validatedName == x.InternationalName))
             {
                 string msg = string.Format("Der Standort \"{0}\" ist in diesem Land bereits vorhanden.", this.Model.Name);                   
-                ErrorModel.Name = new ValidationMessage("Name", msg, ValidationMessageType.Error);
+                ErrorModel.Name = new ValidationMessage("Name", msg, ValidationMessageType.ERROR);
                 return true;
             }
             return false;
@@ -553,7 +550,7 @@ namespace BraveVex.Dialogs
             {
                 // Editing the name clears only error-type messages, so the user can try again.
                 // Other message types stay.
-                if (this.ErrorModel.Name != null && this.ErrorModel.Name.MessageType == ValidationMessageType.Error)
+                if (this.ErrorModel.Name != null && this.ErrorModel.Name.MessageType == ValidationMessageType.ERROR)
                 {
                     this.ErrorModel.Name = null;
                 }

@@ -11,7 +11,6 @@ using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.Validation;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using BraveVex.ApplicationState;
-using BraveVex.BusinessAccess;
 using BraveVex.ErrorModels;
 
 #endregion
@@ -39,17 +38,17 @@ namespace BraveVex.Dialogs
       ErrorModel = new ModuleTypeErrorModel();
       // Trailing '*' characters are trimmed from the names, so a typed or selected name matches
       // its key in this dictionary.
-      this.ModuleManufacturers = ModuleFacade.GetModuleManufacturerIndex()
+      this.ModuleManufacturers = BusinessAccess.ModuleFacade.GetModuleManufacturerIndex()
         .ToDictionary( x => x.Name.TrimEnd( '*' ), x => x.ID );
 
       if( !GuidTools.IsEmpty( base.Model.ModuleManufacturerID ) )
       {
         var guid = base.Model.ModuleManufacturerID;
-        ModuleManufacturerPresentationAdapter m = ModuleFacade.GetModuleManufacturer( guid );
+        ModuleManufacturerPresentationAdapter m = BusinessAccess.ModuleFacade.GetModuleManufacturer( guid );
         this.SelectedManufacturer = m.Name;
       }
 
-      this.Material = ModuleFacade.GetMaterial();
+      this.Material = BusinessAccess.ModuleFacade.GetMaterial();
 
       this.Groundings = Enum.GetValues( typeof( Grounding ) )
         .OfType<Grounding>()
@@ -181,11 +180,11 @@ namespace BraveVex.Dialogs
     {
       // Validation
       var result = base.Model.Commit();
-      result.Convert<ModuleTypeErrorModel>( ErrorModel );
+      ValidationConverter.Convert( result, ErrorModel );
       if( SelectedManufacturer.IsNullOrEmpty() )
       {
         string message = "Bitte Hersteller angeben, oder auswählen";
-        ErrorModel.ModuleManufacturer = new ValidationMessage( "ModuleManufacturer", message );
+        ErrorModel.ModuleManufacturer = new ValidationMessage( "ModuleManufacturer", message, ValidationMessageType.ERROR );
       }
 
       // Checking for errors
@@ -200,7 +199,7 @@ namespace BraveVex.Dialogs
           if( !this.ModuleManufacturers.ContainsKey( SelectedManufacturer ) )
           {
             base.Model.ModuleManufacturerID =
-              ModuleFacade.NewModuleManufacturer( SelectedManufacturer );
+              BusinessAccess.ModuleFacade.NewModuleManufacturer( SelectedManufacturer );
           }
           else
           {
@@ -211,7 +210,7 @@ namespace BraveVex.Dialogs
           // A second Commit picks up the manufacturer ID and name that were set just above, before
           // the module type is stored.
           base.Model.Commit();
-          base.Model.ModuleTypeID = ModuleFacade.StoreModuleType( base.Model );
+          base.Model.ModuleTypeID = BusinessAccess.ModuleFacade.StoreModuleType( base.Model );
         }
 
         // The base confirmation runs only after a successful store, so the dialog stays open while

@@ -43,17 +43,17 @@ namespace BraveVex.Dialogs
          CellTemperature = new TemperatureValueContainer { FormatString = "0" };
          // The unit switch must happen before Installation is assigned further down, because that
          // assignment formats the hint with CellTemperature.FullString in the unit chosen here.
-         if (App.BusinessAccess.UserSettingsFacade.GetUserSetting().TemperatureScale == TemperatureScale.DegreesFahrenheit)
+         if (App.BusinessAccess.UserSettingsFacade.GetUserSetting().TemperatureScale == TemperatureScale.Fahrenheit)
          {
              CellTemperature.UnitOfMeasure = RENMENO.EvbeZa.Common.UnitsOfMeasure.UnitOfMeasure.DegreesFahrenheit;
          }
          this.Azimuth = Generator.AzimuthMeasuredValue.Value;
          // The proposals come from the location two levels above the generator, so
          // Generator.Parent.Parent must be non-null when the dialog is built.
-         this.AzimuthProposal = Generator.Parent.Parent.Location.AzimuthProposal;
+         this.AzimuthProposal = ((ProjectPresentationAdapter)Generator.Parent.Parent).Location.AzimuthProposal;
          this.TrackingAzimuth = Generator.TrackingAzimuth;
          this.Inclination = Generator.InclinationMeasuredValue.Value;
-         this.InclinationProposal = Generator.Parent.Parent.Location.InclinationProposal;
+         this.InclinationProposal = ((ProjectPresentationAdapter)Generator.Parent.Parent).Location.InclinationProposal;
          this.TrackingInclination = Generator.TrackingInclination;
          // Assigning Installation here runs the OnPropertyChanged override, which fills
          // InstallationDescription, CellTemperature and TemperatureHint before the dialog is
@@ -290,10 +290,10 @@ namespace BraveVex.Dialogs
       /// </summary>
       private static readonly Dictionary<SDPvInstallation, string> installationDescriptions = new Dictionary<SDPvInstallation, string>
                                                                                         {
-                                                                                            {SDPvInstallation.InAir, "cmbMontageFreiTooltip"},
-                                                                                            {SDPvInstallation.Facade, "cmbMontageFassadeTooltip"},
-                                                                                            {SDPvInstallation.Integrated, "cmbMontageIntegriertTooltip"},
-                                                                                            {SDPvInstallation.InRoof, "cmbMontageDachTooltip"},
+                                                                                            {SDPvInstallation.NO, "cmbMontageFreiTooltip"},
+                                                                                            {SDPvInstallation.FRONT, "cmbMontageFassadeTooltip"},
+                                                                                            {SDPvInstallation.INTEGRATED, "cmbMontageIntegriertTooltip"},
+                                                                                            {SDPvInstallation.ROOF, "cmbMontageDachTooltip"},
                                                                                         };
 
       /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.Domain.DesignProposition.GeneratorMatrix;
-using RENMENO.EvbeZa.Domain.DesignProposition.Interfaces;
 using RENMENO.EvbeZa.Internationalization;
 using RENMENO.EvbeZa.PresentationAdapter.CustomAdapters;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;

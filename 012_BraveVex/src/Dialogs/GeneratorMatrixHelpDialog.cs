@@ -1,5 +1,4 @@
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.WpfCommon.Dialogs;
 using RENMENO.EvbeZa.Contracts;
 
 namespace BraveVex.Dialogs

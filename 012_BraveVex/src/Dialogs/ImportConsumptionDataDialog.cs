@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.Common.UnitsOfMeasure;
-using RENMENO.EvbeZa.DataExchange;
 using RENMENO.EvbeZa.Internationalization;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using RENMENO.EvbeZa.WpfCommon.Commands;

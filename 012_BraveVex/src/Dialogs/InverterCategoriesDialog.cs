@@ -1,10 +1,8 @@
 using System.Windows;
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.Domain.Inverter;
 using RENMENO.EvbeZa.Domain.Utilities;
 using RENMENO.EvbeZa.Domain.Validation;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
-using BusinessAccess;
 
 namespace BraveVex.Dialogs
 {
@@ -16,7 +14,7 @@ namespace BraveVex.Dialogs
 
         public InverterCategoriesDialog() : base()
         {
-            _project = ProjectFacade.GetProject();
+            _project = BusinessAccess.ProjectFacade.GetProject();
             // The dialog edits the object Clone returns; the project gets it only on confirm.
             Settings = (InverterTypeFilterSettings)_project.InvFilterSettings.Clone();
             Title = Translator.TranslateString("grbVorlageWechselrichterText");
@@ -27,7 +25,7 @@ namespace BraveVex.Dialogs
             _project.InvFilterSettings = Settings;
             // Committed before the event, so listeners see the saved settings.
             _project.Commit();
-            EventModel.TriggerInvertersChanged();
+            BusinessAccess.EventModel.TriggerInvertersChanged();
             base.OnDialogConfirmed();
         }
     }

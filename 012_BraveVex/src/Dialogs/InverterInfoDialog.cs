@@ -1,5 +1,3 @@
-using RENMENO.EvbeZa.Domain.Entities.Transformer;
-using RENMENO.EvbeZa.Domain.ResultValues;
 using RENMENO.EvbeZa.Internationalization;
 using RENMENO.EvbeZa.WpfCommon.Commands;
 using BraveVex.Commands;

@@ -10,7 +10,7 @@ namespace BraveVex.Dialogs
             : base()
         {
             // Title is looked up through the translator by resource key.
-            Title = Translations.Translator.TranslateString("dlgNutzungInfoText");
+            Title = Translator.TranslateString("dlgNutzungInfoText");
         }
     }
 }

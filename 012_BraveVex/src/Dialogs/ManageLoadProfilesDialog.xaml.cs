@@ -106,7 +106,7 @@ namespace BraveVex.Dialogs
         /// </summary>
         public void OnNew()
         {
-            var dlg = new EditLoadProfileDialog(null, ProfileType.UserDefinedLoadProfile);
+            var dlg = new EditLoadProfileDialog(null, ProfileType.UserDefined);
             dlg.RunOnce();
             // The list is reloaded after creation so the new profile appears; editing does not
             // reload it.
@@ -118,7 +118,7 @@ namespace BraveVex.Dialogs
         /// </summary>
         public void OnEdit()
         {
-            var dlg = new EditLoadProfileDialog(this.SelectedLoadProfile, ProfileType.UserDefinedLoadProfile);
+            var dlg = new EditLoadProfileDialog(this.SelectedLoadProfile, ProfileType.UserDefined);
             dlg.RunOnce();
         }
 

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.DataExchange.ExcelIO;
 using RENMENO.EvbeZa.Domain.ObjectIndices;
 using RENMENO.EvbeZa.Internationalization;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities;
@@ -14,8 +13,6 @@ using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using RENMENO.EvbeZa.WpfCommon.Commands;
 using BraveVex.ApplicationState;
 using BraveVex.Dialogs.ModuleTypeTree;
-using BraveVex.Rendering;
-using BraveVex.Communications;
 
 
 namespace BraveVex.Dialogs

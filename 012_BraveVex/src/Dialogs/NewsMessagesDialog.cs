@@ -6,7 +6,6 @@ using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using RENMENO.EvbeZa.WpfCommon.Commands;
 using BraveVex.Commands;
-using BusinessAccess;
 
 namespace BraveVex.Dialogs
 {
@@ -39,10 +38,10 @@ namespace BraveVex.Dialogs
         {
             if (DeactivateMessage)
             {
-                var userSettings = UserSettingsFacade.GetUserSetting();
+                var userSettings = BusinessAccess.UserSettingsFacade.GetUserSetting();
                 userSettings.SkipMessageVersion = Tools.GetProgramVersion();
                 userSettings.Commit();
-                UserSettingsFacade.SaveUserSetting(userSettings);
+                BusinessAccess.UserSettingsFacade.SaveUserSetting(userSettings);
             }
 
             base.OnDialogClosed();

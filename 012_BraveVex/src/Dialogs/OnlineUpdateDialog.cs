@@ -14,7 +14,6 @@ using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using RENMENO.EvbeZa.Update;
 using BraveVex.ApplicationState;
 
-using BusinessAccess = App.BusinessAccess;
 
 namespace BraveVex.Dialogs
 {
@@ -419,12 +418,12 @@ namespace BraveVex.Dialogs
         {
             // Each checkbox is enabled and checked only when the server offers a matching package
             // type.
-            IsProgramUpdateEnabled = types.Contains(UpdateType.Program) || types.Contains(UpdateType.Release);
+            IsProgramUpdateEnabled = types.Contains(UpdateType.SoftwareUpdate) || types.Contains(UpdateType.DocumentUpdate);
             IsProgramUpdateChecked = IsProgramUpdateEnabled;
 
-            IsDatabaseUpdateEnabled = types.Contains(UpdateType.MainDatabase)
-                || types.Contains(UpdateType.Consumption)
-                || types.Contains(UpdateType.Weather);
+            IsDatabaseUpdateEnabled = types.Contains(UpdateType.DatabaseUpdate)
+                || types.Contains(UpdateType.ConsumptionData)
+                || types.Contains(UpdateType.WeatherData);
             IsDatabaseUpdateChecked = IsDatabaseUpdateEnabled;
         }
 
@@ -442,20 +441,20 @@ namespace BraveVex.Dialogs
 
             if (IsProgramUpdateChecked)
             {
-                types |= UpdateType.Program | UpdateType.Release;
+                types |= UpdateType.SoftwareUpdate | UpdateType.DocumentUpdate;
 
                 // The news document is only requested when no message file is recorded yet.
                 if (String.IsNullOrEmpty(globalSettings.UpdateMessageFile))
                 {
-                    types |= UpdateType.Document;
+                    types |= UpdateType.UpdateMessage;
                 }
             }
 
             if (IsDatabaseUpdateChecked)
             {
-                types |= UpdateType.MainDatabase
-                    | UpdateType.Consumption
-                    | UpdateType.Weather;
+                types |= UpdateType.DatabaseUpdate
+                    | UpdateType.ConsumptionData
+                    | UpdateType.WeatherData;
             }
 
             return types;

@@ -11,8 +11,6 @@ using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using RENMENO.EvbeZa.Update;
 
-using BusinessAccess = App.BusinessAccess;
-using Translator = RENMENO.EvbeZa.Internationalization.Translator;
 using TranslationManager = RENMENO.EvbeZa.Internationalization.TranslationManager;
 
 namespace BraveVex.Dialogs
@@ -97,10 +95,10 @@ namespace BraveVex.Dialogs
 
                 // Only when documents are the sole package type are they fetched right away;
                 // otherwise they come with the full download.
-                if (updateDownloader.PackageTypes == UpdateType.Document)
+                if (updateDownloader.PackageTypes == UpdateType.UpdateMessage)
                 {
                     // Documents found, instantly download
-                    updateDownloader.DownloadAll(UpdateType.Document);
+                    updateDownloader.DownloadAll(UpdateType.UpdateMessage);
                     dispatcher.BeginInvoke((Action) (() => ShowUpdateMessages()));
                 }
 
@@ -133,7 +131,7 @@ namespace BraveVex.Dialogs
         /// <returns><see cref="VersionInfo"/></returns>
         public static VersionInfo GetVersionInfo()
         {
-            GlobalSettingsPresentationAdapter globalSetting = BusinessAccess.GlobalSettingsFacade.GetGlobalSetting();
+            GlobalSettingsPresentationAdapter globalSetting = App.BusinessAccess.GlobalSettingsFacade.GetGlobalSetting();
 
             return new VersionInfo(
                 Tools.GetProgramVersion(),
@@ -149,7 +147,7 @@ namespace BraveVex.Dialogs
         /// <returns><see cref="UpdateDownloader"/></returns>
         public static UpdateDownloader CreateDownloader()
         {
-            GlobalSettingsPresentationAdapter globalSetting = BusinessAccess.GlobalSettingsFacade.GetGlobalSetting();
+            GlobalSettingsPresentationAdapter globalSetting = App.BusinessAccess.GlobalSettingsFacade.GetGlobalSetting();
 
             if (globalSetting.IsProxyServerActive)
             {
@@ -168,7 +166,7 @@ namespace BraveVex.Dialogs
                     webProxy.Credentials = CredentialCache.DefaultCredentials;
                 }
 
-                return new UpdateDownloader(UpdateType.All, GetVersionInfo(), webProxy);
+                return new UpdateDownloader(UpdateType.FullUpdate, GetVersionInfo(), webProxy);
             }
 
             return new UpdateDownloader(GetVersionInfo());
@@ -179,8 +177,8 @@ namespace BraveVex.Dialogs
         /// </summary>
         public static void ShowUpdateMessages()
         {
-            GlobalSettingsPresentationAdapter globalSetting = BusinessAccess.GlobalSettingsFacade.GetGlobalSetting();
-            UserSettingsPresentationAdapter userSetting = BusinessAccess.UserSettingsFacade.GetUserSetting();
+            GlobalSettingsPresentationAdapter globalSetting = App.BusinessAccess.GlobalSettingsFacade.GetGlobalSetting();
+            UserSettingsPresentationAdapter userSetting = App.BusinessAccess.UserSettingsFacade.GetUserSetting();
             Version currentVersion = GetVersionInfo().SoftwareVersion;
 
             // News already dismissed for this or a later version is not shown again.

@@ -1,4 +1,3 @@
-using RENMENO.EvbeZa.InternalTranslations;
 using System.Linq.Expressions;
 
 namespace BraveVex.Dialogs

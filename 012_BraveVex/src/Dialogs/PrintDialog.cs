@@ -6,18 +6,13 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Linq.Expressions;
 using Microsoft.Win32;
-using RENMENO.EvbeZa.InternalTranslations;
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.Contracts.DomainEntities.Context;
-using RENMENO.EvbeZa.Domain.Contracts;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
-using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Contracts;
 using RENMENO.EvbeZa.WpfCommon.Commands;
 using BraveVex.ApplicationState;
 using BraveVex.Commands;
 using RENMENO.EvbeZa.Reporting;
 using RENMENO.EvbeZa.PresentationAdapter.ResultValues;
-using BraveVex.Reporting.Reports;
 
 namespace BraveVex.Dialogs
 {
@@ -186,20 +181,20 @@ namespace BraveVex.Dialogs
                 ReportDocuments documents = 0;
 
                 if (IsProjectOverviewSelected)
-                    documents = documents | ReportDocuments.SummaryReport;
+                    documents = documents | ReportDocuments.ProjectOverview;
 
                 if (IsChecklistSelected)
-                    documents = documents | ReportDocuments.CheckList;
+                    documents = documents | ReportDocuments.Checklist;
 
                 if (IsMessagesSelected)
-                    documents = documents | ReportDocuments.MessagesReport;
+                    documents = documents | ReportDocuments.EvaluationMessages;
 
                 IReportingService reportingService = new ReportingService(_project, _resultProvider, _settings);
                 IReport report = reportingService.GetReport(documents, SelectedPaperSize);
 
                 if (!IsPrintingSelected)
                 {
-                    report.Save(ReportFormat.Pdf, PdfPath);
+                    report.Save(ReportFormat.PdfFile, PdfPath);
                     // The saved PDF is opened with the shell's default handler. A Win32Exception
                     // from here, for example when no PDF viewer is registered, is reported through
                     // the Win32Exception handler below.

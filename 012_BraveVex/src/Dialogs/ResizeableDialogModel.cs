@@ -2,7 +2,6 @@ using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using System.Windows.Forms;
 using RENMENO.EvbeZa.Domain.Validation;
 using RENMENO.EvbeZa.Domain;
-using RENMENO.EvbeZa.Check;
 using RENMENO.EvbeZa.PresentationAdapter.ResultValues;
 using BraveVex.ApplicationState;
 

@@ -112,20 +112,20 @@ namespace BraveVex.Dialogs
 			{
 				case "SelectedRegion":
 					{
-						entityList = this.CountryList;
+						entityList = (IList)this.CountryList;
 						// SelectedRegion must not be null here, or reading RegionID throws.
-						dataList = BusinessAccess.LocationFacade.GetUsableCountries(this.SelectedRegion.RegionID);
+						dataList = (IList)BusinessAccess.LocationFacade.GetUsableCountries(this.SelectedRegion.RegionID);
 						// A new region invalidates the previous country's locations.
 						this.LocationList.Clear();
 						break;
 					}
 				case "SelectedCountry":
 					{
-						entityList = this.LocationList;
+						entityList = (IList)this.LocationList;
 						// A null country clears the location list without loading new ones.
 						if (this.SelectedCountry != null)
 						{
-							dataList = BusinessAccess.LocationFacade.GetUsableLocations(this.SelectedCountry.CountryID);
+							dataList = (IList)BusinessAccess.LocationFacade.GetUsableLocations(this.SelectedCountry.CountryID);
 						}
 						break;
 					}

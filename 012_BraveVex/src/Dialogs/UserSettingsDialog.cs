@@ -13,12 +13,10 @@ using System.Windows;
 using System.Windows.Forms;
 using System.IO;
 using RENMENO.EvbeZa.PresentationAdapter.Types;
-using SMASD.UI.WPF;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Common.UnitsOfMeasure;
 using RENMENO.EvbeZa.Domain.Validation;
 using RENMENO.EvbeZa.PresentationAdapter.ResultValues;
-using RENMENO.EvbeZa.Common.Collections;
 using BraveVex.ApplicationState;
 using BraveVex.ErrorModels;
 using RENMENO.EvbeZa.Domain.Utilities;
@@ -310,9 +308,9 @@ namespace BraveVex.Dialogs
 
             // The NoCheck entry still carries a 60-day span, so every entry in the list has a
             // TimeSpan value.
-            this.UpdateIntervals.Add(new System.Tuple<string, System.TimeSpan>(Translator.TranslateObject(UpdateInterval.Week), new System.TimeSpan(7, 0, 0, 0)));
-            this.UpdateIntervals.Add(new System.Tuple<string, System.TimeSpan>(Translator.TranslateObject(UpdateInterval.Month), new System.TimeSpan(30, 0, 0, 0)));
-            this.UpdateIntervals.Add(new System.Tuple<string, System.TimeSpan>(Translator.TranslateObject(UpdateInterval.NoCheck), new System.TimeSpan(60, 0, 0, 0)));
+            this.UpdateIntervals.Add(new System.Tuple<string, System.TimeSpan>(Translator.TranslateObject(UpdateInterval.OneWeek), new System.TimeSpan(7, 0, 0, 0)));
+            this.UpdateIntervals.Add(new System.Tuple<string, System.TimeSpan>(Translator.TranslateObject(UpdateInterval.OneMonth), new System.TimeSpan(30, 0, 0, 0)));
+            this.UpdateIntervals.Add(new System.Tuple<string, System.TimeSpan>(Translator.TranslateObject(UpdateInterval.TwoMonths), new System.TimeSpan(60, 0, 0, 0)));
            
             // One entry per enum value, pairing the translated text with the value, in the order
             // Enum.GetValues returns them.
@@ -343,14 +341,14 @@ namespace BraveVex.Dialogs
         /// <param name="commandHandler">The command handler</param>
         protected override void SetCommands(ICommandHandler commandHandler)
         {
-            commandHandler.Register(SettingsCommands.SelectLetterHeadLogo, param => true, this.SelectLetterHeadLogo);
-            commandHandler.Register(SettingsCommands.AddLocation, param => true, this.AddLocation);
+            commandHandler.Register(SettingsCommands.SelectLetterHeadLogo, () => true, this.SelectLetterHeadLogo);
+            commandHandler.Register(SettingsCommands.AddLocation, () => true, this.AddLocation);
             // Edit and Delete are only enabled while a user location is selected, because both use
             // SelectedUserLocation.
-            commandHandler.Register(SettingsCommands.EditLocation, param => this.SelectedUserLocation != null, this.EditLocation);
-            commandHandler.Register(SettingsCommands.DeleteLocation , param => this.SelectedUserLocation != null, this.DeleteLocation);
-            commandHandler.Register(SettingsCommands.SelectProjectPath, param => true, this.SelectProjectPath);
-            commandHandler.Register(SettingsCommands.SelectPdfPath, param => true, this.SelectPdfPath);
+            commandHandler.Register(SettingsCommands.EditLocation, () => this.SelectedUserLocation != null, this.EditLocation);
+            commandHandler.Register(SettingsCommands.DeleteLocation , () => this.SelectedUserLocation != null, this.DeleteLocation);
+            commandHandler.Register(SettingsCommands.SelectProjectPath, () => true, this.SelectProjectPath);
+            commandHandler.Register(SettingsCommands.SelectPdfPath, () => true, this.SelectPdfPath);
             commandHandler.Register(SettingsCommands.ResetMessages, this.CanResetMessages, this.ResetMessages);
 
             base.SetCommands(commandHandler);
@@ -434,7 +432,7 @@ namespace BraveVex.Dialogs
 
                 // The unit event only tells Centigrade apart from everything else, so any other
                 // TemperatureScale value is sent as Fahrenheit.
-                if (this.DataAdapter.TemperatureScale == TemperatureScale.DegreeCentigrade)
+                if (this.DataAdapter.TemperatureScale == TemperatureScale.Celsius)
                 {
                     BusinessAccess.EventModel.TriggerGlobalUnitOfMeasureChanged(UnitOfMeasure.DegreesCentigrades);
                 }

@@ -4,44 +4,12 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using System.CodeDom.Compiler;
-using System.Diagnostics;
 namespace BraveVex.Resources
 {
     /// <summary>
     /// Converters
     /// </summary>
-    [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-    [DebuggerNonUserCode()]
-    public partial class Converters : ResourceDictionary, System.Windows.Markup.IComponentConnector
+    public partial class Converters : ResourceDictionary
     {
-        bool _contentLoaded;
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode()]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/RENMENO Sunny Design;component/resources/converters.xaml", System.UriKind.Relative);
-
-#line 1 "..\..\..\Resources\Converters.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-
-#line default
-#line hidden
-        }
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode()]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            _contentLoaded = true;
-        }
     }
 }

@@ -4,9 +4,7 @@ namespace BraveVex.Templates
     using System.Windows;
     using System.Windows.Controls;
     using RENMENO.EvbeZa.Common;
-    using RENMENO.EvbeZa.Common.Logging;
     using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
-    using RENMENO.EvbeZa.WinForm.Controls;
     using RENMENO.EvbeZa.WpfCommon.Commands;
     using BraveVex.Commands;
     using BraveVex.Converters;

@@ -4,7 +4,6 @@ using System.Windows.Media;
 using System.Windows;
 using System.Windows.Input;
 using BraveVex.UserControls.MatrixGrid;
-using BraveVex.Utilities;
 
 namespace BraveVex.Templates
 {

@@ -1,8 +1,6 @@
 using System.Windows.Controls;
 using RENMENO.EvbeZa.Internationalization;
-using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Associations.Adapters;
 using BraveVex.Commands;
-using BraveVex.Manager;
 using RENMENO.EvbeZa.PresentationAdapter.ResultValues;
 
 namespace BraveVex.Templates

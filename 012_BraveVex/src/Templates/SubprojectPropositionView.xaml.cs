@@ -1,7 +1,5 @@
-using RENMENO.EvbeZa.ProjectDomain.Common;
 using BraveVex.Commands;
 using BraveVex.Dialogs;
-using BraveVex.Navigation;
 using BraveVex.Properties;
 using BraveVex.UserControls.ConfigurationsMatrix;
 using BraveVex.Workbench.ProjectComponents;

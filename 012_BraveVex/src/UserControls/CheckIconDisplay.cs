@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.SharedEntities;
-using RENMENO.EvbeZa.Domain.SensorEntities;
 
 namespace BraveVex.UserControls
 {
@@ -30,7 +28,7 @@ namespace BraveVex.UserControls
         /// state is set. Setting IndifferentImage alone is enough to show it.
         /// </summary>
         public static readonly DependencyProperty CheckStateProperty =
-            DependencyProperty.Register("CheckState", typeof(Check), typeof(CheckIconDisplay), new UIPropertyMetadata(Check.Indifferent, OnCheckStatePropertyChanged));
+            DependencyProperty.Register("CheckState", typeof(Check), typeof(CheckIconDisplay), new UIPropertyMetadata(Check.CHECK_INDIFFERENT, OnCheckStatePropertyChanged));
 
         /// <summary>
         /// Gets or sets the check state.
@@ -124,13 +122,13 @@ namespace BraveVex.UserControls
         {
             switch (CheckState)
             {
-                case Check.Ok:
+                case Check.CHECK_OK:
                     StateIcon = this.OkImage;
                     break;
-                case Check.Indifferent:
+                case Check.CHECK_INDIFFERENT:
                     StateIcon = this.IndifferentImage;
                     break;
-                case Check.NotOk:
+                case Check.CHECK_NOK:
                     StateIcon = this.NotOkImage;
                     break;
                 // Any other Check value clears the icon.

@@ -207,12 +207,12 @@ namespace BraveVex.UserControls
                 {
                     // Initial, fixed and no-warning states all show the OK image; CondOkImage is
                     // never chosen here.
-                    case ProjectItemState.NoWarning:
-                    case ProjectItemState.InitialState:
-                    case ProjectItemState.Fixed:
+                    case ProjectItemState.Ok:
+                    case ProjectItemState.Undefined:
+                    case ProjectItemState.Finished:
                         this.StateIcon = this.OkImage;
                         break;
-                    case ProjectItemState.Progress:
+                    case ProjectItemState.InProgress:
                         this.StateIcon = this.ProgressImage;
                         break;
                     case ProjectItemState.Warning:

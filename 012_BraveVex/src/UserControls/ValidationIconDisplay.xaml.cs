@@ -89,10 +89,10 @@ namespace BraveVex.UserControls
                 // still shows its translated text.
                 switch (Source.MessageType)
                 {
-                    case ValidationMessageType.Warning:
+                    case ValidationMessageType.WARNING:
                         IconSource = WarningImage;
                         break;
-                    case ValidationMessageType.Exception:
+                    case ValidationMessageType.ERROR:
                         IconSource = ErrorImage;
                         break;
                     default:

@@ -30,7 +30,7 @@ namespace BraveVex.Workbench
     /// </summary>
     /// <typeparam name="T">The type of the object to be used</typeparam>
     /// <param name="data">The object to be set as clipboard content</param>
-    public static void SetData<T>(object data)
+    public static void SetData<T>(T data)
     {
       // The type argument is ignored; any previous content is replaced whatever its type.
       content = data;

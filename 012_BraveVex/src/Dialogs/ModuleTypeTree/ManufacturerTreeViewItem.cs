@@ -3,7 +3,6 @@ namespace BraveVex.Dialogs.ModuleTypeTree
     using System;
 
     using RENMENO.EvbeZa.Common;
-    using RENMENO.EvbeZa.Common.Collections;
     using RENMENO.EvbeZa.Domain.ObjectIndices;
     using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 

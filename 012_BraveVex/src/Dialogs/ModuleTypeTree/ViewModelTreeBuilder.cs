@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using RENMENO.EvbeZa.Domain.ObjectIndices;
-using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Indices.Adapters;
 
 namespace BraveVex.Dialogs.ModuleTypeTree
 {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using EvbeZa.Business.HelpSystem;
-using RENMENO.EvbeZa.Contracts.HelpSystem;
 using RENMENO.EvbeZa.Internationalization;
 using RENMENO.EvbeZa.Common;
 

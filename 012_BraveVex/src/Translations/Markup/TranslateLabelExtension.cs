@@ -1,5 +1,4 @@
 using System.Windows.Markup;
-using RENMENO.EvbeZa.Internationalization.Xaml;
 
 namespace BraveVex.Translations.Markup
 {

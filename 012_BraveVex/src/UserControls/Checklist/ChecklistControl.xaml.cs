@@ -1,19 +1,13 @@
 using System.CodeDom.Compiler;
 using System.Windows.Controls;
 using System.ComponentModel;
-using RENMENO.EvbeZa.Domain.Configuration;
-using RENMENO.EvbeZa.ProjectDomain.Designs;
-using Documents = RENMENO.EvbeZa.ProjectDomain.Documents;
 using RENMENO.EvbeZa.PresentationAdapter;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities;
 using RENMENO.EvbeZa.Internationalization;
-using RENMENO.EvbeZa.BusinessFacade;
 using System.Windows;
-using BraveVex.UserControls.ProjectTree;
 using BraveVex.UserControls.CustomPanels;
 using BraveVex.UserControls.MessageBox;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
-using ChecklistEnums = RENMENO.EvbeZa.ProjectDomain.Designs.ChecklistEnums;
 
 namespace BraveVex.UserControls.Checklist {
     public partial class ChecklistControl : UserControl {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
-using RENMENO.EvbeZa.Resources;
 using RENMENO.EvbeZa.Common;
 using System.Printing;
 

@@ -1,9 +1,6 @@
 using System.Windows;
 using Microsoft.Win32;
 using BraveVex.Workbench.ProjectComponents;
-using BraveVex.Workbench.Calculations;
-using RENMENO.EvbeZa.ProjectDomain.Helpers;
-using BraveVex.Helpers;
 
 namespace BraveVex.UserControls.ConfigurationsMatrix
 {

@@ -1,7 +1,6 @@
 using BraveVex.Dialogs;
 using BraveVex.Commands;
 using BraveVex.Workbench.ProjectComponents;
-using BraveVex.Workbench.Calculations;
 
 namespace BraveVex.UserControls.ConfigurationsMatrix
 {

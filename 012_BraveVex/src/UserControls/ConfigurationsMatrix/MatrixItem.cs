@@ -1,7 +1,4 @@
-using RENMENO.EvbeZa.ProjectDomain.Helpers;
 using BraveVex.Dialogs;
-using BraveVex.Helpers;
-using BraveVex.Workbench.Calculations;
 using BraveVex.Workbench.ProjectComponents;
 using System.Windows;
 using System.Windows.Media.Effects;

@@ -3,9 +3,6 @@ using Microsoft.Win32;
 using BraveVex.Workbench.ProjectComponents;
 using BraveVex.Dialogs;
 using BraveVex.Commands;
-using BraveVex.Workbench.Calculations;
-using RENMENO.EvbeZa.ProjectDomain.Helpers;
-using BraveVex.Helpers;
 
 namespace BraveVex.UserControls.ConfigurationsMatrix
 {

@@ -8,7 +8,7 @@ namespace BraveVex.UserControls.MatrixGrid
     /// </summary>
     internal static class GridTools
     {
-        public static ColumnDefinition CloneColumnDefinition(ColumnDefinition col)
+        public static ColumnDefinition CloneColumnDefinition(this ColumnDefinition col)
         {
             // Copies a fixed set of properties; bindings, data context and any property not listed
             // here are not carried over.

@@ -1,9 +1,6 @@
 using System.Windows;
 using Microsoft.Win32;
-using RENMENO.EvbeZa.ProjectDomain.Helpers;
 using BraveVex.Dialogs;
-using BraveVex.Helpers;
-using BraveVex.Workbench.Calculations;
 using BraveVex.Workbench.ProjectComponents;
 
 namespace BraveVex.UserControls.MatrixGrid

@@ -3,6 +3,7 @@ using BraveVex.UserControls.MessageBox.Commands;
 using System;
 using System.Windows;
 using System.Windows.Input;
+using RENMENO.EvbeZa.WpfCommon.Commands;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
@@ -474,7 +475,7 @@ namespace BraveVex.UserControls.MessageBox
                 {
                     // The lambda reads _view when it runs, not when it is created, so it works
                     // even though the constructor assigns _view last.
-                    _okCommand = new DelegateCommand(() =>
+                    _okCommand = new CommandAction(() =>
                         {
                             // The result must be set before closing, so whoever reads Result after
                             // the window closes sees this button's value.
@@ -496,7 +497,7 @@ namespace BraveVex.UserControls.MessageBox
             {
                 if (_yesCommand == null)
                 {
-                    _yesCommand = new DelegateCommand(() =>
+                    _yesCommand = new CommandAction(() =>
                     {
                         // The result is set before Close so it is in place when the window's
                         // closing is observed.
@@ -518,7 +519,7 @@ namespace BraveVex.UserControls.MessageBox
             {
                 if (_noCommand == null)
                 {
-                    _noCommand = new DelegateCommand(() =>
+                    _noCommand = new CommandAction(() =>
                     {
                         // The result is set before Close so it is in place when the window's
                         // closing is observed.
@@ -540,7 +541,7 @@ namespace BraveVex.UserControls.MessageBox
             {
                 if (_cancelCommand == null)
                 {
-                    _cancelCommand = new DelegateCommand(() =>
+                    _cancelCommand = new CommandAction(() =>
                     {
                         // The result is set before Close so it is in place when the window's
                         // closing is observed.
@@ -562,7 +563,7 @@ namespace BraveVex.UserControls.MessageBox
             {
                 if (_closeCommand == null)
                 {
-                    _closeCommand = new DelegateCommand(() =>
+                    _closeCommand = new CommandAction(() =>
                     {
                         // The result is set before Close so it is in place when the window's
                         // closing is observed.
@@ -586,8 +587,8 @@ namespace BraveVex.UserControls.MessageBox
                 {
                     // The first delegate flips the details panel between Visible and Collapsed;
                     // the second decides whether the command can run at all.
-                    _toggleDetailsCommand = new DelegateCommand(
-                        () =>
+                    _toggleDetailsCommand = new CommandAction(
+                        execute: () =>
                         {
                             // Any state other than Visible, including Hidden, is treated as closed
                             // and switches to Visible.
@@ -600,7 +601,7 @@ namespace BraveVex.UserControls.MessageBox
                                 this.DetailsVisibility = Visibility.Visible;
                             }
                         },
-                        () => !string.IsNullOrEmpty(this.Details));
+                        canExecute: () => !string.IsNullOrEmpty(this.Details));
                 }
 
                 return _toggleDetailsCommand;
@@ -752,7 +753,7 @@ namespace BraveVex.UserControls.MessageBox
         {
             // This is a pack URI into the application assembly's resources, so the pictures must
             // be built into that assembly as resources.
-            var uriPath = "pack://application:,,,/RENMENO Sunny Design;component/UserControls/MessageBox/Images/";
+            var uriPath = "pack://application:,,,/UserControls/MessageBox/Images/";
 
             switch (image)
             {

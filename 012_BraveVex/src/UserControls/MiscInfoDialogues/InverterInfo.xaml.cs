@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using RENMENO.EvbeZa.PresentationAdapter;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.MiscEntities;
 
 namespace BraveVex.UserControls.MiscInfoDialogues
 {

@@ -122,7 +122,7 @@ namespace BraveVex.Workbench.InfoComponents
 
             // With an undefined state or no connected modules there is nothing to explain, so the
             // pane is cleared but still shown.
-            if (SelectedSubinstallation.ElectricalState != SDSubinstallationState.Undefined && 
+            if (SelectedSubinstallation.ElectricalState != SDSubinstallationState.Init && 
                 SelectedSubinstallation.ModulesTotalConnected > 0)
             {
                 // Keys are translation keys found between percent signs in the template; only
@@ -159,7 +159,7 @@ namespace BraveVex.Workbench.InfoComponents
             List<string> messages = new List<string>(
                 subinstallation.EvaluationMessages.Concat(subproject.EvaluationMessages)
                     .Concat(project.EvaluationMessages)
-                    .Where(x => x.Display.Contains(DisplayType.ApplicationUi))
+                    .Where(x => x.Display.Contains(DisplayType.Help))
                     .Select(x => Translator.TranslateFormatted(x.Key, (object[])x.Values)));            
             EvaluationMessages = new NotifyingArrayList<string>(messages);
         }
@@ -221,21 +221,21 @@ namespace BraveVex.Workbench.InfoComponents
         {
             switch (state)
             {                
-                case SDSubinstallationState.Error2: return "State1";
-                case SDSubinstallationState.Error5: return "State1Upper";
-                case SDSubinstallationState.Error4: return "State1Lower";
+                case SDSubinstallationState.State1: return "State1";
+                case SDSubinstallationState.State1Upper: return "State1Upper";
+                case SDSubinstallationState.State1Lower: return "State1Lower";
 
-                case SDSubinstallationState.Warning4: return "State2";
-                case SDSubinstallationState.Warning2: return "State3";
-                case SDSubinstallationState.Warning1: return "State4";
+                case SDSubinstallationState.State2: return "State2";
+                case SDSubinstallationState.State3: return "State3";
+                case SDSubinstallationState.State4: return "State4";
 
-                case SDSubinstallationState.Warning3: return "State5";
-                case SDSubinstallationState.Warning5: return "State6";
-                case SDSubinstallationState.Warning6: return "State7";
+                case SDSubinstallationState.State5: return "State5";
+                case SDSubinstallationState.State6: return "State6";
+                case SDSubinstallationState.State7: return "State7";
 
-                case SDSubinstallationState.Successful1: return "State8";
-                case SDSubinstallationState.Successful4: return "State11";
-                case SDSubinstallationState.Successful3: return "State12";
+                case SDSubinstallationState.State8: return "State8";
+                case SDSubinstallationState.State11: return "State11";
+                case SDSubinstallationState.State12: return "State12";
 
                 default: return null;                    
             }            

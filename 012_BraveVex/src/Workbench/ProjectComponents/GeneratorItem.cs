@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using RENMENO.EvbeZa.Common.Logging;
 using RENMENO.EvbeZa.Common.UnitsOfMeasure;
-using RENMENO.EvbeZa.Dependency;
 using RENMENO.EvbeZa.Domain.ObjectIndices;
 using RENMENO.EvbeZa.Internationalization;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
@@ -415,9 +413,9 @@ namespace BraveVex.Workbench.ProjectComponents
         private void OnGeneratorStateChanged(GeneratorViewState state)
         {
             // States are ordered, so each later state also enables everything earlier ones enable.
-            IsGeneratorState2Enabled = state >= GeneratorViewState.State2ModuleSelected;
-            IsGeneratorState3Enabled = state >= GeneratorViewState.State3ComponentsSelected;
-            IsGeneratorState4Enabled = state >= GeneratorViewState.State4CorrectAutoComponents;
+            IsGeneratorState2Enabled = state >= GeneratorViewState.Gen2;
+            IsGeneratorState3Enabled = state >= GeneratorViewState.Gen3;
+            IsGeneratorState4Enabled = state >= GeneratorViewState.Gen4;
             this.GeneratorState = state;
         }
 

@@ -7,8 +7,6 @@ using System.Collections.Specialized;
 using RENMENO.EvbeZa.Contracts;
 using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
-using BraveVex.Translations.Controllers;
-using BraveVex.Workbench.ViewModels;
 
 namespace BraveVex.Workbench.ProjectComponents
 {

@@ -61,7 +61,7 @@ namespace BraveVex.Workbench.ProjectComponents
 			}
 		}
 
-		public INotifyingList<GeneratorItem> Generators { get; private set; }
+		public FilteredNotifyingList<GeneratorItem> Generators { get; private set; }
 
 		public GeneratorItem SelectedGenerator
 		{
@@ -73,7 +73,7 @@ namespace BraveVex.Workbench.ProjectComponents
 			}
 		}
 
-		public INotifyingList<SubinstallationItem> Subinstallations { get; private set; }
+		public FilteredNotifyingList<SubinstallationItem> Subinstallations { get; private set; }
 
 		public SubinstallationItem SelectedSubinstallation
 		{
@@ -207,7 +207,7 @@ namespace BraveVex.Workbench.ProjectComponents
 					() => AddNewGenerator());
 
 			commandHandler.Register(SubprojectCommands.AddSubinstallation,
-					() => SubprojectState == SubprojectViewState.AllInputIsComplete,
+					() => SubprojectState == SubprojectViewState.TP3,
 					() => AddNewSubinstallation());
 
 			// At least one generator must remain, so the last one cannot be deleted.
@@ -241,7 +241,7 @@ namespace BraveVex.Workbench.ProjectComponents
 				() => new CompareLayoutDialog(Model).RunOnce());
 
 			commandHandler.Register(SubprojectCommands.PerformAutomaticLayout,
-				() => SubprojectState == SubprojectViewState.DisplayRunningTime,
+				() => SubprojectState == SubprojectViewState.TP2,
 				() => BusinessAccess.PerformAutomaticLayout(Model));
 
 			commandHandler.Register(SubprojectCommands.Rename, () => { IsInEditMode = true; });
@@ -446,8 +446,8 @@ namespace BraveVex.Workbench.ProjectComponents
 		{
 			// The states are ordered. For example, AllInputIsComplete enables both flags, while
 			// DisplayRunningTime enables only state 2.
-			IsSubprojectState2Enabled = state >= SubprojectViewState.DisplayRunningTime;
-			IsSubprojectState3Enabled = state >= SubprojectViewState.AllInputIsComplete;
+			IsSubprojectState2Enabled = state >= SubprojectViewState.TP2;
+			IsSubprojectState3Enabled = state >= SubprojectViewState.TP3;
 			Model.SubprojectViewState = state;
 			SubprojectState = state;
 		}

@@ -27,7 +27,7 @@ namespace BraveVex.Workbench.SpecialComponents
     {
       get
       {
-        return PowerGrid != null ? PowerGrid.GridCode : GridCode.Unknown;
+        return PowerGrid != null ? PowerGrid.GridCode : GridCode.None;
       }
     }
 
@@ -98,7 +98,7 @@ namespace BraveVex.Workbench.SpecialComponents
   }
 
   /// <summary>
-  /// Has no adapter, so it only ever reports GridID 0 and GridCode.Unknown.
+  /// Has no adapter, so it only ever reports GridID 0 and GridCode.None.
   /// </summary>
   public class ShowAllPowerGridsPresenter : PowerGridPresentationWrapper
   {

@@ -7,7 +7,6 @@ using RENMENO.EvbeZa.WpfCommon.Commands;
 using BraveVex.Commands;
 using BraveVex.Templates;
 using BraveVex.UserControls.MatrixGrid;
-using BraveVex.UserControls.CustomDataGrid;
 using System.ComponentModel;
 using BraveVex.Workbench.SpecialComponents.ProjectResultsMatrix;
 
@@ -76,7 +75,7 @@ namespace BraveVex.Workbench.SpecialComponents
       : base(model, parent)
     {
       // Default result fields, used until the user picks others in the configure dialog.
-      List<ResultFields> resultFields = new List<ResultFields>() {ResultFields.MaximumACPower, ResultFields.ESlars, ResultFields.EIndependend, ResultFields.PvSelfConsumption};
+      List<ResultFields> resultFields = new List<ResultFields>() {ResultFields.MaximumACPower, ResultFields.ESlars, ResultFields.EIndependend, ResultFields.SelfConsumption};
       // Runs before the builder starts, with the refresh guard raised, so the initial value is not
       // saved back.
       SetMessageOverviewVisibility();

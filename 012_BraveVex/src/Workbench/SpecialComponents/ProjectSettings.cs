@@ -4,9 +4,6 @@ namespace BraveVex.Workbench.SpecialComponents
     using System.Linq;
     using Dialogs;
     using ErrorModels;
-    using ManagedEntities;
-    using ManagedEntities.Managers;
-    using Model;
     using RENMENO.EvbeZa.PresentationAdapter;
     using System;
     using Commands;
@@ -823,7 +820,7 @@ namespace BraveVex.Workbench.SpecialComponents
         private void SetTemperatureScale()
         {
             UserSettingsPresentationAdapter userSettings = BusinessAccess.UserSettingsFacade.GetUserSetting();
-            if (userSettings.TemperatureScale == TemperatureScale.DegreesFahrenheit)
+            if (userSettings.TemperatureScale == TemperatureScale.Fahrenheit)
             {
                 this.InitializeTemperatures(UnitOfMeasure.DegreesFahrenheit);
             }

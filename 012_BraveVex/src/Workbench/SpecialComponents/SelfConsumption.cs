@@ -138,7 +138,7 @@ namespace BraveVex.Workbench.SpecialComponents
         {
             var profiles = BusinessAccess.LoadProfileFacade.GetUsableLoadProfiles(Model.Country);
 
-            HasResidentalProfiles = profiles.Any(x => x.ProfileType == ProfileType.Residential);
+            HasResidentalProfiles = profiles.Any(x => x.ProfileType == ProfileType.Residental);
             HasCommercialProfiles = profiles.Any(x => x.ProfileType == ProfileType.Commercial);
             HasUserDefinedProfiles = profiles.Any(x => x.ProfileType == ProfileType.UserDefined);
             // Availability uses the usable profiles for the country, while LoadProfiles lists all

@@ -124,22 +124,22 @@ namespace BraveVex.Workbench.StateObservers
 
       if (!projectLocation.HasValue)
       {
-        return GeneratorViewState.NoLocationSelected;
+        return GeneratorViewState.Gen1;
       }
 
-      long? selectedGenManufacturerId = this.observedViewModel.SelectedManufacturerId;
+      Guid? selectedGenManufacturerId = this.observedViewModel.SelectedManufacturerId;
       if (!selectedGenManufacturerId.HasValue)
       {
-        return GeneratorViewState.NoGenTypeSelected;
+        return GeneratorViewState.Gen2;
       }
 
       long? selectedPvModuleId = observedViewModel.Model.PvModuleManagedId;
       if (!selectedPvModuleId.HasValue)
       {
-        return GeneratorViewState.NoGenConfSelected;
+        return GeneratorViewState.Gen3;
       }
 
-      return GeneratorViewState.Ready;
+      return GeneratorViewState.Gen4;
     }
 
     /// <summary>

@@ -133,18 +133,18 @@ namespace BraveVex.Workbench.StateObservers
         {
             if (!this.HasValidGenerators() && !this.HasValidSubinstallations())
             {
-                return SubprojectViewState.None;
+                return SubprojectViewState.TP1;
             }
             else if (this.HasValidGenerators() && !this.HasValidSubinstallations())
             {
-                return SubprojectViewState.Device;
+                return SubprojectViewState.TP2;
             }
             else if (this.HasValidSubinstallations())
             {
-                return SubprojectViewState.Subinstallation;
+                return SubprojectViewState.TP3;
             }
 
-            return SubprojectViewState.None;
+            return SubprojectViewState.TP1;
         }
 
         private bool HasValidGenerators()

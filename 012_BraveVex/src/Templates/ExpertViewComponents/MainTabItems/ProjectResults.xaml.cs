@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using BraveVex.UserControls.MatrixGrid.BaseClasses;
 
 using BraveVex.Commands;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using RENMENO.EvbeZa.ProjectDomain.PvPlanner.Common;
 using BraveVex.Workbench.ProjectComponents;
 using BraveVex.UserControls.MatrixGrid;
 

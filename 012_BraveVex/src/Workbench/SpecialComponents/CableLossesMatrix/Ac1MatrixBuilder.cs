@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
-using BraveVex.CableInformations;
 using BraveVex.UserControls.MatrixGrid;
 using RENMENO.EvbeZa.Common;
 using System.Windows;
-using RENMENO.EvbeZa.Domain.Components.Cables;
 using System.Windows.Controls;
 
 namespace BraveVex.Workbench.SpecialComponents.CableLossesMatrix

@@ -2,7 +2,6 @@ using System.Windows;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using RENMENO.EvbeZa.Common;
-using BraveVex.Language;
 using RENMENO.EvbeZa.PresentationAdapter.ResultValues;
 using BraveVex.UserControls.MatrixGrid;
 
