@@ -446,11 +446,11 @@ namespace RENMENO.EvbeZa.Business
             // the Configuration defaults.
             switch (UserSetting.PropositionConfiguration)
             {
-                case PropositionConfigurations.Fast:
+                case PropositionConfigurations.Fastest:
                     configuration.MaximumNumberOfProposals = GlobalSetting.MaximumNumberOfProposalsFast;
                     configuration.MaximumNumberOfCalculationThreads = GlobalSetting.MaximumNumberOfCalculationThreadsFast;
                     break;
-                case PropositionConfigurations.Standard:
+                case PropositionConfigurations.Default:
                     configuration.MaximumNumberOfProposals = GlobalSetting.MaximumNumberOfProposalsStandard;
                     configuration.MaximumNumberOfCalculationThreads = GlobalSetting.MaximumNumberOfCalculationThreadsStandard;
                     break;

@@ -7,7 +7,6 @@ using RENMENO.EvbeZa.Domain.DesignProposition;
 using RENMENO.EvbeZa.Domain.Infrastructure;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.ProjectEntities.ImportParameters;
 using RENMENO.EvbeZa.Domain.ProjectManager;
 using RENMENO.EvbeZa.Domain.Settings;
 using RENMENO.EvbeZa.Internationalization;

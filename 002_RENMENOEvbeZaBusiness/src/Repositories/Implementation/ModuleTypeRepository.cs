@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENMENO.EvbeZa.Domain.Algorithms;
 using RENMENO.EvbeZa.Domain.ObjectIndices;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.ProjectEntities.Comparer;
 using RENMENO.EvbeZa.Domain.SearchResults;
 using RENMENO.EvbeZa.Data.DataAccess;
 using RENMENO.EvbeZa.Common;

@@ -115,11 +115,11 @@ namespace RENMENO.EvbeZa.Business.Repositories.Implementation
             // Any culture name containing "en" gets US units, so both "en-GB" and "en-US" do.
             if (cultureInfo.Name.Contains("en"))
             {
-                settings.LinearMeasurementSystem = UnitOfMeasureSystem.USA;
+                settings.LinearMeasurementSystem = UnitOfMeasureSystem.AngloAmerican;
             }
             else
             {
-                settings.LinearMeasurementSystem = UnitOfMeasureSystem.Metric;
+                settings.LinearMeasurementSystem = UnitOfMeasureSystem.SI;
             }
         }
 
@@ -172,10 +172,8 @@ namespace RENMENO.EvbeZa.Business.Repositories.Implementation
         {
             // The first entry is the enum's default value, so it is part of the default selection
             // as well.
-            var resultFields = new ResultFields[] { default(ResultFields), ResultFields.NumberOfInverter, ResultFields.InverterTypeString, ResultFields.NumberOfInverterInDC, 
-                ResultFields.RatedGridPowerString, ResultFields.MaxEffectivePower, ResultFields.PowerLossString, ResultFields.ModuleType, 
-                ResultFields.NumberOfModules, ResultFields.InverterDCVoltageString, ResultFields.OperatingTemperatureString, ResultFields.DCLoading, 
-                ResultFields.StringInvestmentMetric, ResultFields.Ranking };
+            var resultFields = new ResultFields[] { default(ResultFields), ResultFields.InverterCount, 
+                ResultFields.ACNominalPower, ResultFields.ACEffectivePower, ResultFields.CableLosses };
             return resultFields.ToList<ResultFields>();
 
         }
