@@ -638,7 +638,7 @@ namespace RENMENO.EvbeZa.Reporting
 
             adapter.StringNeutralVoltage = TranslateLabel("CheckList14Text");
 
-            if (subinstallation.USysMaxSource != USysMaxSource.NotSpecified)
+            if (subinstallation.USysMaxSource != USysMaxSource.Unknown)
             {
                 adapter.StringMaxDcVoltage = TranslateFormatted("CheckList15Text", Format("{0}:", subinstallation.USysMaxSourceName));
             }
@@ -912,9 +912,9 @@ namespace RENMENO.EvbeZa.Reporting
 
         static Stream GetStateIconRessourceStream(ProjectItemState state)
         {
-            // Pending and NotPossible share the Ok icon, so only Warning and Error stand out in
+            // InProgress and Undefined share the Ok icon, so only Warning and Error stand out in
             // the printout.
-            if (state == ProjectItemState.Ok || state == ProjectItemState.Pending || state == ProjectItemState.NotPossible)
+            if (state == ProjectItemState.Ok || state == ProjectItemState.InProgress || state == ProjectItemState.Undefined)
             {
                 return GetRessourceStream("RENMENO.EvbeZa.Reporting.StateIcons.ok.png");
             }
@@ -967,7 +967,7 @@ namespace RENMENO.EvbeZa.Reporting
                 return GetRessourceStream("RENMENO.EvbeZa.Reporting.StateImages.state_06.bmp");
             }
 
-            if (state == SDSubinstallationState.Unknown)
+            if (state == SDSubinstallationState.Init)
             {
                 return GetRessourceStream("RENMENO.EvbeZa.Reporting.StateImages.state_07.bmp");
             }

@@ -19,7 +19,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter
         /// </summary>
         private static Dictionary<GlobalDomainEvents, string> showAlways = new Dictionary<GlobalDomainEvents, string>()
         {
-            { GlobalDomainEvents.ApplicationLocked, "FehlerTxt41" },
+            { GlobalDomainEvents.PowerGridDoesNotMatchInverterTypes, "FehlerTxt41" },
         };
 
         /// <summary>

@@ -237,9 +237,9 @@ namespace RENMENO.EvbeZa.PresentationAdapter
 
         private void ExecuteAction(Action action, MessageResult result)
         {
-            // Both OK and Abort run the handler; every other result, including None, skips it. The
+            // Both Ok (confirmation) and Yes (decision) run the handler; any other result, including None, skips it. The
             // handler itself cannot tell which of the two was chosen.
-            if (result == MessageResult.Abort || result == MessageResult.OK)
+            if (result == MessageResult.Yes || result == MessageResult.Ok)
             {
                 action();
             }

@@ -29,9 +29,9 @@ using RENMENO.EvbeZa.Contracts.Types;
             this.firedPerSessionMessages = new List<string>();
             this.messageDispatcher = messageDispatcher;
 
-            // Both events refresh the tracking, but only NewProject actually shows messages.
-            globalEventDispatcher.RegisterHandler(GlobalDomainEvents.ProjectProperties, this.RegisterEvaluationMessages);
-            globalEventDispatcher.RegisterHandler(GlobalDomainEvents.NewProject, this.RegisterEvaluationMessages);
+            // Both events refresh the tracking, but only EvaluationMessagesInitialized (new project, grid or country change) shows messages.
+            globalEventDispatcher.RegisterHandler(GlobalDomainEvents.EvaluationMessagesChanged, this.RegisterEvaluationMessages);
+            globalEventDispatcher.RegisterHandler(GlobalDomainEvents.EvaluationMessagesInitialized, this.RegisterEvaluationMessages);
         }
 
         public void RegisterEvaluationMessages(GlobalDomainEvents eventType, object args)
@@ -50,7 +50,7 @@ using RENMENO.EvbeZa.Contracts.Types;
 
             List<EvaluationMessage> unfiredMessages = this.FilterMessages(this.FindUnfiredMessages(messageList));
 
-            if (eventType == GlobalDomainEvents.NewProject)
+            if (eventType == GlobalDomainEvents.EvaluationMessagesInitialized)
             {
                 foreach (EvaluationMessage message in unfiredMessages)
                 {
@@ -66,7 +66,7 @@ using RENMENO.EvbeZa.Contracts.Types;
             List<EvaluationMessage> evaluationMessages = new List<EvaluationMessage>();
 
             // Only messages displayed in the GUI or once per session are collected.
-            evaluationMessages = project.EvaluationMessages.Where(x => x.Display.Contains(DisplayType.InGUI) || x.Display.Contains(DisplayType.PerSession)).ToList();
+            evaluationMessages = project.EvaluationMessages.Where(x => x.Display.Contains(DisplayType.MessageBox) || x.Display.Contains(DisplayType.MessageBoxPerSession)).ToList();
             if (evaluationMessages.Count > 0)
             {
                 result.Add(project, evaluationMessages);
@@ -78,7 +78,7 @@ using RENMENO.EvbeZa.Contracts.Types;
 
             foreach (var generator in subprojects.SelectMany(x => x.Generators))
             {
-                evaluationMessages = generator.EvaluationMessages.Where(x => x.Display.Contains(DisplayType.InGUI) || x.Display.Contains(DisplayType.PerSession)).ToList();
+                evaluationMessages = generator.EvaluationMessages.Where(x => x.Display.Contains(DisplayType.MessageBox) || x.Display.Contains(DisplayType.MessageBoxPerSession)).ToList();
                 if (evaluationMessages.Count > 0)
                 {
                     result.Add(generator, evaluationMessages);
@@ -87,7 +87,7 @@ using RENMENO.EvbeZa.Contracts.Types;
 
             foreach (var subinstallation in subprojects.SelectMany(x => x.Subinstallations))
             {
-                evaluationMessages = subinstallation.EvaluationMessages.Where(x => x.Display.Contains(DisplayType.InGUI) || x.Display.Contains(DisplayType.PerSession)).ToList();
+                evaluationMessages = subinstallation.EvaluationMessages.Where(x => x.Display.Contains(DisplayType.MessageBox) || x.Display.Contains(DisplayType.MessageBoxPerSession)).ToList();
                 if (evaluationMessages.Count > 0)
                 {
                     result.Add(subinstallation, evaluationMessages);
@@ -178,13 +178,13 @@ using RENMENO.EvbeZa.Contracts.Types;
 
             switch (message.Type)
             {
-                case MessageType.Confirmation:
-                    // Warning and Confirmation are both shown as information messages; Information
-                    // goes through the error channel with a false flag; any other type is not
-                    // shown at all.
+                case MessageType.Info:
+                    // Warning and Info are both shown as information messages; Error
+                    // goes through the error channel with a false flag, so an error cannot be
+                    // muted.
                     this.messageDispatcher.TriggerInformationMessage(messageKey, true);
                     break;
-                case MessageType.Information:
+                case MessageType.Error:
                     this.messageDispatcher.TriggerErrorMessage(messageKey, false);
                     break;
                 case MessageType.Warning:
@@ -193,8 +193,8 @@ using RENMENO.EvbeZa.Contracts.Types;
             }
 
             // Per-session keys are recorded only when actually shown, so evaluations on
-            // ProjectProperties do not suppress them.
-            if (message.Display.Contains(DisplayType.PerSession))
+            // EvaluationMessagesChanged do not suppress them.
+            if (message.Display.Contains(DisplayType.MessageBoxPerSession))
             {
                 this.firedPerSessionMessages.Add(message.Key);
             }

@@ -64,13 +64,13 @@ namespace RENMENO.EvbeZa.PresentationAdapter
             // through to the generic unknown text.
             switch (montageType)
             {
-                case SDPvInstallation.Facade:
+                case SDPvInstallation.FRONT:
                     return translationManager.TranslateString("cmbMontageFassadeText");
-                case SDPvInstallation.Integrated:
+                case SDPvInstallation.INTEGRATED:
                     return translationManager.TranslateString("cmbMontageIntegriertText");
-                case SDPvInstallation.OpenSpace:
+                case SDPvInstallation.NO:
                     return translationManager.TranslateString("cmbMontageFreiText");
-                case SDPvInstallation.Roof:
+                case SDPvInstallation.ROOF:
                     return translationManager.TranslateString("cmbMontageDachText");
             }
 
@@ -78,45 +78,45 @@ namespace RENMENO.EvbeZa.PresentationAdapter
         }
 
         /// <summary>
-        /// Only these fields have a label here; any other field gets the fallback text.
+        /// Every declared field has a label here; any other value gets the fallback text.
         /// </summary>
         private string TranslateResultFields(object toTranslate, ITranslationManager translationManager)
         {
             var field = (ResultFields)toTranslate;
             switch (field)
             {
-                case ResultFields.FuseAdmittedTotalCurrentManual:
-                    return translationManager.TranslateString("ErgList16Text");
-                case ResultFields.FuseRequiredTotalCurrentManual:
-                    return translationManager.TranslateString("ErgList23Text");
-                case ResultFields.GridPowerMaxManual:
-                    return translationManager.TranslateString("ErgList12Text");
-                case ResultFields.ProjectStatusManual:
-                    return translationManager.TranslateString("CheckList28Text");
-                case ResultFields.ResultACRatedCurrentMax:
-                    return translationManager.TranslateString("ErgList9Text");
-                case ResultFields.ResultACRatedCurrentMaxManual:
+                case ResultFields.YearlyEnergyYield:
+                    return translationManager.TranslateString("ResultField_YearlyEnergyYield");
+                case ResultFields.SpecEnergyYield:
+                    return translationManager.TranslateString("ResultField_SpecEnergyYield");
+                case ResultFields.EffectivePowerRatio:
+                    return translationManager.TranslateString("ResultField_EffectivePowerRatio");
+                case ResultFields.PerformanceRatio:
+                    return translationManager.TranslateString("ResultField_PerformanceRatio");
+                case ResultFields.CableLosses:
+                    return translationManager.TranslateString("ResultField_CableLosses");
+                case ResultFields.PowerFactor:
                     return translationManager.TranslateString("CheckList20Text");
-                case ResultFields.ResultACRatedFrequency:
-                    return translationManager.TranslateString("ErgList6Text");
-                case ResultFields.ResultACRatedPowerMax:
-                    return translationManager.TranslateString("CheckList0Text");
-                case ResultFields.ResultCriteriaWR:
-                    return translationManager.TranslateString("ErgList15Text");
-                case ResultFields.ResultDCOptimizerSet:
-                    return translationManager.TranslateString("CheckList2Text");
-                case ResultFields.ResultDCPowerMax:
+                case ResultFields.EnergyUsability:
+                    return translationManager.TranslateString("ResultField_EnergyUsability");
+                case ResultFields.ACNominalPower:
+                    return translationManager.TranslateString("ResultField_ACNominalPower");
+                case ResultFields.InvEffectiveness:
+                    return translationManager.TranslateString("ResultField_InvEffectiveness");
+                case ResultFields.ImbalanceLoad:
+                    return translationManager.TranslateString("ResultField_ImbalanceLoad");
+                case ResultFields.ModuleCount:
                     return translationManager.TranslateString("CheckList6Text");
-                case ResultFields.ResultNumberWR:
+                case ResultFields.InverterCount:
                     return translationManager.TranslateString("ErgList10Text");
-                case ResultFields.ResultPowerDC:
+                case ResultFields.GeneratorPeak:
                     return translationManager.TranslateString("ErgList11Text");
-                case ResultFields.ResultSystemVoltageMax:
-                    return translationManager.TranslateString("ErgList8Text");
-                case ResultFields.TotalACTrafoActivePowerManual:
+                case ResultFields.SelfConsumption:
+                    return translationManager.TranslateString("ResultField_SelfConsumption");
+                case ResultFields.ACEffectivePower:
                     return translationManager.TranslateString("ErgList19Text");
-                case ResultFields.TotalApparentPowerManual:
-                    return translationManager.TranslateString("ErgList20Text");
+                case ResultFields.ConsumptionRatio:
+                    return translationManager.TranslateString("ResultField_ConsumptionRatio");
             }
             // The fallback key differs from the "unbekannt" key used by the other translators, so
             // it needs its own translation entry.
@@ -128,9 +128,9 @@ namespace RENMENO.EvbeZa.PresentationAdapter
             var gridType = (GridType)toTranslate;
             switch (gridType)
             {
-                case GridType.Island:
+                case GridType.SplitPhase:
                     return translationManager.TranslateString("strNetzInfoName01");
-                case GridType.PublicGrid:
+                case GridType.TriPhase:
                     return translationManager.TranslateString("strNetzInfoName02");
             }
             // The fallback key is specific to grid types and differs from the shared "unbekannt"
@@ -144,13 +144,13 @@ namespace RENMENO.EvbeZa.PresentationAdapter
 
             switch (grounding)
             {
-                case Grounding.Float:
+                case Grounding.None:
                     return translationManager.TranslateString("rdbModErdungKeineText");
-                case Grounding.DC:
+                case Grounding.Grounding:
                     return translationManager.TranslateString("rdbModErdungPosNegText");
-                case Grounding.DCPositiv:
+                case Grounding.PositiveGrounding:
                     return translationManager.TranslateString("rdbModErdungPosText");
-                case Grounding.DCNegative:
+                case Grounding.NegativeGrounding:
                     return translationManager.TranslateString("rdbModErdungNegText");
             }
 
@@ -163,9 +163,9 @@ namespace RENMENO.EvbeZa.PresentationAdapter
 
             switch (source)
             {
-                case USysMaxSource.IW:
+                case USysMaxSource.Inverter:
                     return translationManager.TranslateString("KEY_WR");
-                case USysMaxSource.PV:
+                case USysMaxSource.PvModule:
                     return translationManager.TranslateString("KEY_PV");
             }
             return translationManager.TranslateString("unbekannt");
@@ -177,7 +177,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter
 
             switch (updateInterval)
             {
-                case UpdateInterval.EveryOneWeek:
+                case UpdateInterval.OneWeek:
                     return translationManager.TranslateString("strUpdateWocheText");
                 case UpdateInterval.OneMonth:
                     return translationManager.TranslateString("strUpdateMonatText");
@@ -192,14 +192,14 @@ namespace RENMENO.EvbeZa.PresentationAdapter
         {
             var config = (PropositionConfigurations)toTranslate;
 
-            // Manual and Recommended map to option keys in reversed order (Opt02 and Opt01).
+            // Fastest and Default map to option keys in reversed order (Opt02 and Opt01).
             switch (config)
             {
-                case PropositionConfigurations.Manual:
+                case PropositionConfigurations.Fastest:
                     return translator.TranslateString("rdbAuslegungVerfahrenOpt02");
-                case PropositionConfigurations.Recommended:
+                case PropositionConfigurations.Default:
                     return translator.TranslateString("rdbAuslegungVerfahrenOpt01");
-                case PropositionConfigurations.Own:
+                case PropositionConfigurations.Best:
                     return translator.TranslateString("rdbAuslegungVerfahrenOpt03");
             }
 

@@ -6,7 +6,6 @@ using DataDynamics.ActiveReports.Document;
 using RENMENO.EvbeZa.Internationalization;
 using RENMENO.EvbeZa.Contracts;
 using RENMENO.EvbeZa.Reporting.Properties;
-using RENMENO.EvbeZa.ProjectDomain.PresentationAdapters;
 using System.Collections.Generic;
 using RENMENO.EvbeZa.Reporting.Adapters;
 

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using DataDynamics.ActiveReports;
 using DataDynamics.ActiveReports.Document;
 using RENMENO.EvbeZa.Contracts;
-using RENMENO.EvbeZa.ProjectDomain;
-using RENMENO.EvbeZa.ProjectDomain.PresentationAdapters;
 using RENMENO.EvbeZa.Reporting.Properties;
 using System.ComponentModel;
 using RENMENO.EvbeZa.Reporting.Adapters;

@@ -5,7 +5,6 @@ using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.Domain.DesignProposition;
 using RENMENO.EvbeZa.Domain.DesignProposition.GeneratorMatrix;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
-using RENMENO.EvbeZa.Domain.Repositories;
 using RENMENO.EvbeZa.Domain.Utilities;
 using RENMENO.EvbeZa.Business;
 using RENMENO.EvbeZa.Business.Repositories;

@@ -60,7 +60,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
 
         /// <summary>
         /// Filters by the project's filter settings, country and grid code. Without a project,
-        /// default filter settings, a null country and GridCode.Unknown are used. With a project
+        /// default filter settings, a null country and GridCode.None are used. With a project
         /// but no power grid, the grid code stays Unknown.
         /// </summary>
         public IList<Tuple<int, string>> GetInverterTypeIndex()
@@ -68,7 +68,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
              
             IInverterTypeFilterSettings filterSetting = new InverterTypeFilterSettings();
             Country country = null;
-            GridCode gridCode = GridCode.Unknown;
+            GridCode gridCode = GridCode.None;
             Project project = BusinessFacade.ProjectAccess.GetProject();
 
             if (project != null)

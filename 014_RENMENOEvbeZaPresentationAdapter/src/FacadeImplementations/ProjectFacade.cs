@@ -2,12 +2,10 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using RENMENO.EvbeZa.Business.ProjectValidation;
-using RENMENO.EvbeZa.Business.Proposition;
 using RENMENO.EvbeZa.Business.Repositories;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.PresentationAdapter.Facades;
-using RENMENO.EvbeZa.PresentationAdapter.Facades.Results;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities;
 using RENMENO.EvbeZa.Business;
 

@@ -9,7 +9,6 @@ using RENMENO.EvbeZa.PresentationAdapter.Facades;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.Business.Interfaces;
 using RENMENO.EvbeZa.Business.Repositories;
 using RENMENO.EvbeZa.Domain.Settings;
 

@@ -344,6 +344,13 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
 			this.ConnectManagedIdToPresentationAdapter(fromId, toAdapter, setupAction);
 		}
 
+		protected void ConnectManagedIdToPresentationAdapter<T>(Expression<Func<T, long?>> fromId, Expression<Func<T, IManagedEntityPresentationAdapter>> toAdapter,
+																bool required = true, bool autoPropagateProperty = true) where T : TNotify
+		{
+			this.ConnectManagedIdToPresentationAdapter(Expression.Lambda<Func<TNotify, long?>>(fromId.Body, fromId.Parameters),
+				Expression.Lambda<Func<TNotify, IManagedEntityPresentationAdapter>>(toAdapter.Body, toAdapter.Parameters), required && autoPropagateProperty);
+		}
+
 		private void DoAutoCommit()
 		{
 			// While ExecuteBatch runs, changes are only marked dirty. The batch commits them all
@@ -551,7 +558,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
 		{
 			// Only property sets the property adapter can map are cached. Other change actions and
 			// unmapped properties are ignored.
-			foreach (var item in values.Where(x => x.Action == ManagedEntityChangedAction.SetProperty && this.PropertyAdapter.CanResolveFromEntity(x.Property)))
+			foreach (var item in values.Where(x => x.Action == ManagedEntityChangedAction.ValueChanged && this.PropertyAdapter.CanResolveFromEntity(x.Property)))
 			{
 				string prop = this.PropertyAdapter.ResolveFromEntity(item.Property);
 

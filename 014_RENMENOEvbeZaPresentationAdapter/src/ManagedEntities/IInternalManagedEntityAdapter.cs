@@ -8,7 +8,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
 	/// <summary>
 	/// Internal interface for the disconnection and initialization process.
 	/// </summary>
-	internal interface IInternalManagedEntityAdapter
+	internal interface IInternalManagedEntityAdapter : IManagedEntityPresentationAdapter
 	{
 		/// <summary>
 		/// Disconnects this instance.

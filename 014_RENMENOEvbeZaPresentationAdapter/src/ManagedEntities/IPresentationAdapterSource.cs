@@ -52,7 +52,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
 		/// <param name="managedId">The managed id.</param>
 		/// <param name="enableAutoCommit">if set to <c>true</c> [enable auto commit].</param>
 		/// <returns>An adapter with the given ID.</returns>
-		TPObject GetAdapter<TPObject>(long managedId, bool enableAutoCommit) where TPObject : IManagedEntityPresentationAdapter;
+		TPObject GetAdapter<TPObject>(long managedId, bool enableAutoCommit = true) where TPObject : IManagedEntityPresentationAdapter;
 
 		/// <summary>
 		/// Gets the adapter with the given ID and setting for autocommit. 

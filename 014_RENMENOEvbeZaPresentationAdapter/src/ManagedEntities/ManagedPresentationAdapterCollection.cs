@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.Domain.Contracts;
-using RENMENO.EvbeZa.Domain.Contracts.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.Settings;
 using RENMENO.EvbeZa.Domain.Validation;
@@ -421,9 +419,9 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
         /// <param name="values">Changes reported for the parent entity</param>
         void IInternalManagedEntityAdapter.PushValues(IEnumerable<ChangeParameters> values)
         {
-            foreach (var updateInfo in values.Where(x => x.Property == PropertyOnParent).Where(x => x.Action == ManagedEntityChangedAction.AddToCollection || x.Action == ManagedEntityChangedAction.RemoveFromCollection))
+            foreach (var updateInfo in values.Where(x => x.Property == PropertyOnParent).Where(x => x.Action == ManagedEntityChangedAction.ChildAdded || x.Action == ManagedEntityChangedAction.ChildRemoved))
             {
-                if (updateInfo.Action == ManagedEntityChangedAction.AddToCollection)
+                if (updateInfo.Action == ManagedEntityChangedAction.ChildAdded)
                 {
                     //a newly added ID is sent up here!
                     AddChild(((IManagedEntity)updateInfo.Value).ManagedId.Value);

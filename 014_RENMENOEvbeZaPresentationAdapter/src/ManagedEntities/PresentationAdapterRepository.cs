@@ -196,7 +196,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
         /// <returns>The created object of type <typeparamref name = "TPObject" /> or null if there is no mapping.</returns>
         /// <exception cref = "InvalidConfigurationException">The given <paramref name = "managedId" /> does already exist in the repository, but of specified type <typeparamref name = "TPObject" />.</exception>
         /// <typeparam name = "TPObject">The tye of the presentation adapter to create.</typeparam>
-        public TPObject GetAdapter<TPObject>(long managedId, bool enableAutoCommit) where TPObject : IManagedEntityPresentationAdapter
+        public TPObject GetAdapter<TPObject>(long managedId, bool enableAutoCommit = true) where TPObject : IManagedEntityPresentationAdapter
         {
             return GetAdapterWithParent<TPObject>(managedId, null, enableAutoCommit);
         }
@@ -321,7 +321,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
 
         private void OnCallbackAction(IManagedEntityPresentationAdapter callingAdapter, CallbackAction action)
         {
-            if (action == CallbackAction.Dispose)
+            if (action == CallbackAction.Release)
             {
                 // The disposing adapter is removed from the store, so a later request creates a
                 // fresh one.

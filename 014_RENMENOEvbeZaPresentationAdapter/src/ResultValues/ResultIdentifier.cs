@@ -26,12 +26,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ResultValues
         /// The marker is appended only for these fields, and only when the instance was created
         /// with the marker on.
         /// </summary>
-        private static readonly IList<ResultFields> limitedFields = new List<ResultFields>
-                                                                        {
-                                                                            ResultFields.ExtraterrestricalRadiation, 
-                                                                            ResultFields.InputPower, 
-                                                                            ResultFields.TerrestricalRadiation
-                                                                        };
+        private static readonly IList<ResultFields> limitedFields = new List<ResultFields>();
 
         /// <summary>
         /// Fields without an entry here keep a null tooltip.
@@ -39,38 +34,8 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ResultValues
         private static readonly IDictionary<ResultFields, string> tooltips = new Dictionary<ResultFields, string>
                                                                                  {
                                                                                      {
-                                                                                         ResultFields
-                                                                                         .PupilleTemperature, 
-                                                                                         "ErgList12Tooltip"
-                                                                                         }, 
-                                                                                     {
-                                                                                         ResultFields
-                                                                                         .InputCurrent, 
-                                                                                         "CheckList28Tooltip"
-                                                                                         }, 
-                                                                                     {
-                                                                                         ResultFields.Losses, 
+                                                                                         ResultFields.CableLosses, 
                                                                                          "ErgList9Tooltip"
-                                                                                         }, 
-                                                                                     {
-                                                                                         ResultFields
-                                                                                         .InverterTemperature, 
-                                                                                         "ErgList6Tooltip"
-                                                                                         }, 
-                                                                                     {
-                                                                                         ResultFields
-                                                                                         .ExtraterrestricalRadiation
-                                                                                         , "ErgList10Tooltip"
-                                                                                         }, 
-                                                                                     {
-                                                                                         ResultFields
-                                                                                         .InputPower, 
-                                                                                         "ErgList11Tooltip"
-                                                                                         }, 
-                                                                                     {
-                                                                                         ResultFields
-                                                                                         .TerrestricalRadiation, 
-                                                                                         "ErgList8Tooltip"
                                                                                          }
                                                                                  };
 

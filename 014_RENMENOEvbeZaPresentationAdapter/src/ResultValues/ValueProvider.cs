@@ -2,25 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Resources;
-using RENMENO.EvbeZa.Contracts.Areas;
-using RENMENO.EvbeZa.Contracts.Areas.Formulas;
-using RENMENO.EvbeZa.Contracts.Business.Services;
-using RENMENO.EvbeZa.Contracts.Communication.Licence;
-using RENMENO.EvbeZa.Contracts.Communication.Msi;
-using RENMENO.EvbeZa.Contracts.Internationalization;
 using RENMENO.EvbeZa.Contracts.Types;
-using RENMENO.EvbeZa.Domain.Accessor;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectRules.Evaluation;
 using RENMENO.EvbeZa.Domain.ProjectState;
-using RENMENO.EvbeZa.Domain.ProjectState.Evaluation;
-using RENMENO.EvbeZa.PresentationAdapter.CatalogPresentation.Components.SubControllers;
-using RENMENO.EvbeZa.PresentationAdapter.CommandPattern;
-using RENMENO.EvbeZa.PresentationAdapter.Enum;
 using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters;
-using RENMENO.EvbeZa.PresentationAdapter.ResultPresentation.Communication;
 using RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure;
-using RENMENO.EvbeZa.Resources.Properties;
 using String = System.String;
 
 namespace RENMENO.EvbeZa.PresentationAdapter.ResultValues
@@ -39,7 +26,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ResultValues
 		private static readonly Dictionary<ResultFields, Func<ValueProvider, IValueContainer>> providerMethods
 			= new Dictionary<ResultFields, Func<ValueProvider, IValueContainer>>
 		{
-      { ResultFields.PVModuleCount,       x => x.ModuleCount       },
+      { ResultFields.ModuleCount,         x => x.ModuleCount       },
       { ResultFields.GeneratorPeak,       x => x.GeneratorPeak     },
       { ResultFields.InverterCount,       x => x.InverterCount     },
       { ResultFields.ACNominalPower,      x => x.ACNominalPower    },

@@ -13,7 +13,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure
         }
 
         public AdjustedVoltageValueContainer(bool isReadonly)
-            : base(UnitOfMeasureDimension.VoltageValue, isReadonly)
+            : base(UnitOfMeasureDimension.Voltage, isReadonly)
         {
             FormatString = "0.#";
         }
@@ -27,7 +27,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure
             if (measuredValue != null)
             {
                 // Rescales the value so its mantissa falls within the range given by 1E0 and 1E3.
-                return measuredValue.ConvertValueToMatchMantissa(1E0, 1E3);
+                return (VoltageValue)measuredValue.ConvertValueToMatchMantissa(1E0, 1E3);
             }
             else
             {

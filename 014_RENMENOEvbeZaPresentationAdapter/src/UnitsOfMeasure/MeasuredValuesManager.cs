@@ -9,7 +9,6 @@ namespace RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure
 
     using EvbeZa.Common;
     using EvbeZa.Domain.Settings;
-    using EvbeZa.Business.Contracts;
     using EvbeZa.Common.UnitsOfMeasure;
     using EvbeZa.Domain;
 
@@ -83,7 +82,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure
             }
             // Unknown means no system preference is stored, so the containers keep their current
             // units.
-            if (tmpsys != UnitOfMeasureSystem.Unknown)
+            if (tmpsys != UnitOfMeasureSystem.None)
             {
                 this.ChangeUnitOfMeasureSystem(tmpsys);
             }
@@ -105,13 +104,13 @@ namespace RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure
             {
                 switch (userSettings.TemperatureScale)
                 {
-                    case Contracts.Types.TemperatureScale.DegreesCentigrade:
+                    case Contracts.Types.TemperatureScale.Celsius:
                         {
                             return UnitOfMeasure.DegreesCentigrades;
                         }
                     // Any scale other than centigrade, including unrecognised ones, falls back to
                     // Fahrenheit.
-                    case Contracts.Types.TemperatureScale.DegreesFahrenheit:
+                    case Contracts.Types.TemperatureScale.Fahrenheit:
                     default:
                         {
                             return UnitOfMeasure.DegreesFahrenheit;
@@ -326,7 +325,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure
             this.measuredValueContainers.Values
                 .Select(x => new { UnitOfMeasureContainer = x.Item1, CurrentSystem = x.Item1.UnitOfMeasure.System, SI = x.Item4.Item1, AE = x.Item4.Item2 })
                 .Where(x => x.SI != UnitOfMeasure.None && x.AE != UnitOfMeasure.None)
-                .Where(x => x.CurrentSystem != UnitOfMeasureSystem.Unknown && x.CurrentSystem != system)
+                .Where(x => x.CurrentSystem != UnitOfMeasureSystem.None && x.CurrentSystem != system)
                 .Iter(x =>
                     {
                         if (system == UnitOfMeasureSystem.AngloAmerican) {

@@ -26,11 +26,11 @@ namespace RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure
         /// </summary>
         /// <param name="isReadonly">Determines the access mode. If the value is <c>true</c> the container not provides a setter method else a <c>default settter method</c> will be added.</param>
         public NumberValueContainer(bool isReadonly)
-            : base(UnitOfMeasureDimension.Numeric, isReadonly)
+            : base(UnitOfMeasureDimension.Number, isReadonly)
         {
             // Format "0" shows no decimal places, matching the integer unit set on the next line.
             FormatString = "0";
-            UnitOfMeasure = UnitOfMeasure.Integer;
+            UnitOfMeasure = Common.UnitsOfMeasure.UnitOfMeasure.Integer;
         } 
 
         #endregion

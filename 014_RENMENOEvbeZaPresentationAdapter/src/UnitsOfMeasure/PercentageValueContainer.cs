@@ -11,9 +11,9 @@ namespace RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure {
             : this(false) { }
 
         public PercentageValueContainer(bool isReadonly)
-            : base(UnitOfMeasureDimension.Percentage, isReadonly) {
+            : base(UnitOfMeasureDimension.Number, isReadonly) {
             FormatString = "0.#";
-            UnitOfMeasure = UnitOfMeasure.Percent;
+            UnitOfMeasure = Common.UnitsOfMeasure.UnitOfMeasure.Percent;
         }
     }
 

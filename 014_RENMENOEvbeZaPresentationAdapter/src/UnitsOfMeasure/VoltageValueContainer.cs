@@ -14,7 +14,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure
         /// <summary>
         /// Integer display format, so voltages show without decimals.
         /// </summary>
-        public VoltageValueContainer(bool isReadonly) : base(UnitOfMeasureDimension.VoltageValue, isReadonly)
+        public VoltageValueContainer(bool isReadonly) : base(UnitOfMeasureDimension.Voltage, isReadonly)
         {
             FormatString = "0";
         }

@@ -38,5 +38,17 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities {
         Error = SDSubinstallationState.State8 | SDSubinstallationState.State7 | SDSubinstallationState.State6 | SDSubinstallationState.State5 | SDSubinstallationState.State11, // 496
         ErrorPV = SDSubinstallationState.State8 | SDSubinstallationState.State7, // 192
         ErrorInv = SDSubinstallationState.State11 | SDSubinstallationState.State6 | SDSubinstallationState.State5, // 304
+        // Operating states shown by a state picture in the printed checklist.
+        PLowTempLimit = 1 << 13,
+        PCutOff = 1 << 14,
+        ApplyCosPhi = 1 << 15,
+        ApplyOverload = 1 << 16,
+        RTG0 = 1 << 17,
+        ZfaultMode = 1 << 18,
+        MPPToolSupply = 1 << 19,
+        SubinstallationLimit = 1 << 20,
+        Hyst02QMaxEnable = 1 << 21,
+        Hyst02QMaxDisable = 1 << 22,
+        POverMax = 1 << 23,
     }
 }

@@ -3,7 +3,6 @@ using RENMENO.EvbeZa.Common.Reflection;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ManagedEntities.Reflection;
 using RENMENO.EvbeZa.Domain.Infrastructure;
-using RENMENO.EvbeZa.Domain.Reporting;
 using RENMENO.EvbeZa.PresentationAdapter.Validation.Implementations;
 
 namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters

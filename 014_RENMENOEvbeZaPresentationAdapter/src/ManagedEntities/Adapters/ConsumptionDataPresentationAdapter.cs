@@ -1,6 +1,5 @@
 using System;
 
-using RENMENO.EvbeZa.Domain.ConsumptionData;
 using RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure;
 
 namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters

@@ -5,14 +5,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using RENMENO.EvbeZa.Common;
-using RENMENO.EvbeZa.Contracts.Business.Services;
-using RENMENO.EvbeZa.Contracts.Business.State;
-using RENMENO.EvbeZa.Contracts.Internationalization;
 using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectRules.Evaluation;
 using RENMENO.EvbeZa.Domain.ProjectState;
-using RENMENO.EvbeZa.Domain.ProjectState.Evaluation;
 using RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure;
 using ModuleType = RENMENO.EvbeZa.Domain.ProjectEntities.ModuleType;
 

@@ -1,7 +1,7 @@
 namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
 {
 	/// <summary>
-	/// View states a generator adapter can be in; the names carry no further meaning here.
+	/// Ordered input stages of a generator: Gen1 no location, Gen2 no manufacturer, Gen3 no module, Gen4 ready.
 	/// </summary>
 	public enum GeneratorViewState
 	{

@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.Common.UnitsOfMeasure;
-using RENMENO.EvbeZa.Contracts.DomainContracts;
 using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure;
-using RENMENO.EvbeZa.ProjectDomain.Managed;
 
 namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
 {
@@ -194,11 +192,11 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
             {
                 if (IsUtilizingReacPower)
                 {
-                    PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.PowerApparent);
+                    PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.VoltAmperes);
                 }
                 else
                 {
-                    PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.Power);
+                    PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.Watts);
                 }
                 BuildMaxDcPowerLabel();
             }

@@ -181,7 +181,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
         {
             // A manual profile has no keys to translate. Translating it would overwrite the user's
             // own name and description.
-            if (ProfileType != ProfileType.ManuelProfile)
+            if (ProfileType != ProfileType.UserDefined)
             {
                 Name = this.TranslationManager.TranslateString(NameKey);
                 Description = this.TranslationManager.TranslateString(DescriptionKey);

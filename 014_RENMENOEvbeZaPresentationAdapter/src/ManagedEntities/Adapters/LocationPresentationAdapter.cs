@@ -89,7 +89,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
             this.ImbalanceLoadMeasuredValue = new PowerValueContainer(false);
             // The group is switched before the unit is set, so that kVA is taken from the power
             // group.
-            this.ImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.Power);
+            this.ImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.Watts);
             this.ImbalanceLoadMeasuredValue.UnitOfMeasure = UnitOfMeasure.KiloVA;
 
             // Registering under ImbalanceLoad ties the container to that property name. Renaming

@@ -1,9 +1,7 @@
 using System;
 
-using RENMENO.EvbeZa.Domain.Electrical;
 using RENMENO.EvbeZa.Domain.ProjectState;
 using RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure;
-using RENMENO.EvbeZa.Domain.Electrical.SubGenerators;
 
 namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
 {

@@ -5,17 +5,13 @@ using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectState;
 using RENMENO.EvbeZa.Domain;
-using RENMENO.EvbeZa.Domain.ProjectDomain.Export.Dxf;
 using RENMENO.EvbeZa.Common;
 using System.Collections;
 using RENMENO.EvbeZa.Domain.ProjectRules.Evaluation;
 using RENMENO.EvbeZa.Domain.Utilities;
 using RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure;
-using RENMENO.EvbeZa.PresentationAdapter.Components;
 using RENMENO.EvbeZa.Contracts.Types;
-using RENMENO.EvbeZa.Common.Modifiers;
 using RENMENO.EvbeZa.Common.UnitsOfMeasure;
-using RENMENO.EvbeZa.Domain.ProjectDomain.Filters;
 
 
 namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
@@ -1704,15 +1700,15 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
             TempLocMaxMeasuredValue = new TemperatureValueContainer();
             MeasuredValuesManager.RegisterMeasuredValue(x => x.LocalMaximumTemperature, TempLocMaxMeasuredValue);
             // GridVoltage
-            MediumGridVoltageMeasuredValue = new VoltageValueContainer(isReadOnly: false) { UnitOfMeasure = UnitOfMeasure.KiloVolt };
+            MediumGridVoltageMeasuredValue = new VoltageValueContainer(isReadonly: false) { UnitOfMeasure = UnitOfMeasure.KiloVolt };
             MeasuredValuesManager.RegisterMeasuredValue(x => x.MediumGridVoltage, MediumGridVoltageMeasuredValue);
             // Tolerance
-            GridVoltageToleranceMeasuredValue = new PercentageValueContainer(isReadOnly: false);
+            GridVoltageToleranceMeasuredValue = new PercentageValueContainer(isReadonly: false);
             MeasuredValuesManager.RegisterMeasuredValue(x => x.GridVoltageTolerance, GridVoltageToleranceMeasuredValue);
             
             // MaxImbalanceLoad
             MaxImbalanceLoadMeasuredValue = new PowerValueContainer() { UnitOfMeasure = UnitOfMeasure.KiloVA };
-            MaxImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.RealPower);
+            MaxImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.Watts);
             MeasuredValuesManager.RegisterMeasuredValue(x => x.MaxImbalanceLoad, MaxImbalanceLoadMeasuredValue);
 
             // The false argument makes this percentage editable like the other setting inputs,
@@ -1722,7 +1718,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
 
             // Energy consumption is an editable input; the container is created with the KiloWatt
             // unit.
-            EnergyConsumptionMeasuredValue = new EnergyValueContainer(isReadOnly: false) { UnitOfMeasure = UnitOfMeasure.KiloWatt };
+            EnergyConsumptionMeasuredValue = new EnergyValueContainer(isReadonly: false) { UnitOfMeasure = UnitOfMeasure.KiloWatt };
             MeasuredValuesManager.RegisterMeasuredValue(x => x.EnergyConsumption, EnergyConsumptionMeasuredValue);
 
             // Values from here on are results, so every container is created with true, unlike the
@@ -1733,7 +1729,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
             ImbalanceLoadMeasuredValue = new AdjustedPowerValueContainer(true);
             // The imbalance load result is shown in the real-power unit group, matching the
             // maximum imbalance load setting it is compared against.
-            ImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.RealPower);
+            ImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.Watts);
             MeasuredValuesManager.RegisterMeasuredValue(x => x.ImbalanceLoad, ImbalanceLoadMeasuredValue);
             // Phase powers
             ACPhase1PowerMeasuredValue = new AdjustedPowerValueContainer(true);
@@ -1848,7 +1844,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
             ResultViewEvaluationMessages.Clear();
             // Only messages whose Display flags include OnlyInResultView become strings in this
             // list; every other message stays in EvaluationMessages alone.
-            IEnumerable<EvaluationMessage> myenum = from x in EvaluationMessages where x.Display.Contains(DisplayType.OnlyInResultView) select x;
+            IEnumerable<EvaluationMessage> myenum = from x in EvaluationMessages where x.Display.Contains(DisplayType.ResultView) select x;
 
             foreach (EvaluationMessage erg in myenum)
             {

@@ -126,7 +126,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
             // The imbalance load is shown in the reactive power unit group, unlike the other power
             // figures here.
             ImbalanceLoadMeasuredValue = new AdjustedPowerValueContainer(true);
-            ImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.PowerReactivePower);
+            ImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.VoltAmperes);
             MeasuredValuesManager.RegisterMeasuredValue(x => x.ImbalanceLoad, ImbalanceLoadMeasuredValue);
 
             PAcNomMeasuredValue = new AdjustedPowerValueContainer(true);
@@ -253,11 +253,11 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
                     // when the inverter is cleared.
                     if (Inverter.IsUtilizingReacPower == true)
                     {
-                        PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.PowerReactivePower);
+                        PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.VoltAmperes);
                     }
                     else
                     {
-                        PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.PowerActiveActuallyPower);
+                        PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.Watts);
                     }
                 }
                 else
@@ -270,7 +270,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
                     PInvDCmaxMeasuredValue.Value = null;
                     PInvACnomMeasuredValue.Value = null;
 
-                    PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.PowerActiveActuallyPower);
+                    PInvACmaxMeasuredValue.SwitchGroup(UnitOfMeasureGroup.Watts);
                 }
 
                 // The checklist labels depend on the inverter's reactive power and multi-string
@@ -1272,19 +1272,19 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
                 // The checks run in a fixed order and each match overwrites the previous key. When
                 // several missing-data states apply, the last matching check wins, so
                 // "hilfeStatus005" has the highest priority.
-                if (SDSubinstallationState.MissingModuleNominalVoltage.Contains(this.ElectricalState))
+                if (SDSubinstallationState.OK.Contains(this.ElectricalState))
                     messageStr = "hilfeStatus001";
 
-                if (SDSubinstallationState.MissingReferenceInstallationTemperature.Contains(this.ElectricalState))
+                if (SDSubinstallationState.OKcond.Contains(this.ElectricalState))
                     messageStr = "hilfeStatus002";
 
-                if (SDSubinstallationState.MissingInverterMaxMPPVoltageRange.Contains(this.ElectricalState))
+                if (SDSubinstallationState.Warning.Contains(this.ElectricalState))
                     messageStr = "hilfeStatus003";
 
-                if (SDSubinstallationState.MissingInverterMaxDCVoltage.Contains(this.ElectricalState))
+                if (SDSubinstallationState.ErrorInv.Contains(this.ElectricalState))
                     messageStr = "hilfeStatus004";
 
-                if (SDSubinstallationState.MissingImpossibleNominalPower.Contains(this.ElectricalState))
+                if (SDSubinstallationState.ErrorPV.Contains(this.ElectricalState))
                     messageStr = "hilfeStatus005";
             }
 
@@ -1296,7 +1296,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
         {
             // With no source, the bracketed suffix is cleared. Otherwise the translated source
             // name is wrapped as " (name)" so it can be appended directly after the voltage value.
-            if (this.USysMaxSource == USysMaxSource.None)
+            if (this.USysMaxSource == USysMaxSource.Unknown)
             {
                 // This writes the backing field, so no property change is raised for this branch.
                 this.uSysMaxSourceName = string.Empty;

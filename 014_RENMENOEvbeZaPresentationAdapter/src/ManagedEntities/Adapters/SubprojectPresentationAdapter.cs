@@ -8,7 +8,6 @@ using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectRules.Evaluation;
 using RENMENO.EvbeZa.Domain.ProjectState;
-using RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Utility;
 using RENMENO.EvbeZa.PresentationAdapter.UnitsOfMeasure;
 
 namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
@@ -440,7 +439,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
 
             // The cable losses adapter is resolved from its managed id, so setting the id also
             // replaces the linked adapter.
-            this.ConnectManagedIdToPresentationAdapter(x => x.CableLossesFromYieldManagedId, x => x.CableLossesFromYield, autoPropagateProperty: true);
+            this.ConnectManagedIdToPresentationAdapter<SubprojectPresentationAdapter>(x => x.CableLossesFromYieldManagedId, x => x.CableLossesFromYield, autoPropagateProperty: true);
             
             //// create generator adapters
             this.Generators = this.CreateCollection<GeneratorPresentationAdapter, Subproject>(x => x.Generators);
@@ -467,8 +466,8 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
             this.MeasuredValuesManager.RegisterMeasuredValue(x => x.ACPhase3Power, this.ACPhase3PowerMeasuredValue);
 
             this.ImbalanceLoadMeasuredValue = new AdjustedPowerValueContainer(true);
-            // Imbalance load is shown in the percent unit group rather than as a power.
-            this.ImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.Percent);
+            // Imbalance load is the power spread between the highest and lowest AC phase; it is shown in VA like the location's limit.
+            this.ImbalanceLoadMeasuredValue.SwitchGroup(UnitOfMeasureGroup.VoltAmperes);
             this.MeasuredValuesManager.RegisterMeasuredValue(x => x.ImbalanceLoad, this.ImbalanceLoadMeasuredValue);
 
             this.ModulesTotalConnectedMeasuredValue = new NumberValueContainer(true);

@@ -1,7 +1,7 @@
 namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
 {
 	/// <summary>
-	/// View states a subproject adapter can be in; members stand as named.
+	/// Ordered stages of a subproject: TP1 no configured generator, TP2 configured generators, TP3 subinstallations.
 	/// </summary>
 	public enum SubprojectViewState
 	{

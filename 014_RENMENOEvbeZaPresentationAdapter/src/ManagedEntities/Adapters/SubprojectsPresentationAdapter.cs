@@ -10,7 +10,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
     {
 
         public SubprojectsPresentationAdapter(long managedId, Action<IManagedEntityPresentationAdapter, CallbackAction> releaseCallback, IPresentationAdapterSource factory)
-            : base(managedId, "Subprojects", releaseCallback, factory)
+            : base(managedId, "Subprojects", releaseCallback, factory, null)
         {
 
         }

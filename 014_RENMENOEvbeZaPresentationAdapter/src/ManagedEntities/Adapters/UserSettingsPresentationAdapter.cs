@@ -9,7 +9,6 @@ using RENMENO.EvbeZa.Contracts;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.Settings;
 using RENMENO.EvbeZa.Domain.Utilities;
-using RENMENO.EvbeZa.Business.Interfaces;
 using RENMENO.EvbeZa.Business.Repositories;
 
 namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters

@@ -54,10 +54,10 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
             AddProjectRule(new VDEImbalanceCheck(4600).ApplyAlways());
 
             // Additional messages
-            AddProjectRule(new ProjectMessage(MessageType.Warning, "FehlerTxt60") { DisplayType = DisplayType.ResultView }.ShowWhen(x => x.Project.NominalACPower > 3680 && x.Project.NominalACPower < 13800));
+            AddProjectRule(new ProjectMessage(MessageType.Warning, "FehlerTxt60") { DisplayType = DisplayType.ResultView | DisplayType.ProjectPrint }.ShowWhen(x => x.Project.NominalACPower > 3680 && x.Project.NominalACPower < 13800));
             // The power thresholds are in VA and use strict comparisons, so exactly 3680 or 13800
             // VA triggers neither band's power factor nor its message.
-            AddProjectRule(new ProjectMessage(MessageType.Warning, "FehlerTxt61") { DisplayType = DisplayType.ResultView }.ShowWhen(x => x.Project.NominalACPower > 13800));
+            AddProjectRule(new ProjectMessage(MessageType.Warning, "FehlerTxt61") { DisplayType = DisplayType.ResultView | DisplayType.ProjectPrint }.ShowWhen(x => x.Project.NominalACPower > 13800));
         }
 
         /// <summary>
