@@ -14,12 +14,12 @@ namespace EvbeZa.Tests
     // business layer's resource provider (part 002) and are tested with it.
     public class DomainTests
     {
-        private static InverterType Inverter(GridCode grid, bool sunnyBoy)
+        private static InverterType Inverter(GridCode grid, bool firstFamily)
         {
             return new InverterType { Name = "I", PInvDCmax = 5300, PInvACnom = 5000, PInvACmax = 5000, UInvDCmax = 600, UInvDCnom = 400,
                 UInvPVmin = 125, UInvMPPminFrom = 175, UInvMPPminTo = 175, UInvMPPmax = 500, IInvDCMax = new[] { 18.0 },
                 IInvSCMax = new double?[] { null }, StringsParallelCount = new[] { 2.0 }, InputCount = 1, EtaInvMax = 0.97,
-                EtaInvEuropean = 0.96, PowerFactorMin = 1, IsSunnyBoy = sunnyBoy, IsSunnyTripower = !sunnyBoy, GridCode = grid };
+                EtaInvEuropean = 0.96, PowerFactorMin = 1, IsSunnyBoy = firstFamily, IsSunnyTripower = !firstFamily, GridCode = grid };
         }
 
         // 20 modules of 250 W, -10/15/35 °C cell temperatures, one string on a 600 V inverter.

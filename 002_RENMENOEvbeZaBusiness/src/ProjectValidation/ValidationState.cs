@@ -10,6 +10,7 @@ namespace RENMENO.EvbeZa.Business.ProjectValidation
         ObsoleteEntity,
         OutdatedDatabase,
         OutdatedEntity,
-        ValidEntity        
+        ValidEntity,
+        Error
     }
 }

@@ -25,12 +25,8 @@ namespace BraveVex.Templates
             // ToArray before it is disposed.
             using (var rp = new ResultProvider())
             {
-                // Capacity, InverterSerialNo, PlantAge and Economics are never offered as columns.
-                // The rest are sorted by ResultFieldsAsColumnsComparer, so the list follows the
-                // result column order.
+                // Sorted by ResultFieldsAsColumnsComparer, so the list follows the result column order.
                 SelectableResults = (from x in rp.GetAllIdentifiers()
-                                    where x.Field != ResultFields.Capacity && x.Field != ResultFields.InverterSerialNo && 
-                                         x.Field != ResultFields.PlantAge && x.Field != ResultFields.Economics
                                     select new SelectableResult(x))
                                     .OrderBy(x => x.ResultIdentifier.Field, new ResultFieldsAsColumnsComparer()).ToArray();
             }

@@ -40,7 +40,7 @@ namespace BraveVex.Dialogs.CompareLayout
         public IMatrixGridSource BuildMatrixData()
         {
             //Calculations-Values außer 13.14
-            _resultFieldList = _project.SelectedResultFields.Except(new ResultFields[] { ResultFields.SPECIAL_INDIVIDUAL_CALC_VALUE_13, ResultFields.SPECIAL_INDIVIDUAL_CALC_VALUE_14 }).ToList();
+            _resultFieldList = _project.SelectedResultFields.Except(new ResultFields[] { ResultFields.SelfConsumption, ResultFields.ConsumptionRatio }).ToList();
 
             MatrixGridSource source = new MatrixGridSource();
 

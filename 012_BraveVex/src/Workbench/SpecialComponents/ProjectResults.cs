@@ -75,7 +75,7 @@ namespace BraveVex.Workbench.SpecialComponents
       : base(model, parent)
     {
       // Default result fields, used until the user picks others in the configure dialog.
-      List<ResultFields> resultFields = new List<ResultFields>() {ResultFields.MaximumACPower, ResultFields.ESlars, ResultFields.EIndependend, ResultFields.SelfConsumption};
+      List<ResultFields> resultFields = new List<ResultFields>() {ResultFields.ACNominalPower, ResultFields.YearlyEnergyYield, ResultFields.ConsumptionRatio, ResultFields.SelfConsumption};
       // Runs before the builder starts, with the refresh guard raised, so the initial value is not
       // saved back.
       SetMessageOverviewVisibility();

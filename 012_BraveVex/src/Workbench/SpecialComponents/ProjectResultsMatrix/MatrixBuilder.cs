@@ -133,7 +133,7 @@ namespace BraveVex.Workbench.SpecialComponents.ProjectResultsMatrix
             // Auto width lets the first column fit the longest row header.
             columnDefinitions.Add(new ColumnDefinition { Width = new System.Windows.GridLength(0, System.Windows.GridUnitType.Auto) });
 
-            headers.Add(new ResultFieldHeaderItem(columnDefinitions.Count, resultProvider.GetIdentifier(ResultFields.PlantOutput)));
+            headers.Add(new ResultFieldHeaderItem(columnDefinitions.Count, resultProvider.GetIdentifier(ResultFields.ACNominalPower)));
             columnDefinitions.Add(new ColumnDefinition { MinWidth = 120 });
 
             headers.Add(new PhasesHeaderItem(columnDefinitions.Count));
@@ -213,7 +213,7 @@ namespace BraveVex.Workbench.SpecialComponents.ProjectResultsMatrix
             addRowDefinition.Invoke(new RowDefinition { Height = new System.Windows.GridLength(30) });
 
             rowForItem++;
-            var resultValue = resultProvider.GetValue(subproject, ResultFields.PlantOutput);
+            var resultValue = resultProvider.GetValue(subproject, ResultFields.ACNominalPower);
             var item = new MeasuredValueItem(row, rowForItem++, resultValue.Value) { IsZebraRow = true };
             addItem(item);
 
@@ -249,7 +249,7 @@ namespace BraveVex.Workbench.SpecialComponents.ProjectResultsMatrix
             addRowDefinition.Invoke(new RowDefinition { Height = new System.Windows.GridLength(30) });
 
             rowForItem++;
-            var resultValue = resultProvider.GetValue(subinstallation, ResultFields.PlantOutput);
+            var resultValue = resultProvider.GetValue(subinstallation, ResultFields.ACNominalPower);
             var item = new MeasuredValueItem(row, rowForItem++, resultValue.Value);
             addItem(item);
 
