@@ -38,7 +38,7 @@ namespace EvbeZa.Tests
             Directory.Delete(root, true);
         }
 
-        private static void Install()
+        internal static void Install()
         {
             var seed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
             var target = Path.GetDirectoryName(Tools.GetInstalledDatabasePath());

@@ -277,7 +277,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
                 {
                     TColl adapter = default(TColl);
                     if (isInitialChild)
-                        adapter = this.PresentationAdapterFactory.GetAdapter<TColl>(managedEntityId, this.Parent.AutoCommit);
+                        adapter = this.PresentationAdapterFactory.GetAdapterWithParent<TColl>(managedEntityId, this.Parent, this.Parent.AutoCommit);
                     else
                     {
                         adapter = this.PresentationAdapterFactory.GetAdapterWithParent<TColl>(managedEntityId, this.Parent, this.Parent.AutoCommit);

@@ -4,10 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using RENMENO.EvbeZa.Business;
-using RENMENO.EvbeZa.Business.Repositories;
 using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.Contracts.Types;
-using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Internationalization;
 using RENMENO.EvbeZa.Internationalization.KeyValuePairTranslationProvider;
 using RENMENO.EvbeZa.PresentationAdapter;
@@ -53,19 +51,18 @@ namespace EvbeZa.Tests
             TranslationManager.Instance.CurrentLanguage = new CultureInfo("en");
             business = new BusinessFacade(new GlobalEventDispatcher()) { TranslationManager = TranslationManager.Instance };
             gui = new GuiBusinessFacade(business, new DirectDispatcher());
-            business.NewProject();
-            var access = business.ProjectAccess;
-            var project = access.GetProject();
+            gui.ProjectFacade.NewProject();
+            var project = gui.ProjectFacade.GetProject();
             project.Name = "Roof Kassel";
-            var location = business.GetRepository<ILocationRepository>().GetLocations().Single(x => x.Name == "Kassel");
-            access.SetCountryAndLocation(business.GetRepository<ICountryRepository>().GetCountry(location.CountryID), location, true);
-            var generator = access.GetNewGeneratorWithProposals();
-            generator.PvModule = business.GetRepository<IModuleTypeRepository>().GetModuleTypes().Single(x => x.Name == "SM-300M");
+            var locations = gui.LocationFacade;
+            var country = locations.GetRegions().SelectMany(r => locations.GetCountries(r.RegionID)).Single(c => c.CountryNameInternational == "Germany");
+            gui.ProjectOperations.SetCountryAndLocation(country.KeepAliveToken, locations.GetLocations(country.CountryID).Single(x => x.Name == "Kassel").KeepAliveToken, true);
+            gui.ProjectOperations.SetPowerGrid(gui.ProjectFacade.GetPowerGrids().Single(x => x.GridCode == GridCode.VDEARN4105).KeepAliveToken);
+            var generator = project.Subprojects[0].Generators[0];
+            generator.PvModuleManagedId = gui.ModuleFacade.GetModuleTypes().Single(x => x.Name == "SM-300M").ManagedEntityId;
             generator.ModuleCount = 16;
-            access.AddSubproject(business.ManagedEntityFactory.Get<Subproject>());
-            access.AddGenerator(project.Subprojects[0], generator);
-            if (Environment.GetEnvironmentVariable("NOSUB") == null) access.CreateConnectedSubinstallation(generator, business.GetRepository<IInverterTypeRepository>().GetInverterTypes().Single(x => x.ID == 2002), null);
-            access.Calculate();
+            gui.ProjectOperations.CreateConnectedSubinstallation(gui.InverterTypeFacade.GetInverterType(2002).KeepAliveToken, generator.KeepAliveToken);
+            gui.ProjectOperations.Calculate();
         }
 
         public void Dispose()
@@ -118,27 +115,6 @@ namespace EvbeZa.Tests
                     Assert.Equal(i == j, text.Contains(headings[j]));
             }
             Assert.Equal(Report(ReportDocuments.All).Pages.Count, pages);
-        }
-
-        [Fact]
-        public void Debug()
-        {
-            var p = gui.ProjectFacade.GetProject();
-            var dp = business.ProjectAccess.GetProject();
-            Console.WriteLine("NOM " + dp.NominalACPower + " VDE " + dp.UsesVDEARN4105 + " grid " + dp.PowerGrid.GridCode);
-            foreach (var e in dp.EvaluationMessages.Concat(dp.Subprojects.SelectMany(x => x.EvaluationMessages)).Concat(dp.Subprojects.SelectMany(x => x.Subinstallations).SelectMany(x => x.EvaluationMessages)).Concat(dp.Subprojects.SelectMany(x => x.Generators).SelectMany(x => x.EvaluationMessages))) Console.WriteLine("MSG " + e.Key + " " + e.Display + " " + e.Type);
-            foreach (var e in p.EvaluationMessages) Console.WriteLine("PMSG " + e.Key + " " + e.Display);
-            var path = Path.Combine("/tmp", "rep.pdf");
-            Report(ReportDocuments.All).Save(ReportFormat.PdfFile, path);
-            using (var pdf = PdfDocument.Open(path)) foreach (var pg in pdf.GetPages()) Console.WriteLine("PAGE " + pg.Width + "x" + pg.Height + ": " + string.Join(" ", pg.GetWords().Select(w => w.Text)));
-            return;
-            foreach (var m in business.ProjectAccess.GetProject().Subprojects[0].Subinstallations[0].MPPTrackers) Console.WriteLine("DOM parent=" + m.Parent + " sub=" + m.ConnectedSubgenerator);
-            foreach (var sp in p.Subprojects) foreach (var si in sp.Subinstallations) foreach (var m in si.MPPTrackers)
-            {
-                Console.WriteLine("DBG parent=" + m.Parent + " sub=" + m.ConnectedSubgenerator + " min=" + si.MinMPPVoltageMeasuredValue + " usys=" + si.USysMaxMeasuredValue + " idc=" + m.IInverterDCMaxPermMeasuredValue + " sc=" + si.HasShortCircuitCurrent + " letter=" + m.IndexLetter);
-                var sg = m.ConnectedSubgenerator;
-                if (sg != null) Console.WriteLine("DBG sg parent=" + sg.Parent + " pgen=" + sg.PGenMeasuredValue + " u=" + sg.UGenMPPminMeasuredValue + " " + sg.UGenMPPdesMeasuredValue + " " + sg.UGen0TMinMeasuredValue + " " + sg.IGenDCMaxMeasuredValue);
-            }
         }
 
         [Fact]
