@@ -23,45 +23,21 @@ namespace EvbeZa.Tests
     /// </summary>
     public class ReportingTests : IDisposable
     {
-        private class DirectDispatcher : IGuiDispatcher
-        {
-            public void Invoke(Action syncAction) { syncAction(); }
-        }
-
         private readonly string root = Path.Combine(Path.GetTempPath(), "EvbeZaReportingTests", Guid.NewGuid().ToString("N"));
         private readonly BusinessFacade business;
         private readonly GuiBusinessFacade gui;
 
-        static ReportingTests()
-        {
-            TranslationManager.Instance.AddObjectTranslator(new ObjectTranslator());
-        }
-
         public ReportingTests()
         {
             Tools.RootPath = root;
-            var seed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
-            foreach (var file in Directory.GetFiles(seed, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(Path.GetDirectoryName(Tools.GetInstalledDatabasePath()), file.Substring(seed.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy, true);
-            }
+            BusinessTests.Install();
             TranslationManager.Instance.TranslationProvider = new KeyValuePairTranslationProvider();
             TranslationManager.Instance.CurrentLanguage = new CultureInfo("en");
             business = new BusinessFacade(new GlobalEventDispatcher()) { TranslationManager = TranslationManager.Instance };
-            gui = new GuiBusinessFacade(business, new DirectDispatcher());
-            gui.ProjectFacade.NewProject();
-            var project = gui.ProjectFacade.GetProject();
+            gui = new GuiBusinessFacade(business, new PresentationTests.DirectDispatcher());
+            var project = PresentationTests.NewCalculatedProject(gui);
             project.Name = "Roof Kassel";
-            var locations = gui.LocationFacade;
-            var country = locations.GetRegions().SelectMany(r => locations.GetCountries(r.RegionID)).Single(c => c.CountryNameInternational == "Germany");
-            gui.ProjectOperations.SetCountryAndLocation(country.KeepAliveToken, locations.GetLocations(country.CountryID).Single(x => x.Name == "Kassel").KeepAliveToken, true);
             gui.ProjectOperations.SetPowerGrid(gui.ProjectFacade.GetPowerGrids().Single(x => x.GridCode == GridCode.VDEARN4105).KeepAliveToken);
-            var generator = project.Subprojects[0].Generators[0];
-            generator.PvModuleManagedId = gui.ModuleFacade.GetModuleTypes().Single(x => x.Name == "SM-300M").ManagedEntityId;
-            generator.ModuleCount = 16;
-            gui.ProjectOperations.CreateConnectedSubinstallation(gui.InverterTypeFacade.GetInverterType(2002).KeepAliveToken, generator.KeepAliveToken);
             gui.ProjectOperations.Calculate();
         }
 
