@@ -74,6 +74,8 @@ namespace EvbeZa.Tests
             var gen = sub.Parent;
             // open-circuit voltage rises by 0.32 %/K below 25 °C: 37.5 V * (1 + 35 * 0.0032)
             Assert.Equal(41.7, gen.UMod0Tmin.Value, 6);
+            // MPP voltage at the same -10 °C: 30 V * (1 + 35 * 0.0043)
+            Assert.Equal(34.515, gen.UModMPPmax.Value, 6);
             // string voltages in whole volts, open-circuit rounded up: 12 * 41.7 = 500.4 -> 501
             Assert.Equal(501, sub.UGen0TMin);
             Assert.Equal(System.Math.Round(12 * gen.UModMPPdes.Value), sub.UGenMPPdes);

@@ -46,7 +46,7 @@ namespace RENMENO.EvbeZa.Domain.Calculation
                 UMod0TK = CC_Formula.CalcTempVoltage(CC_Formula.CalcLeerlaufSpgMitToleranz(module.UMod0, module.ToleranceModU0),
                     tempCellMin - CC_Formula.TEMPKORR, module.TempModU0rel),
                 UModMPPmin = CC_Formula.CalcTempVoltage(module.UModMPP, tempCellMax - CC_Formula.TEMPKORR, module.GetTempCoeffMPPVoltage()),
-                UModMPPmax = CC_Formula.CalcTempVoltage(module.UModMPP, tempCellMin, module.GetTempCoeffMPPVoltage()),
+                UModMPPmax = CC_Formula.CalcTempVoltage(module.UModMPP, tempCellMin - CC_Formula.TEMPKORR, module.GetTempCoeffMPPVoltage()),
                 TempMinAdjusted = tempCellMin + CC_Formula.TEMPKORR,
                 UModMPPdes = CC_Formula.CalcTempVoltage(module.UModMPP, tempCellDesign - CC_Formula.TEMPKORR, module.GetTempCoeffMPPVoltage())
             };
