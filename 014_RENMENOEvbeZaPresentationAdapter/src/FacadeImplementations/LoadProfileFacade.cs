@@ -61,7 +61,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
 			// The new entity comes from the managed entity factory and is not stored;
 			// StoreLoadProfile must be called to persist it.
 			var loadProfile = BusinessFacade.ManagedEntityFactory.Get<LoadProfile>();
-			return PresentationAdapterFactory.GetAdapterNoAutoCommit<LoadProfilePresentationAdapter>(loadProfile.ManagedId.Value);
+			var adapter = PresentationAdapterFactory.GetAdapterNoAutoCommit<LoadProfilePresentationAdapter>(loadProfile.ManagedId.Value);
+			// The entity store holds new entities weakly: keep this one until its adapter holds it.
+			GC.KeepAlive(loadProfile);
+			return adapter;
 		}
 
 		public void DeleteLoadProfile(LoadProfilePresentationAdapter loadProfilePresentationAdapter)

@@ -55,7 +55,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
             // The new location exists only as a managed entity here; nothing is persisted until
             // StoreLocation.
             var location = BusinessFacade.ManagedEntityFactory.Get<Location>();
-            return PresentationAdapterFactory.GetAdapterNoAutoCommit<LocationPresentationAdapter>(location.ManagedId.Value);
+            var adapter = PresentationAdapterFactory.GetAdapterNoAutoCommit<LocationPresentationAdapter>(location.ManagedId.Value);
+            // The entity store holds new entities weakly: keep this one until its adapter holds it.
+            GC.KeepAlive(location);
+            return adapter;
         }
 
         public void StoreLocation(LocationPresentationAdapter locationAdapter)
@@ -210,7 +213,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
         public WeatherDataPresentationAdapter NewWeatherData()
         {
             var item = BusinessFacade.ManagedEntityFactory.Get<WeatherData>();
-            return PresentationAdapterFactory.GetAdapterNoAutoCommit<WeatherDataPresentationAdapter>(item.ManagedId.Value);
+            var adapter = PresentationAdapterFactory.GetAdapterNoAutoCommit<WeatherDataPresentationAdapter>(item.ManagedId.Value);
+            // The entity store holds new entities weakly: keep this one until its adapter holds it.
+            GC.KeepAlive(item);
+            return adapter;
         }
 
         public FileFilter[] GetWeatherDataFileFilters()

@@ -122,7 +122,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
             // The new type is only created in the managed entity factory and is not stored here;
             // it is persisted only when StoreModuleType is called with its adapter.
             ModuleType newModuleType = BusinessFacade.ManagedEntityFactory.Get<ModuleType>();
-            return PresentationAdapterFactory.GetAdapterNoAutoCommit<ModuleTypePresentationAdapter>(newModuleType.ManagedId.Value);
+            var adapter = PresentationAdapterFactory.GetAdapterNoAutoCommit<ModuleTypePresentationAdapter>(newModuleType.ManagedId.Value);
+            // The entity store holds new entities weakly: keep this one until its adapter holds it.
+            GC.KeepAlive(newModuleType);
+            return adapter;
         }
         
         public string GetValidName(Guid manufacturerId, string name)

@@ -185,7 +185,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
         public ManagedEntities.SubprojectPresentationAdapter NewSubproject()
         {
             var subproject = BusinessFacade.ManagedEntityFactory.Get<Subproject>();
-            return PresentationAdapterFactory.GetAdapter<ManagedEntities.SubprojectPresentationAdapter>(subproject.ManagedId.Value);
+            var adapter = PresentationAdapterFactory.GetAdapter<ManagedEntities.SubprojectPresentationAdapter>(subproject.ManagedId.Value);
+            // The entity store holds new entities weakly: keep this one until its adapter holds it.
+            GC.KeepAlive(subproject);
+            return adapter;
         }
 
         public ManagedEntities.SubprojectPresentationAdapter CloneSubproject(ManagedEntities.SubprojectPresentationAdapter subproject)
@@ -228,7 +231,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
         public ManagedEntities.SubinstallationPresentationAdapter NewSubinstallation()
         {
             var subinstallation = BusinessFacade.ManagedEntityFactory.Get<Subinstallation>();
-            return PresentationAdapterFactory.GetAdapter<ManagedEntities.SubinstallationPresentationAdapter>(subinstallation.ManagedId.Value);
+            var adapter = PresentationAdapterFactory.GetAdapter<ManagedEntities.SubinstallationPresentationAdapter>(subinstallation.ManagedId.Value);
+            // The entity store holds new entities weakly: keep this one until its adapter holds it.
+            GC.KeepAlive(subinstallation);
+            return adapter;
         }
 
         public ManagedEntities.SubinstallationPresentationAdapter CloneSubinstallation(ManagedEntities.SubinstallationPresentationAdapter subinstallation)
