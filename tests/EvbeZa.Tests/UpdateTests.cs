@@ -27,7 +27,7 @@ namespace EvbeZa.Tests
         public UpdateTests()
         {
             Tools.RootPath = root;
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "EvbeZa.db"), Path.Combine(Directory.CreateDirectory(Path.GetDirectoryName(Tools.GetInstalledDatabasePath())).FullName, "EvbeZa.db"));
+            BusinessTests.Install();
             facade = new BusinessFacade(NullGlobalEventDispatcher.Instance) { TranslationManager = TranslationManager.Instance };
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
