@@ -85,38 +85,38 @@ namespace RENMENO.EvbeZa.PresentationAdapter
             var field = (ResultFields)toTranslate;
             switch (field)
             {
-                case ResultFields.YearlyEnergyYield:
-                    return translationManager.TranslateString("ResultField_YearlyEnergyYield");
-                case ResultFields.SpecEnergyYield:
-                    return translationManager.TranslateString("ResultField_SpecEnergyYield");
                 case ResultFields.EffectivePowerRatio:
-                    return translationManager.TranslateString("ResultField_EffectivePowerRatio");
-                case ResultFields.PerformanceRatio:
-                    return translationManager.TranslateString("ResultField_PerformanceRatio");
+                    return translationManager.TranslateString("ErgList16Text");
+                case ResultFields.ConsumptionRatio:
+                    return translationManager.TranslateString("ErgList23Text");
+                case ResultFields.SelfConsumption:
+                    return translationManager.TranslateString("ErgList12Text");
+                case ResultFields.ImbalanceLoad:
+                    return translationManager.TranslateString("CheckList28Text");
                 case ResultFields.CableLosses:
-                    return translationManager.TranslateString("ResultField_CableLosses");
+                    return translationManager.TranslateString("ErgList9Text");
                 case ResultFields.PowerFactor:
                     return translationManager.TranslateString("CheckList20Text");
-                case ResultFields.EnergyUsability:
-                    return translationManager.TranslateString("ResultField_EnergyUsability");
-                case ResultFields.ACNominalPower:
-                    return translationManager.TranslateString("ResultField_ACNominalPower");
                 case ResultFields.InvEffectiveness:
-                    return translationManager.TranslateString("ResultField_InvEffectiveness");
-                case ResultFields.ImbalanceLoad:
-                    return translationManager.TranslateString("ResultField_ImbalanceLoad");
+                    return translationManager.TranslateString("ErgList6Text");
+                case ResultFields.GeneratorPeak:
+                    return translationManager.TranslateString("CheckList0Text");
+                case ResultFields.EnergyUsability:
+                    return translationManager.TranslateString("ErgList15Text");
+                case ResultFields.InverterCount:
+                    return translationManager.TranslateString("CheckList2Text");
                 case ResultFields.ModuleCount:
                     return translationManager.TranslateString("CheckList6Text");
-                case ResultFields.InverterCount:
+                case ResultFields.PerformanceRatio:
                     return translationManager.TranslateString("ErgList10Text");
-                case ResultFields.GeneratorPeak:
+                case ResultFields.SpecEnergyYield:
                     return translationManager.TranslateString("ErgList11Text");
-                case ResultFields.SelfConsumption:
-                    return translationManager.TranslateString("ResultField_SelfConsumption");
+                case ResultFields.YearlyEnergyYield:
+                    return translationManager.TranslateString("ErgList8Text");
                 case ResultFields.ACEffectivePower:
                     return translationManager.TranslateString("ErgList19Text");
-                case ResultFields.ConsumptionRatio:
-                    return translationManager.TranslateString("ResultField_ConsumptionRatio");
+                case ResultFields.ACNominalPower:
+                    return translationManager.TranslateString("ErgList20Text");
             }
             // The fallback key differs from the "unbekannt" key used by the other translators, so
             // it needs its own translation entry.

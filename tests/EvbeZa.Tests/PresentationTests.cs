@@ -171,7 +171,14 @@ namespace EvbeZa.Tests
             Assert.Equal(results.GetValue(project, ResultFields.SpecEnergyYield).Value.FullString, results.GetValue(subproject, ResultFields.SpecEnergyYield).Value.FullString);
             Assert.Equal("5.00 kVA", results.GetValue(subproject, ResultFields.ImbalanceLoad).Value.FullString);
             Assert.Null(results.GetValue(subproject, ResultFields.PowerFactor).Value);
-            Assert.Equal(TranslationManager.Instance.TranslateString("ResultField_YearlyEnergyYield"), results.GetIdentifier(ResultFields.YearlyEnergyYield).Name);
+            // a new user's default list: every field from ModuleCount to SelfConsumption, each labelled
+            Assert.Equal(Enumerable.Range(0, 14).Cast<ResultFields>(), project.SelectedResultFields);
+            Assert.Equal(14, values.Select(x => x.Identifier.Name).Distinct().Count());
+            var yield = values.Single(x => x.Identifier.Field == ResultFields.YearlyEnergyYield);
+            Assert.Equal(TranslationManager.Instance.TranslateString("ErgList8Text"), yield.Identifier.Name);
+            Assert.Equal(TranslationManager.Instance.TranslateString("ErgList8Tooltip"), yield.Identifier.Tooltip);
+            Assert.EndsWith("Wh", yield.Value.FullString);
+            Assert.Equal(yield.Identifier.Name + "*", new ResultProvider(true).GetIdentifier(ResultFields.YearlyEnergyYield).Name);
         }
 
         [Fact]

@@ -26,7 +26,12 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ResultValues
         /// The marker is appended only for these fields, and only when the instance was created
         /// with the marker on.
         /// </summary>
-        private static readonly IList<ResultFields> limitedFields = new List<ResultFields>();
+        private static readonly IList<ResultFields> limitedFields = new List<ResultFields>
+                                                                        {
+                                                                            ResultFields.PerformanceRatio, 
+                                                                            ResultFields.SpecEnergyYield, 
+                                                                            ResultFields.YearlyEnergyYield
+                                                                        };
 
         /// <summary>
         /// Fields without an entry here keep a null tooltip.
@@ -34,8 +39,38 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ResultValues
         private static readonly IDictionary<ResultFields, string> tooltips = new Dictionary<ResultFields, string>
                                                                                  {
                                                                                      {
+                                                                                         ResultFields
+                                                                                         .SelfConsumption, 
+                                                                                         "ErgList12Tooltip"
+                                                                                         }, 
+                                                                                     {
+                                                                                         ResultFields
+                                                                                         .ImbalanceLoad, 
+                                                                                         "CheckList28Tooltip"
+                                                                                         }, 
+                                                                                     {
                                                                                          ResultFields.CableLosses, 
                                                                                          "ErgList9Tooltip"
+                                                                                         }, 
+                                                                                     {
+                                                                                         ResultFields
+                                                                                         .InvEffectiveness, 
+                                                                                         "ErgList6Tooltip"
+                                                                                         }, 
+                                                                                     {
+                                                                                         ResultFields
+                                                                                         .PerformanceRatio
+                                                                                         , "ErgList10Tooltip"
+                                                                                         }, 
+                                                                                     {
+                                                                                         ResultFields
+                                                                                         .SpecEnergyYield, 
+                                                                                         "ErgList11Tooltip"
+                                                                                         }, 
+                                                                                     {
+                                                                                         ResultFields
+                                                                                         .YearlyEnergyYield, 
+                                                                                         "ErgList8Tooltip"
                                                                                          }
                                                                                  };
 

@@ -172,8 +172,10 @@ namespace RENMENO.EvbeZa.Business.Repositories.Implementation
         {
             // The first entry is the enum's default value, so it is part of the default selection
             // as well.
-            var resultFields = new ResultFields[] { default(ResultFields), ResultFields.InverterCount, 
-                ResultFields.ACNominalPower, ResultFields.ACEffectivePower, ResultFields.CableLosses };
+            var resultFields = new ResultFields[] { default(ResultFields), ResultFields.GeneratorPeak, ResultFields.InverterCount, ResultFields.ACNominalPower, 
+                ResultFields.ACEffectivePower, ResultFields.EffectivePowerRatio, ResultFields.YearlyEnergyYield, ResultFields.EnergyUsability, 
+                ResultFields.InvEffectiveness, ResultFields.PerformanceRatio, ResultFields.SpecEnergyYield, ResultFields.CableLosses, 
+                ResultFields.ImbalanceLoad, ResultFields.SelfConsumption };
             return resultFields.ToList<ResultFields>();
 
         }

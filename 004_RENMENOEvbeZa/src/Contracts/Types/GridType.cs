@@ -7,8 +7,6 @@ namespace RENMENO.EvbeZa.Contracts.Types
     {
         None = 0,
         SplitPhase = 1,
-        TriPhase = 2,
-        Island = 3,
-        PublicGrid = 4
+        TriPhase = 2
     }
 }

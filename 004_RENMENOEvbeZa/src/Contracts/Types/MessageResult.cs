@@ -8,7 +8,6 @@ namespace RENMENO.EvbeZa.Contracts.Types
         None,
         Yes,
         No,
-        Ok,
-        Abort
+        Ok
     }
 }

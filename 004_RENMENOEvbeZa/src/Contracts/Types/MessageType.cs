@@ -11,7 +11,6 @@ namespace RENMENO.EvbeZa.Contracts.Types
         Alert,
         Optimal,
         Hint,
-        Violation,
-        Confirmation
+        Violation
     }
 }
