@@ -100,6 +100,26 @@ namespace EvbeZa.Tests
         }
 
         [Fact]
+        public void ConsumptionCsvReadsCommaAndPointDecimalsAlikeUnderEveryCulture()
+        {
+            var parameters = new ConsumptionDataImportParameters { ContainedDays = 365, Resolution = 60, Unit = UnitOfMeasure.KiloWatt };
+            var before = CultureInfo.CurrentCulture;
+            try
+            {
+                foreach (var culture in new[] { new CultureInfo("en-US"), De })
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                    foreach (var format in new[] { De, Inv })
+                    {
+                        var path = Write("lp.csv", h => (h % 24 * 0.1 + 0.05).ToString("0.00", format), 8760);
+                        Assert.Equal(365 * 28.8 * 1000, importer.Import<ConsumptionData>(path, parameters).TotalEnergy, 3);
+                    }
+                }
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = before; }
+        }
+
+        [Fact]
         public void FileImporterOffersEveryImporterAndPicksByExtension()
         {
             var weather = importer.GetFileFilters(typeof(WeatherData)).ToDictionary(x => x.Description, x => string.Join(" ", x.Extensions));

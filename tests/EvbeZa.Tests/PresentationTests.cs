@@ -308,7 +308,13 @@ namespace EvbeZa.Tests
             Assert.Equal("Werkstatt", stored.Name);
             Assert.Equal(365 * (8 * 2 + 16 * 0.5) * 1000, profiles.GetConsumptionData(stored).TotalEnergy);
             var project = NewCalculatedProject(gui);
-            var usable = profiles.GetUsableLoadProfiles(gui.LocationFacade.GetCountry(project.Country.CountryID)).Single(x => x.ProfileID == stored.ProfileID);
+            var country = gui.LocationFacade.GetCountry(project.Country.CountryID);
+            // the shipped household profile: 4,000 kWh a year, stored in Wh as the program reads it
+            gui.ProjectOperations.SetLoadProfile(profiles.GetUsableLoadProfiles(country).Single(x => x.Name == "Haushalt").KeepAliveToken);
+            gui.ProjectOperations.Calculate();
+            Assert.Equal(4000000, project.EnergyConsumption);
+            Assert.InRange(project.SelfConsumption.Value / 1000 / project.YearlyEnergyYield.Value, 0.1, 0.9);
+            var usable = profiles.GetUsableLoadProfiles(country).Single(x => x.ProfileID == stored.ProfileID);
             gui.ProjectOperations.SetLoadProfile(usable.KeepAliveToken);
             gui.ProjectOperations.Calculate();
             Assert.Equal("Werkstatt", project.LoadProfile.Name);

@@ -63,12 +63,12 @@ namespace EvbeZa.Data.Import.ConsumptionData
 
                 List<double> values = new List<double>();
                 double currentValue = 0;
+                // The culture follows the decimal marker the analyser found, not the machine.
+                var culture = new System.Globalization.CultureInfo(options.DecimalMarker == '.' ? "en-US" : "de-DE");
 
                 foreach (string[] unparsedVal in data)
                 {
-                    // Parses with the current culture, so whether '.' or ',' is the decimal
-                    // depends on the machine.
-                    if (!double.TryParse(unparsedVal[0], out currentValue))
+                    if (!double.TryParse(unparsedVal[0], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, culture, out currentValue))
                     {
                         throw new Exception("The file has an incorrect file format!");
                     }
