@@ -98,6 +98,7 @@ namespace EvbeZa.Tests
             var path = Path.Combine(root, "Roof.sdp2");
             project.Name = "Roof";
             gui.ProjectFacade.SaveProject(path);
+            Assert.Equal("Roof.sdp2", project.FileName);
             Assert.False(gui.ProjectFacade.IsProjectDirty);
             Assert.True(dirtyChanges >= 2);
 
@@ -158,6 +159,16 @@ namespace EvbeZa.Tests
         }
 
         [Fact]
+        public void PastedSubprojectShowsItsGeneratorsAtTheInverterInputs()
+        {
+            var project = NewCalculatedProject(gui);
+            gui.ProjectOperations.AddSubproject(gui.ProjectFacade.CloneSubproject(project.Subprojects[0]).KeepAliveToken);
+            var trackers = project.Subprojects[1].Subinstallations.SelectMany(x => x.MPPTrackers).Where(x => x.ConnectedSubgeneratorManagedId != null).ToList();
+            Assert.NotEmpty(trackers);
+            Assert.All(trackers, x => Assert.Equal(x.ConnectedSubgeneratorManagedId, x.ConnectedSubgenerator?.ManagedEntityId));
+        }
+
+        [Fact]
         public void CalculatedProjectGivesItsResultValues()
         {
             var project = NewCalculatedProject(gui);
@@ -197,6 +208,7 @@ namespace EvbeZa.Tests
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => !proposition.IsCalculating, 60000));
                 Assert.NotEmpty(proposition.Layouts);
                 Assert.All(proposition.Layouts, x => Assert.Equal(30, x.SubinstallationConfigurations.Sum(c => c.ModulesCount)));
+                Assert.All(proposition.Layouts, x => Assert.InRange(x.SpecEnergyYield, 600, 1300));
                 proposition.ApplySubprojectLayout(proposition.Layouts.First());
             }
             gui.ProjectOperations.Calculate();

@@ -131,6 +131,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
         public void SaveProject(string path)
         {
             BusinessFacade.SaveProject(path);
+            // The save sets the project's file name without a change event, so the project
+            // adapter rereads its values.
+            if (_projectAdapter != null)
+                _projectAdapter.Synchronize();
             // Only reached if saving did not throw, so a failed save leaves the project dirty.
             IsProjectDirty = false;
         }

@@ -286,6 +286,11 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
 
                     base.Add(adapter);
 
+                    // A later child was initialized below a parent, so no root visit reached it;
+                    // now that it is in the tree, its graph resolves as a loaded root's does.
+                    if (!isInitialChild)
+                        adapter.Visit(x => (x as IInternalSingleManagedEntityAdapter)?.OnRootInitialized());
+
                     if (this.Parent is IInternalSingleManagedEntityAdapter)
                     {
                         var internalSingleAdapter = (IInternalSingleManagedEntityAdapter)this.Parent;

@@ -332,6 +332,7 @@ namespace RENMENO.EvbeZa.Domain.DesignProposition.AutomaticLayout
                 }
             }
             this.AggregateNominalACPower(completeConfiguration);
+            this.AggregateSpecEnergyYield(completeConfiguration);
             this.AggregateFinalRanking(completeConfiguration);
             this.OnConfigurationFound(completeConfiguration);
         }
