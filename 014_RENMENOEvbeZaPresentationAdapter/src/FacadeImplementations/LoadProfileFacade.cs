@@ -158,7 +158,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
 										};
 
 			var consumptionData = BusinessFacade.ImportFile<ConsumptionData>(path, importParameters);
-			return PresentationAdapterFactory.GetAdapterNoAutoCommit<ConsumptionDataPresentationAdapter>(consumptionData.ManagedId.Value);
+			var adapter = PresentationAdapterFactory.GetAdapterNoAutoCommit<ConsumptionDataPresentationAdapter>(consumptionData.ManagedId.Value);
+			// The entity store holds new entities weakly: keep this one until its adapter holds it.
+			GC.KeepAlive(consumptionData);
+			return adapter;
 		}
 	}
 }

@@ -200,7 +200,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
             // The adapter's keep-alive token is used as the managed id of the entity to clone.
             var sub = BusinessFacade.ManagedEntityRepository.Get<Subproject>((long)subproject.KeepAliveToken);
             var cloned = BusinessFacade.ProjectAccess.GetClonedSubproject(sub);
-            return PresentationAdapterFactory.GetAdapter<ManagedEntities.SubprojectPresentationAdapter>(cloned.ManagedId.Value);
+            var adapter = PresentationAdapterFactory.GetAdapter<ManagedEntities.SubprojectPresentationAdapter>(cloned.ManagedId.Value);
+            // The entity store holds new entities weakly: keep this one until its adapter holds it.
+            GC.KeepAlive(cloned);
+            return adapter;
         }
 
         /// <summary>
@@ -215,14 +218,20 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
             // Unlike subprojects and subinstallations, new generators come from project access
             // with proposals filled in, not from the plain entity factory.
             var generator = BusinessFacade.ProjectAccess.GetNewGeneratorWithProposals();
-            return PresentationAdapterFactory.GetAdapter<ManagedEntities.GeneratorPresentationAdapter>(generator.ManagedId.Value);
+            var adapter = PresentationAdapterFactory.GetAdapter<ManagedEntities.GeneratorPresentationAdapter>(generator.ManagedId.Value);
+            // The entity store holds new entities weakly: keep this one until its adapter holds it.
+            GC.KeepAlive(generator);
+            return adapter;
         }
 
         public ManagedEntities.GeneratorPresentationAdapter CloneGenerator(ManagedEntities.GeneratorPresentationAdapter generator)
         {
             var gen = BusinessFacade.ManagedEntityRepository.Get<Generator>((long)generator.KeepAliveToken);
             var cloned = BusinessFacade.ProjectAccess.GetClonedGenerator(gen);
-            return PresentationAdapterFactory.GetAdapter<ManagedEntities.GeneratorPresentationAdapter>(cloned.ManagedId.Value);
+            var adapter = PresentationAdapterFactory.GetAdapter<ManagedEntities.GeneratorPresentationAdapter>(cloned.ManagedId.Value);
+            // The entity store holds new entities weakly: keep this one until its adapter holds it.
+            GC.KeepAlive(cloned);
+            return adapter;
         }
 
         /// <summary>
@@ -247,7 +256,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
             var cloned = BusinessFacade.ProjectAccess.GetClonedSubinstallation(subInst);
             // This uses the no-auto-commit adapter, unlike the other clone methods, so edits on
             // the clone are not written back automatically.
-            return PresentationAdapterFactory.GetAdapterNoAutoCommit<ManagedEntities.SubinstallationPresentationAdapter>(cloned.ManagedId.Value);
+            var adapter = PresentationAdapterFactory.GetAdapterNoAutoCommit<ManagedEntities.SubinstallationPresentationAdapter>(cloned.ManagedId.Value);
+            // The entity store holds new entities weakly: keep this one until its adapter holds it.
+            GC.KeepAlive(cloned);
+            return adapter;
         }
 
         /// <summary>

@@ -78,6 +78,8 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
             // The subproject is passed as a keep-alive token because AddSubproject resolves its
             // argument from a token.
             AddSubproject(ManagedEntityRepository.GetForKeepAliveTokenFor(sp.ManagedId.Value));
+            // The entity store holds new entities weakly: keep this one until the project holds it.
+            GC.KeepAlive(sp);
             return BusinessFacade.ProjectAccess.GetProject().ManagedId.Value;
         }
 
