@@ -170,11 +170,12 @@ namespace RENMENO.EvbeZa.Business.ProjectValidation
         private void AdjustInverterType(Subinstallation subinstallation, ValidationState state)
         {
             //adjust against database, we use the ID stored in xml
-            subinstallation.Inverter = InverterTypeDb.GetInverterType(subinstallation.Inverter.ID);
+            if (subinstallation.Inverter != null)
+                subinstallation.Inverter = InverterTypeDb.GetInverterType(subinstallation.Inverter.ID);
 
             //check if the cutoff power is correct -> not later than in the wizard
             //-> Standalone designs are allowed to change the inverter type after fixing the power cutoff
-            if (subinstallation.ACPowerCutoff == 0)
+            if (subinstallation.Inverter != null && subinstallation.ACPowerCutoff == 0)
             {
                 subinstallation.ACPowerCutoff = subinstallation.Inverter.PInvACmax;
             }
