@@ -325,9 +325,9 @@ namespace RENMENO.EvbeZa.Common
         /// <returns>A string appropriate for select statements in SQL or .NET</returns>
         public static string GetSQLDateForDataTableSelect(DateTime inputDateTime, string quote)
         {
-            // Day comes before month and parts are not zero padded: 9 October 2005 gives quote +
-            // "9/10/2005" + quote.
-            return quote + inputDateTime.Day.ToString() + "/" + inputDateTime.Month.ToString() + "/" + inputDateTime.Year.ToString() + quote;
+            // Month comes before day and parts are not zero padded: 9 October 2005 gives quote +
+            // "10/9/2005" + quote.
+            return quote + inputDateTime.Month.ToString() + "/" + inputDateTime.Day.ToString() + "/" + inputDateTime.Year.ToString() + quote;
         }
 
         /// <summary>
