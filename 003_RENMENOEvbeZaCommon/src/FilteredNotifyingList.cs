@@ -67,6 +67,13 @@ namespace RENMENO.EvbeZa.Common
 
         private void OnBaseCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                this.Clear();
+                if (_baseCollection is IEnumerable)
+                    this.AddItemsFiltered(_baseCollection as IEnumerable);
+                return;
+            }
             // New items are always appended at the end, whatever their position in the base
             // collection.
             if (e.NewItems != null)
