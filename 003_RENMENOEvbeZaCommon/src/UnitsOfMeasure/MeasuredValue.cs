@@ -122,10 +122,12 @@ namespace RENMENO.EvbeZa.Common.UnitsOfMeasure
                 {
                     absolute *= 10;
                     targetPotency--;
+                    if (absolute >= maxMantissa)
+                        break;
                 }
 
-                // Both checks run in one pass, so a range narrower than one decade can push the
-                // value back and forth without settling.
+                // Both checks run in one pass; when scaling up steps over a range narrower than
+                // one decade, the loop stops above it instead of scaling back down.
                 if (absolute >= maxMantissa)
                 {
                     absolute /= 10;
