@@ -25,6 +25,7 @@ namespace RENMENO.EvbeZa.Data.DataAccess.Implementation
     /// Filled during one save only: maps each tracker to the index written for its subgenerator.
     /// </summary>
     private Dictionary<MPPTracker, string> serializerMppLinkList;
+    private int serializerMppLinkIndex;
     /// <summary>
     /// Filled during one load only: maps index strings to subgenerators until the trackers that
     /// reference them are read.
@@ -133,6 +134,7 @@ namespace RENMENO.EvbeZa.Data.DataAccess.Implementation
     public void SaveProject(Project project, string path)
     {
       serializerMppLinkList = new Dictionary<MPPTracker, string>();
+      serializerMppLinkIndex = 0;
 
       // Serialize simple entities
       var xElement = Serialize("Project", project);
@@ -237,9 +239,10 @@ namespace RENMENO.EvbeZa.Data.DataAccess.Implementation
         mppLinkElement = new XElement("MPPTracker");
         // The running count gives each subgenerator a unique index across the whole project: 0, 1,
         // 2 and so on.
-        mppLinkElement.Value = serializerMppLinkList.Count.ToString();
+        mppLinkElement.Value = (serializerMppLinkIndex++).ToString();
         // A tracker shared by two subgenerators throws on the second add.
-        serializerMppLinkList.Add(item.ConnectedMPPTracker, mppLinkElement.Value);
+        if (item.ConnectedMPPTracker != null)
+          serializerMppLinkList.Add(item.ConnectedMPPTracker, mppLinkElement.Value);
         xElement.Add(mppLinkElement);
         subgeneratorsElements.Add(xElement);
       }
