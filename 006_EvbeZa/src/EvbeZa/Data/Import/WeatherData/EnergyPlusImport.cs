@@ -194,15 +194,15 @@ namespace EvbeZa.Data.Import.WeatherData
                     //Schaltjahr  29.02 ignorieren
                     continue;
                 }
-                // The data uses minute 60 for the end of a step; it is mapped to 0 to match
-                // nextDate.
+                // The data stamps each row with the end of its step (minute 60 ends the hour); it
+                // is mapped to the start of the step to match nextDate.
                 if (WeatherDataTools.ToInt32(csvData[line][4], options.ThousandSeparator) == 60)
                 {
-                    cleanedMinute = 0;
+                    cleanedMinute = 60 - weatherData.Resolution;
                 }
                 else
                 {
-                    cleanedMinute = WeatherDataTools.ToInt32(csvData[line][4], options.ThousandSeparator);
+                    cleanedMinute = WeatherDataTools.ToInt32(csvData[line][4], options.ThousandSeparator) - (weatherData.Resolution < 60 ? weatherData.Resolution : 0);
                 }
                 // The hour column runs 1-24, hence the +1 against nextDate's 0-23 hour.
                 if (WeatherDataTools.ToInt32(csvData[line][2], options.ThousandSeparator) == nextDate.Day
