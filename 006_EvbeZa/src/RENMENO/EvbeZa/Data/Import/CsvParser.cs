@@ -50,10 +50,9 @@ namespace RENMENO.EvbeZa.Data.Import
                     // Get char
                     currentChar = text[nextCharIndex];
                     // Move trailing spaces                    
-                    while (currentChar == ' ')
+                    while (currentChar == ' ' && nextCharIndex + 1 < text.Length)
                     {
-                        // Skips leading spaces; a line that ends in spaces runs past the end here
-                        // and throws.
+                        // Skips leading spaces; stops at the last char when the line ends in spaces.
                         currentChar = text[++nextCharIndex];
                     }
 
