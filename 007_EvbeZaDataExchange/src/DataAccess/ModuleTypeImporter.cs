@@ -32,7 +32,7 @@ namespace EvbeZa.DataExchange.DataAccess
             {"MppSpannung",                                 (mod,val)=>mod.UModMPP = Convert.ToDouble(val, ValueConversions.Format)},
             {"Toleranz_MppSpg",                             (mod,val)=>mod.ToleranceModUMPP = ValueConversions.ConvertToDouble(val)},
             {"MppStrom",                                    (mod,val)=>mod.IModMPP = Convert.ToDouble(val, ValueConversions.Format)},
-            {"Toleranz_MppStrom",                           (mod,val)=>mod.TempModIMPP = ValueConversions.ConvertToDouble(val)},
+            {"Toleranz_MppStrom",                           (mod,val)=>mod.ToleranceModIMPP = ValueConversions.ConvertToDouble(val)},
             {"Leerlaufspannung",                            (mod,val)=>mod.UMod0 = Convert.ToDouble(val, ValueConversions.Format)},
             {"Toleranz_Leerlaufspg",                        (mod,val)=>mod.ToleranceModU0 = ValueConversions.ConvertToDouble(val)},
             {"Kurzschlussstrom",                            (mod,val)=>mod.IModSC = Convert.ToDouble(val, ValueConversions.Format)},
