@@ -34,9 +34,9 @@ namespace EvbeZa.DataExchange.TransferOperations {
 				var identicalItems = target.ModuleData.GetModuleTypes(item.ModuleManufacturerID);
 
 				if (identicalItems.Any(x => AreIdentical(item, x))) {
-					// Single throws if two target modules match, for example "X" and "X (2)" with
-					// equal data.
-					var identicalItem = identicalItems.Single(x => AreIdentical(item, x));
+					// Two target modules may match, for example "X" and "X (2)" with equal data;
+					// the first one is used.
+					var identicalItem = identicalItems.First(x => AreIdentical(item, x));
 					item.ModuleTypeID = identicalItem.ModuleTypeID;
 					return;
 				}
