@@ -51,7 +51,10 @@ namespace RENMENO.EvbeZa.Internationalization
 
                 // The thread gets the culture the provider settled on, which may be a fallback
                 // instead of the requested one.
-                Thread.CurrentThread.CurrentUICulture = this.CurrentLanguage;
+                if (this.CurrentLanguage != null)
+                {
+                    Thread.CurrentThread.CurrentUICulture = this.CurrentLanguage;
+                }
                 // Raised whenever a change is attempted, even if the fallback equals the old
                 // culture.
                 this.OnLanguageChanged(this.CurrentLanguage, oldCulture);
