@@ -1153,6 +1153,18 @@ namespace RENMENO.EvbeZa.Reporting.ActiveReports
 			// 1.167. Moving up by 0.2 puts MaxAC where the cutoff row was.
 			float changeHeight = 0.2F;
 
+			// start every group from the designer layout
+			this.txtSubinstallationMaxACPowerLabel.Top = 1.367143F;
+			this.txtSubinstallationMaxACPower.Top = 1.367F;
+			this.txtSubinstallationGridVoltageLabel.Top = 1.558429F;
+			this.txtSubinstallationGridVoltage.Top = 1.558286F;
+			this.txtSubinstallationNomPowerRatioLabel.Top = 1.749714F;
+			this.txtSubinstallationNomPowerRatio.Top = 1.749571F;
+			this.txtSubinstallationPowerFactorLabel.Top = 1.941F;
+			this.txtSubinstallationPowerFactor.Top = 1.941F;
+			this.picSubinstallationNomPowerRatioState.Top = 1.75F;
+			this.inverterGroupHeader.Height = 2.18F;
+
 			//--------------------------------------
 			// reduce height because of AC power cutoff not existing
 			//--------------------------------------
