@@ -232,6 +232,10 @@ namespace RENMENO.EvbeZa.Update
                         double progress = ((100.0/this._bytesToDownload)*this._bytesDownloaded);
                         this.OnProgressChanged(text, progress);
                     }
+                    else
+                    {
+                        throw new EndOfStreamException("Package stream ended before the declared size was reached.");
+                    }
                 }
                 this._packages.Remove(package);
                 source.Notify(package.Version, UpdateEvents.UpdDwldOk);
