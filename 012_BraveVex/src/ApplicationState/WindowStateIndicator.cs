@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
@@ -19,6 +20,10 @@ namespace BraveVex.ApplicationState
         private string text;
 
         private Thread dialogThread;
+
+        private readonly object dialogLock = new object();
+        private WindowStateDialog dialog;
+        private bool hideRequested;
 
         #endregion
 
@@ -69,6 +74,12 @@ namespace BraveVex.ApplicationState
 
             // The busy dialog runs a modal loop on its own STA thread, so it stays responsive
             // while the owner's UI thread is blocked by the long-running work.
+            lock (dialogLock)
+            {
+                dialog = null;
+                hideRequested = false;
+            }
+
             dialogThread = new Thread(ShowDialog);
             dialogThread.ApartmentState = ApartmentState.STA;
 
@@ -107,6 +118,16 @@ namespace BraveVex.ApplicationState
                 dialog.WindowStartupLocation = WindowStartupLocation.CenterScreen;
             }
 
+            lock (dialogLock)
+            {
+                if (hideRequested)
+                {
+                    return;
+                }
+
+                this.dialog = dialog;
+            }
+
             dialog.ShowDialog();
         }
 
@@ -115,9 +136,17 @@ namespace BraveVex.ApplicationState
         /// </summary>
         protected override void HideIndicator()
         {
-            // The modal dialog blocks its thread, so aborting the thread is what ends it; this
-            // requires ShowIndicator to have run first, otherwise dialogThread is null.
-            dialogThread.Abort();
+            // The modal dialog blocks its thread, so it is closed through its own dispatcher, which
+            // ends the modal loop and lets the thread finish; a dialog not yet shown is skipped.
+            lock (dialogLock)
+            {
+                hideRequested = true;
+                if (dialog != null)
+                {
+                    WindowStateDialog shown = dialog;
+                    shown.Dispatcher.BeginInvoke(new Action(shown.Close));
+                }
+            }
 
             // Restores the cursor that ShowIndicator set to Wait.
             Mouse.OverrideCursor = null;
