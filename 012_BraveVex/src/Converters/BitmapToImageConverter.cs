@@ -7,12 +7,16 @@ namespace BraveVex.Converters
     using System.Windows.Interop;
     using System.Windows.Media.Imaging;
     using System.Globalization;
+    using System.Runtime.InteropServices;
 
     /// <summary>
     /// Turns a System.Drawing Bitmap into a WPF BitmapSource so it can be bound to images.
     /// </summary>
     internal class BitmapToImageConverter : IValueConverter
     {
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
         /// <summary>
         /// Converts the specified value.
         /// </summary>
@@ -29,10 +33,17 @@ namespace BraveVex.Converters
                 // GetHbitmap creates a GDI bitmap handle that the converter must release itself.
                 // CreateBitmapSourceFromHBitmap copies the pixels from that handle.
                 var handle = bitmap.GetHbitmap();
-                var image = Imaging.CreateBitmapSourceFromHBitmap(
-                    handle, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                
-                return image;
+                try
+                {
+                    var image = Imaging.CreateBitmapSourceFromHBitmap(
+                        handle, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+
+                    return image;
+                }
+                finally
+                {
+                    DeleteObject(handle);
+                }
             }
 
             return null;
