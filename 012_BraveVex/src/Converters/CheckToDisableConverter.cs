@@ -8,14 +8,14 @@ namespace BraveVex.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Binding to anything other than a bool throws. The value passes through unchanged,
+            // Binding to anything other than a bool throws. The value is inverted,
             // and a null or non-bool value throws on the cast.
             if (targetType != typeof(bool))
             {
                 throw new InvalidOperationException("The target must be a boolean");
             }
 
-            return (bool)value;
+            return !(bool)value;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
