@@ -58,13 +58,13 @@ namespace BraveVex.Dialogs
             {
                 loadProfile = BusinessAccess.LoadProfileFacade.NewLoadProfile();
                 loadProfile.EnergyUsageMeasuredValue.Value = 1000;
+                // The profile type argument is applied to new profiles only; an existing profile
+                // keeps its stored type.
+                loadProfile.ProfileType = profileType;
             }
             else
                 ConsumptionData = BusinessAccess.LoadProfileFacade.GetConsumptionData(loadProfile);
             LoadProfile = loadProfile;
-            // The profile type argument is applied to new and existing profiles alike, so editing
-            // an existing profile overwrites its type with the argument, which defaults to Year.
-            LoadProfile.ProfileType = profileType;
             Title = Translator.TranslateString("dlgVerbrProfilNeuText");
             ErrorModel = new LoadProfileErrorModel();
         }
