@@ -45,7 +45,7 @@ namespace BraveVex.Dialogs
       {
         var guid = base.Model.ModuleManufacturerID;
         ModuleManufacturerPresentationAdapter m = BusinessAccess.ModuleFacade.GetModuleManufacturer( guid );
-        this.SelectedManufacturer = m.Name;
+        this.SelectedManufacturer = m.Name.TrimEnd( '*' );
       }
 
       this.Material = BusinessAccess.ModuleFacade.GetMaterial();
@@ -423,7 +423,7 @@ namespace BraveVex.Dialogs
 
     #region Additional Declarations
 
-    private static IDictionary<string, ICalculation> calculations;
+    private IDictionary<string, ICalculation> calculations;
 
     #endregion Additional Declarations
   }
