@@ -140,6 +140,11 @@ namespace BraveVex.Dialogs.GeneratorMatrix
         /// </summary>
         private void RefreshPage()
         {
+            if (_matrixData.Columns.Count == 0)
+            {
+                InitialPage();
+                return;
+            }
             using (MouseStateIndicator.Busy)
             {
                 GeneratorMatrix matrix = null;
