@@ -748,7 +748,7 @@ namespace BraveVex.Controllers
         
         private void OnOnlineUpdateServiceCompleted(object sender, OnlineUpdateService.UpdateResultArgs e)
         {
-            if (e.Downloader.HasPackages)
+            if (e.Downloader != null && e.Downloader.HasPackages)
             {
                 var updateDialog = new OnlineUpdateDialog(e.Downloader);
                 updateDialog.RunOnce();

@@ -110,7 +110,7 @@ namespace BraveVex.Dialogs
             catch (ThreadAbortException)
             {
                 // The abort is still reported, so the dialog can reset its UI; any other error
-                // ends with no Completed event at all.
+                // is reported the same way.
                 dispatcher.BeginInvoke((Action)(() =>
                 {
                     if (Completed != null) Completed(this, new UpdateResultArgs());
@@ -119,6 +119,10 @@ namespace BraveVex.Dialogs
             catch (Exception)
             {
                 // prevents the thread from throwing a not caught exception
+                dispatcher.BeginInvoke((Action)(() =>
+                {
+                    if (Completed != null) Completed(this, new UpdateResultArgs());
+                }));
             }
         }
         #endregion
