@@ -76,16 +76,26 @@ namespace BraveVex.Templates
 				System.Windows.Forms.Application.DoEvents();
 
 				TreeViewItem manufacturerTreeViewItem = (TreeViewItem)TreeView.ItemContainerGenerator.ContainerFromIndex(TreeView.Items.IndexOf(manufacturer));
+				if (manufacturerTreeViewItem == null)
+				{
+					isRefreshing = false;
+					return;
+				}
 				
 				// Walks the visual tree under the tree view for its panel. The result is not used.
 				this.FindVisualChild<ExtendedVirtualizingStackPanel>(TreeView);
 
 				System.Windows.Forms.Application.DoEvents();
 
-				// Throws if the manufacturer's child container has not been generated yet.
+				// Null if the manufacturer's child container has not been generated yet.
 				TreeViewItem selectedModuleTreeViewItem = (TreeViewItem)manufacturerTreeViewItem.ItemContainerGenerator.ContainerFromIndex(manufacturerTreeViewItem.Items.IndexOf(selectedTreeItem));
 
 				this.FindVisualChild<ExtendedVirtualizingStackPanel>(manufacturerTreeViewItem);
+				if (selectedModuleTreeViewItem == null)
+				{
+					isRefreshing = false;
+					return;
+				}
 
 				selectedModuleTreeViewItem.IsSelected = true;
 
