@@ -58,11 +58,11 @@ namespace BraveVex.Translations
         }
 
         /// <summary>
-        /// Returns the raw translated format, not the text produced by the bound values.
+        /// Returns the text produced by the translated format and the bound values.
         /// </summary>
         public override string Value
         {
-            get { return TranslationManager.Instance.TranslateString(_key);}
+            get { return _dependency.FormatString;}
         }
 
         void RefreshDependency()
