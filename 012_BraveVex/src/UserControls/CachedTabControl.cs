@@ -50,6 +50,13 @@ namespace BraveVex.UserControls
             // Must follow base.OnApplyTemplate. UpdateSelectedItem does nothing while the panel is
             // null.
             _itemsHolder = GetTemplateChild("PART_ItemsHost") as Panel;
+            if (GenerateChildrenOnInitialization)
+            {
+                foreach (var item in Items)
+                {
+                    CreateChildContentPresenter(item);
+                }
+            }
             UpdateSelectedItem();
         }
 
@@ -127,15 +134,20 @@ namespace BraveVex.UserControls
             if (GenerateChildrenOnInitialization)
                 collapsedOrHidden = Visibility.Hidden;
 
-            // Every child must be a ContentPresenter whose Tag is a TabItem, because the cast and
-            // IsSelected read rely on it.
+            // Every child must be a ContentPresenter. A Tag that is still unresolved is looked up
+            // again here, and a child without a TabItem is treated as not selected.
             foreach (ContentPresenter contentPresenter in _itemsHolder.Children)
-                contentPresenter.Visibility = ((contentPresenter.Tag as TabItem).IsSelected) ? Visibility.Visible : collapsedOrHidden;
+            {
+                if (contentPresenter.Tag == null)
+                    contentPresenter.Tag = this.ItemContainerGenerator.ContainerFromItem(contentPresenter.Content);
+                var tabItem = contentPresenter.Tag as TabItem;
+                contentPresenter.Visibility = (tabItem != null && tabItem.IsSelected) ? Visibility.Visible : collapsedOrHidden;
+            }
         }
 
         private ContentPresenter CreateChildContentPresenter(object item)
         {
-            if (item == null)
+            if (item == null || _itemsHolder == null)
             {
                 return null;
             }
