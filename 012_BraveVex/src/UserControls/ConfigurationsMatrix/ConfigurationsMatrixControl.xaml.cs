@@ -140,9 +140,12 @@ namespace BraveVex.UserControls.ConfigurationsMatrix
             else if(matrixItem is MppTrackerMatrixItem)
             {
                 var mppItem = (MppTrackerMatrixItem) matrixItem;
-                var mppToSelect = mppItem.Subinstallation.Children[0]; 
-                RaiseConfigurationItemClickedEvent(mppToSelect, ConfigurationItemClickedAction.Select);
-                ((MPPTrackerItem) mppToSelect).IsSelected = true;
+                var mppToSelect = mppItem.MppTrackers.FirstOrDefault();
+                if (mppToSelect != null)
+                {
+                    RaiseConfigurationItemClickedEvent(mppToSelect, ConfigurationItemClickedAction.Select);
+                    mppToSelect.IsSelected = true;
+                }
             }
             else if(matrixItem is TrashMatrixItem)
             {
