@@ -73,7 +73,7 @@ namespace BraveVex.UserControls.CustomPanels {
 
             // Free space remains only when every expanded child got less than its share, so the
             // fill step never shrinks anything.
-            if (offset < availableSize.Height) {
+            if (offset < availableSize.Height && !double.IsInfinity(availableSize.Height)) {
                 FillFreeSpace(ref offset, availableSize.Height);
             }
 
@@ -81,9 +81,9 @@ namespace BraveVex.UserControls.CustomPanels {
                 child.Measure(new Size(availableSize.Width, finalHeights[child]));
             }
 
-            // Reports only the used height when shrinking is allowed, otherwise claims the full
-            // available size.
-            if (CanShrink) {
+            // Reports only the used height when shrinking is allowed or the height is unbounded,
+            // otherwise claims the full available size.
+            if (CanShrink || double.IsInfinity(availableSize.Height)) {
                 return new Size(availableSize.Width, offset);
             }
             return availableSize;
