@@ -90,7 +90,11 @@ namespace BraveVex.UserControls.CustomPanels
                 }
                 // The child is measured at its assigned width, so the panel's desired width is the
                 // sum of what the children report, not always the available width.
-                element.Measure ( new Size ( finalWidths[element], availableSize.Height ) );
+                element.Measure ( new Size ( Double.IsInfinity ( availableSize.Width ) ? availableSize.Width : finalWidths[element], availableSize.Height ) );
+                if ( Double.IsInfinity ( availableSize.Width ) )
+                {
+                    finalWidths[element] = element.DesiredSize.Width;
+                }
 
                 //update the parent panel size accordingly
                 if ( element.DesiredSize.Height > size.Height )
