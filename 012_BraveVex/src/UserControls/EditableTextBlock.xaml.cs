@@ -100,8 +100,8 @@ namespace BraveVex.UserControls
         {
             EditableTextBlock etb = d as EditableTextBlock;
             // Writes the new value back and pushes it to the binding source, so two-way bindings
-            // update immediately; a null new value throws here.
-            etb.Text = e.NewValue.ToString();
+            // update immediately; a null new value is passed on as null.
+            etb.Text = e.NewValue == null ? null : e.NewValue.ToString();
             var b = BindingOperations.GetBindingExpression(etb, TextProperty);
             if (b != null)
             {
