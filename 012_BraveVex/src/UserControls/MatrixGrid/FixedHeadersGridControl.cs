@@ -112,9 +112,9 @@ namespace BraveVex.UserControls.MatrixGrid
         {
             var rows = new List<RowDefinition>(1) {sourceData.Rows.First()};
 
-            // This is the source's own column list, so the group names and the extra column below
-            // also change the source.
-            var columns = sourceData.Columns;
+            // These are the source's own column objects, so the group names below also change the
+            // source.
+            var columns = sourceData.Columns.ToList();
             columns.Iteri((x, i) => 
                 x.SharedSizeGroup = "FixedHeadersGridControl" + i);
 
