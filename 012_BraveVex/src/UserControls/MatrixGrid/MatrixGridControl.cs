@@ -185,8 +185,8 @@ namespace BraveVex.UserControls.MatrixGrid
       // Returns a new source instead of changing the one that was passed in.
       return new MatrixGridSourceSimple()
       {
-        Columns = coercedColumns,
-        Rows = coercedRows,
+        Columns = coercedColumns ?? source.Columns,
+        Rows = coercedRows ?? source.Rows,
         MatrixItems = source.MatrixItems
       };
     }
