@@ -22,11 +22,11 @@ namespace BraveVex.UserControls.MessageBox.Commands
                     // so listeners follow whichever command is currently set.
                     if (e.OldValue is ICommand)
                     {
-                        ((ICommand)e.OldValue).CanExecuteChanged -= cr.CanExecuteChanged;
+                        ((ICommand)e.OldValue).CanExecuteChanged -= cr.OnCommandCanExecuteChanged;
                     }
                     if (e.NewValue is ICommand)
                     {
-                        ((ICommand)e.NewValue).CanExecuteChanged += cr.CanExecuteChanged;
+                        ((ICommand)e.NewValue).CanExecuteChanged += cr.OnCommandCanExecuteChanged;
                     }
                 }
                 ));
@@ -53,6 +53,15 @@ namespace BraveVex.UserControls.MessageBox.Commands
         public void Execute(object parameter)
         {
             Command.Execute(parameter);
+        }
+
+        private void OnCommandCanExecuteChanged(object sender, EventArgs e)
+        {
+            EventHandler handler = CanExecuteChanged;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
         }
 
         protected override Freezable CreateInstanceCore()
