@@ -139,7 +139,8 @@ namespace BraveVex.UserControls.MessageBox
             Mouse.OverrideCursor = Cursors.Arrow;
 
             // Kept per thread, so each UI thread has its own current box.
-            _messageBox = new WPFMessageBox();
+            WPFMessageBox messageBox = new WPFMessageBox();
+            _messageBox = messageBox;
 
             // configure the passed in values to match the 'types'
             var viewModel = new MessageBoxViewModel(_messageBox,
@@ -163,7 +164,7 @@ namespace BraveVex.UserControls.MessageBox
 
             return new WPFMessageBoxResult
             {
-                Type = _messageBox.Result,
+                Type = messageBox.Result,
                 IsPermanent = viewModel.IsResultPermanent
             };
         }
