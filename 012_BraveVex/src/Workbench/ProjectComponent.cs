@@ -83,11 +83,11 @@ namespace BraveVex.Workbench
         {
             var name = nameExpression(projectItem);
             var similarNames = new List<string>();
-            // Only the visited node that is projectItem itself passes this check, so similarNames
-            // holds at most the names that node yields and that contain the base name.
+            // The visited node that is projectItem itself is skipped, so similarNames holds the
+            // names of the other nodes that contain the base name.
             this.Model.Visit(x =>
             {
-                if ((object)x != (object)projectItem)
+                if ((object)x == (object)projectItem)
                 {
                     return;
                 }
