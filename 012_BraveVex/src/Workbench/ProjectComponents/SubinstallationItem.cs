@@ -203,7 +203,7 @@ namespace BraveVex.Workbench.ProjectComponents
             var inverterTypes = BusinessAccess.InverterTypeFacade.GetInverterTypeIndex();
             var projectTypes = GetInverterTypesFromProject();
 
-            foreach (var projectInverter in projectTypes)
+            foreach (var projectInverter in projectTypes.Where(x => x != null))
             {
                 // Matches by ID only. A project type whose ID is already in the index keeps the
                 // index's name.
@@ -328,10 +328,9 @@ namespace BraveVex.Workbench.ProjectComponents
             {
                 case "SelectedInverterTypeId":
                     // Writes back only on a user change that differs from the current inverter.
-                    // Model.Inverter is dereferenced here, so the model and its inverter must not
-                    // be null at this point.
+                    // The model must not be null at this point; its inverter may be null.
                     if (!_isRefreshingInternal
-                        && (SelectedInverterTypeId != Model.Inverter.ID || SelectedInverterTypeId == null))
+                        && (Model.Inverter == null || SelectedInverterTypeId != Model.Inverter.ID || SelectedInverterTypeId == null))
                     {
                         UpdateInverterOnSubinstallation();
                     }
