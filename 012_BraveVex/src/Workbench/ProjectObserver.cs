@@ -36,6 +36,13 @@ namespace BraveVex.Workbench
       /// </summary>
       private HashSet<string> mppTrackerTriggeringProperties = new HashSet<string>();
 
+      /// <summary>
+      /// Subprojects, subinstallations and mpp trackers with attached handlers.
+      /// </summary>
+      private HashSet<SubprojectPresentationAdapter> registeredSubprojects = new HashSet<SubprojectPresentationAdapter>();
+      private HashSet<SubinstallationPresentationAdapter> registeredSubinstallations = new HashSet<SubinstallationPresentationAdapter>();
+      private HashSet<MPPTrackerPresentationAdapter> registeredMppTrackers = new HashSet<MPPTrackerPresentationAdapter>();
+
 
       /// <summary>
       /// Workaround to avoid, the initial event triggering at the start.
@@ -141,6 +148,10 @@ namespace BraveVex.Workbench
          {
             e.OldItems.Cast<SubprojectPresentationAdapter>().Iter(x => UnregisterSubproject(x));
          }
+         if (e.Action == NotifyCollectionChangedAction.Reset)
+         {
+            ResetRegistrations();
+         }
       }
 
       /// <summary>
@@ -149,6 +160,7 @@ namespace BraveVex.Workbench
       /// <param name="subProj">The subproject.</param>
       private void RegisterSubproject(SubprojectPresentationAdapter subProj)
       {
+         registeredSubprojects.Add(subProj);
          subProj.PropertyChanged += OnSubprojectPropertyChanged;
          subProj.Subinstallations.CollectionChanged += OnSubinstallationsCollectionChanged;
          subProj.Subinstallations.Iter(x => RegisterSubinstallation(x));
@@ -176,6 +188,7 @@ namespace BraveVex.Workbench
       /// <param name="subProj">The subproject.</param>
       private void UnregisterSubproject(SubprojectPresentationAdapter subProj)
       {
+         registeredSubprojects.Remove(subProj);
          subProj.PropertyChanged -= OnSubprojectPropertyChanged;
          subProj.Subinstallations.CollectionChanged -= OnSubinstallationsCollectionChanged;
          // Unregistering cascades downward so no handler stays attached to children of a removed
@@ -199,6 +212,10 @@ namespace BraveVex.Workbench
          {
             e.OldItems.Cast<SubinstallationPresentationAdapter>().Iter(x => UnregisterSubinstallation(x));
          }
+         if (e.Action == NotifyCollectionChangedAction.Reset)
+         {
+            ResetRegistrations();
+         }
       }
 
       /// <summary>
@@ -207,6 +224,7 @@ namespace BraveVex.Workbench
       /// <param name="subinst">The subinstallation.</param>
       private void RegisterSubinstallation(SubinstallationPresentationAdapter subinst)
       {
+         registeredSubinstallations.Add(subinst);
          subinst.PropertyChanged += OnSubinstallationPropertyChanged;
          subinst.MPPTrackers.CollectionChanged += OnMppTrackerCollectionChanged;
          subinst.MPPTrackers.Iter(x => RegisterMppTracker(x));
@@ -219,6 +237,7 @@ namespace BraveVex.Workbench
       /// <param name="subinst">The subinstallation.</param>
       private void UnregisterSubinstallation(SubinstallationPresentationAdapter subinst)
       {
+         registeredSubinstallations.Remove(subinst);
          subinst.PropertyChanged -= OnSubinstallationPropertyChanged;
          subinst.MPPTrackers.CollectionChanged -= OnMppTrackerCollectionChanged;
          // Cascades to the trackers so none keep a handler after their subinstallation is removed.
@@ -242,6 +261,11 @@ namespace BraveVex.Workbench
          {
             e.OldItems.Cast<MPPTrackerPresentationAdapter>().Iter(x => UnregisterMppTracker(x));
          }
+
+         if (e.Action == NotifyCollectionChangedAction.Reset)
+         {
+            ResetRegistrations();
+         }
       }
 
       /// <summary>
@@ -263,6 +287,7 @@ namespace BraveVex.Workbench
       /// <param name="tracker">The tracker.</param>
       private void RegisterMppTracker(MPPTrackerPresentationAdapter tracker)
       {
+         registeredMppTrackers.Add(tracker);
          tracker.PropertyChanged += OnMppTrackerPropertyChanged;
          TriggerChange();
       }
@@ -273,6 +298,7 @@ namespace BraveVex.Workbench
       /// <param name="tracker">The tracker.</param>
       private void UnregisterMppTracker(MPPTrackerPresentationAdapter tracker)
       {
+         registeredMppTrackers.Remove(tracker);
          tracker.PropertyChanged -= OnMppTrackerPropertyChanged;
          TriggerChange();
       }
@@ -288,6 +314,21 @@ namespace BraveVex.Workbench
          {
             TriggerChange();
          }
+      }
+
+      /// <summary>
+      /// Detaches from all registered items and registers the current hierarchy again.
+      /// </summary>
+      private void ResetRegistrations()
+      {
+         bool wasInitializing = isInitializing;
+         isInitializing = true;
+         registeredMppTrackers.ToList().Iter(x => UnregisterMppTracker(x));
+         registeredSubinstallations.ToList().Iter(x => UnregisterSubinstallation(x));
+         registeredSubprojects.ToList().Iter(x => UnregisterSubproject(x));
+         Project.Subprojects.Iter(x => RegisterSubproject(x));
+         isInitializing = wasInitializing;
+         TriggerChange();
       }
 
       /// <summary>
