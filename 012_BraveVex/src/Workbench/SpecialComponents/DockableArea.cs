@@ -116,6 +116,7 @@ namespace BraveVex.Workbench.SpecialComponents
         {
             if (DockedItems.Contains(item))
             {
+                DockedItems.Remove(item);
                 windowPositions.Remove(item.GetType());
             }
             else
