@@ -800,16 +800,16 @@ namespace BraveVex.Workbench.SpecialComponents
         private void OnTemperatureValueChanged(MeasuredValueContainer<TemperatureValue> container, double? oldValue, double? newValue)
         {
             // All six values are written back on any single change. This keeps the project in step
-            // with the containers as a whole. GetBaseValue().Value throws if any writable
-            // container holds no value.
+            // with the containers as a whole. A writable container that holds no value keeps the
+            // project's current value.
             _isRefreshingTemperaturesFromModel = true;
 
-            base.Model.LocalMinimumTemperature = this.TempLocMin.GetBaseValue().Value;
-            base.Model.LocalMaximumTemperature = this.TempLocMax.GetBaseValue().Value;
-            base.Model.LocalDesignTemperature = this.TempLocDesign.GetBaseValue().Value;
-            base.Model.CellMinimumTemperature = this.TempCellMin.GetBaseValue().Value;
-            base.Model.CellMaximumTemperature = this.TempCellMax.GetBaseValue().Value;
-            base.Model.CellDesignTemperature = this.TempCellDesign.GetBaseValue().Value;
+            base.Model.LocalMinimumTemperature = this.TempLocMin.GetBaseValue() ?? base.Model.LocalMinimumTemperature;
+            base.Model.LocalMaximumTemperature = this.TempLocMax.GetBaseValue() ?? base.Model.LocalMaximumTemperature;
+            base.Model.LocalDesignTemperature = this.TempLocDesign.GetBaseValue() ?? base.Model.LocalDesignTemperature;
+            base.Model.CellMinimumTemperature = this.TempCellMin.GetBaseValue() ?? base.Model.CellMinimumTemperature;
+            base.Model.CellMaximumTemperature = this.TempCellMax.GetBaseValue() ?? base.Model.CellMaximumTemperature;
+            base.Model.CellDesignTemperature = this.TempCellDesign.GetBaseValue() ?? base.Model.CellDesignTemperature;
 
             _isRefreshingTemperaturesFromModel = false;
         }
@@ -1178,6 +1178,7 @@ namespace BraveVex.Workbench.SpecialComponents
             this.SelectedPowerGrid = null;
 
             this.LoadPowerGrids();
+            _isRefreshingInternal = true;
 
             this.SelectedPowerGrid = oldModel;
             _isRefreshingInternal = false;
