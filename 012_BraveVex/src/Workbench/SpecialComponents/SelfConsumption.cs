@@ -141,8 +141,8 @@ namespace BraveVex.Workbench.SpecialComponents
             HasResidentalProfiles = profiles.Any(x => x.ProfileType == ProfileType.Residental);
             HasCommercialProfiles = profiles.Any(x => x.ProfileType == ProfileType.Commercial);
             HasUserDefinedProfiles = profiles.Any(x => x.ProfileType == ProfileType.UserDefined);
-            // Availability uses the usable profiles for the country, while LoadProfiles lists all
-            // profiles of a type from GetLoadProfiles.
+            // Availability uses the usable profiles for the country, as does LoadProfiles for the
+            // profiles of a type.
             HasAnyProfiles = profiles.Count > 0;
         }
 
@@ -167,14 +167,14 @@ namespace BraveVex.Workbench.SpecialComponents
         private void SetSelectedProfile()
         {
             _isRefreshingInternal = true;
-            SelectedProfile = Model.LoadProfile;
+            SelectedProfile = Model.LoadProfile != null && Profiles.Any(x => x.ProfileID == Model.LoadProfile.ProfileID) ? Model.LoadProfile : null;
             _isRefreshingInternal = false;
         }
 
         private void LoadProfiles()
         {
             Profiles.Clear();
-            foreach (var profile in BusinessAccess.LoadProfileFacade.GetLoadProfiles().Where(x => x.ProfileType == SelectedProfileType).OrderBy(x => x.Name))
+            foreach (var profile in BusinessAccess.LoadProfileFacade.GetUsableLoadProfiles(Model.Country).Where(x => x.ProfileType == SelectedProfileType).OrderBy(x => x.Name))
             {
                 Profiles.Add(profile);
             }
