@@ -90,7 +90,9 @@ namespace RENMENO.EvbeZa.Data.Binary.Implementation
 
             producerData.ValueCount = producerData.PeakPower.Length;
             //525600 is the number of minutes in a year.
-            producerData.ContainedDays = producerData.ValueCount / 24 /(60 / producerData.Resolution); 
+            producerData.ContainedDays = producerData.Resolution <= 60
+                ? producerData.ValueCount / 24 /(60 / producerData.Resolution)
+                : producerData.ValueCount * producerData.Resolution / 1440; 
             // Values are treated as power per interval, so the sum is scaled by interval hours;
             // 15-minute data is multiplied by 0.25.
             producerData.TotalEnergy = (double)(totalEnergy) * producerData.Resolution / 60;
