@@ -307,11 +307,19 @@ namespace RENMENO.EvbeZa.PresentationAdapter.CustomAdapters
                     _dispatcher.Invoke(() => AddSubprojectLayoutNoDuplicates(item));
                 }
             }
-            // Reset carries no item lists, so the whole view is cleared; this runs on the calling
-            // thread, not through the dispatcher.
+            // Reset carries no item lists, so the whole view is cleared and refilled from the
+            // model's remaining layouts through the dispatcher.
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
             {
-                Layouts.Clear();
+                List<SubprojectLayout> remaining = _model.Layouts.ToList();
+                _dispatcher.Invoke(() =>
+                    {
+                        Layouts.Clear();
+                        foreach (SubprojectLayout layout in remaining)
+                        {
+                            AddSubprojectLayoutNoDuplicates(layout);
+                        }
+                    });
             }
         }
 
