@@ -109,6 +109,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
         public void NewProject()
         {
             projectOperations.GetNewProject();
+            _projectAdapter = null;
             // The new project must start clean, so the flag is reset after creation, which may
             // also raise a dirty state change.
             BusinessFacade.ProjectAccess.IsDirty = false;
@@ -120,8 +121,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
         public void LoadProject(string path)
         {
             BusinessFacade.LoadProject(path);
+            _projectAdapter = null;
             // Reset after loading, because building the model can mark the project dirty.
             IsProjectDirty = false;
+            BusinessFacade_ProjectLoaded(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -169,7 +172,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter.FacadeImplementations
         public ManagedEntities.ProjectPresentationAdapter GetProject()
         {
             // The adapter is cached after the first successful lookup and stays until
-            // ClearProject, even if a different project is loaded in between.
+            // ClearProject, NewProject or LoadProject drops it.
             if (_projectAdapter == null)
             {
                 Project p = BusinessFacade.ProjectAccess.GetProject();
