@@ -28,7 +28,7 @@ namespace RENMENO.EvbeZa.PresentationAdapter
                 {
                     HashSet<Action<GlobalDomainEvents, object>> handlers = registeredHandlersOnEventTypes[eventType];
 
-                    foreach (Action<GlobalDomainEvents, object> handler in handlers)
+                    foreach (Action<GlobalDomainEvents, object> handler in new List<Action<GlobalDomainEvents, object>>(handlers))
                     {
                         handler(eventType, eventValue);
                     }
