@@ -500,9 +500,11 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
 			if (this.cachedUpdates.Count > 0)
 			{
 				// This flag keeps OnPropertyChanged from treating the values set below as user
-				// edits. It is not reset if SetValuesIfDifferent throws.
+				// edits. It is reset even if SetValuesIfDifferent throws.
 				this.isUpdating = true;
 
+				try
+				{
 				List<Tuple<string, object>> nameValues = this.cachedUpdates.Select(x => Tuple.Create(x.Key, x.Value)).ToList();
 
 				this.PropertyInvoker.SetValuesIfDifferent(this, nameValues);
@@ -520,7 +522,11 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities
 
 				// Finish the bubbling we started when receiving the update call
 				((IInternalSingleManagedEntityAdapter)this).NotifyAdapterUpdated(this);
-				this.isUpdating = false;
+				}
+				finally
+				{
+					this.isUpdating = false;
+				}
 			}
 		}
 
