@@ -1808,10 +1808,10 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
         {
             base.OnPropertyChanged(sender, e);
 
-            // GridVoltageFullString has no setter and reads UsesTriPhaseLayout and PowerGrid, so
-            // its change is raised here whenever either input changes. A new input to that string
+            // GridVoltageFullString has no setter and reads UsesTriPhaseLayout, PowerGrid and
+            // InternalGridVoltage, so its change is raised here whenever any input changes. A new input to that string
             // must be added to this check.
-            if (e.PropertyName == "UsesTriPhaseLayout" || e.PropertyName == "PowerGrid")
+            if (e.PropertyName == "UsesTriPhaseLayout" || e.PropertyName == "PowerGrid" || e.PropertyName == "InternalGridVoltage")
             {
                 OnPropertyChanged(() => GridVoltageFullString);
             }
