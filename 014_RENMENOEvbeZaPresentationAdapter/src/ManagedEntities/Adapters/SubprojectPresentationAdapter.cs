@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
 using RENMENO.EvbeZa.Common;
 using RENMENO.EvbeZa.Common.UnitsOfMeasure;
@@ -447,13 +448,25 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
 
             ////connect generator and subinstallations items to children collection
             this.Children = new ObservableCollection<IManagedEntityPresentationAdapter>();
-            // Generators come first and subinstallations after, and Children is filled once from
-            // what the collections hold now.
+            // Generators come first and subinstallations after, and Children is filled from
+            // what the collections hold now and refilled when either collection changes.
             var children = this.Generators.Cast<IManagedEntityPresentationAdapter>().Concat(this.Subinstallations.Cast<IManagedEntityPresentationAdapter>());
             // Items added to either collection later are not copied into Children by this loop.
             foreach (IManagedEntityPresentationAdapter item in children)
             {
                 this.Children.Add(item);
+            }
+
+            var generatorsNotifier = this.Generators as INotifyCollectionChanged;
+            if (generatorsNotifier != null)
+            {
+                generatorsNotifier.CollectionChanged += this.OnChildCollectionChanged;
+            }
+
+            var subinstallationsNotifier = this.Subinstallations as INotifyCollectionChanged;
+            if (subinstallationsNotifier != null)
+            {
+                subinstallationsNotifier.CollectionChanged += this.OnChildCollectionChanged;
             }
 
             this.ACPhase1PowerMeasuredValue = new AdjustedPowerValueContainer(true);
@@ -525,6 +538,16 @@ namespace RENMENO.EvbeZa.PresentationAdapter.ManagedEntities.Adapters
             // After a language switch the result view messages are rebuilt, since they hold
             // translated text rather than keys.
             this.RefreshResultViewEvaluationMessages();
+        }
+
+        private void OnChildCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            this.Children.Clear();
+            var children = this.Generators.Cast<IManagedEntityPresentationAdapter>().Concat(this.Subinstallations.Cast<IManagedEntityPresentationAdapter>());
+            foreach (IManagedEntityPresentationAdapter child in children)
+            {
+                this.Children.Add(child);
+            }
         }
 
         private void RefreshResultViewEvaluationMessages()
