@@ -143,10 +143,14 @@ namespace RENMENO.EvbeZa.Domain.Calculation
             newValues.CableResistance = CC_Formula.CalcCableResistance(newValues.Resistivity, newValues.CompleteCableLength, crossSection);
             newValues.TotalPowerLoss = CC_Formula.CalcPowerRC(newValues.CableResistance, newValues.Current);
             newValues.VoltageDrop = CC_Formula.CalcVoltageRC(newValues.CableResistance, newValues.Current);
-            // Without a generator power the reference power stays whatever the copied cable held.
+            // Without a generator power the reference power is the inverter AC maximum.
             if (pGen != null)
             {
                 newValues.ReferencePower = Math.Min(pInvACmax, (pGen.Value * (etaInvEuropean / 100)));
+            }
+            else
+            {
+                newValues.ReferencePower = pInvACmax;
             }
             CalcPowerLossResults(newValues);
 
