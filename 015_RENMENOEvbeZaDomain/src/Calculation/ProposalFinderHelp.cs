@@ -621,7 +621,7 @@ namespace RENMENO.EvbeZa.Domain.Calculation
 
 
                         //Suche nun die passende Kombination für Eingang B um im Verhältnis von Modulen am Eingang A:B (passend zu Leistung) aufgehen ...
-                        for (int j = 1; j < combinations2.Count; j++)
+                        for (int j = 0; j < combinations2.Count; j++)
                         {
                             int totalModulesB = combinations2[j].Item1 * combinations2[j].Item2;
 
