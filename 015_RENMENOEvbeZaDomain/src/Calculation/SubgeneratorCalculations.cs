@@ -182,15 +182,19 @@ namespace RENMENO.EvbeZa.Domain.Calculation
 
             // If no exact match was found and the last input stays empty, a second search first
             // reserves modulesMin modules for each further input.
-            if (differenceToModuleNumber > 0 && ret.StringsCount[inputCount - 1] == 0)
+            if (differenceToModuleNumber > 0 && ret.StringsCount[inputCount - 1] == 0
+                && modulesCount / inverterCount > modulesMin * (inputCount - 1))
             {
                 sumModules          = 0;
                 // Example: 40 modules, 1 inverter, 3 inputs, modulesMin 8 gives 40 - 16 = 24
                 // modules for input 0.
                 modulePerStringNorm = modulesCount / inverterCount - modulesMin * (inputCount - 1);
+                var modulesInput0 = modulePerStringNorm;
 
                 do
                 {
+                    sumModules = 0;
+                    modulePerStringNorm = modulesInput0;
                     for (var i = 0; i < inputCount; i++)
                     {
                         anzStringsStd[i] = 0;
@@ -210,9 +214,8 @@ namespace RENMENO.EvbeZa.Domain.Calculation
 
                         if (i == 0)
                         {
-                            // Returns the reserve held back for the other inputs once input 0 is
-                            // placed.
-                            modulePerStringNorm += modulesMin * (inputCount - 1);
+                            // Gives the later inputs every module that input 0 did not take.
+                            modulePerStringNorm += modulesCount / inverterCount - modulesInput0;
                         }
                     }
 
@@ -229,8 +232,8 @@ namespace RENMENO.EvbeZa.Domain.Calculation
                     }
                     // Each pass gives input 0 one module less and so shifts that module to the
                     // later inputs.
-                    modulePerStringNorm--;
-                } while (modulePerStringNorm > 0 && differenceToModuleNumber != 0 && inputCount > 1);
+                    modulesInput0--;
+                } while (modulesInput0 > 0 && differenceToModuleNumber != 0 && inputCount > 1);
             }
 
             // For Sunny Tripower inverters with more than two strings on input 0 and none on input
