@@ -40,9 +40,9 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine
         private void Init(T managedObject, ICalculationResourceProvider resources, IManagedEntityRepository repository)
         {
             ChangeEmitter = new ChangeEmitter(repository.ExecuteSync);
-            // A matching change calls InvalidateResultSetInternal directly, so the invalidated
-            // flag is not set and the trigger stays active.
-            PropertyChangeTrigger = new PropertyChangeTriggerOnCommited(InvalidateResultSetInternal, repository);
+            // A matching change calls InvalidateResultSet, which sets the invalidated flag and
+            // deactivates the trigger.
+            PropertyChangeTrigger = new PropertyChangeTriggerOnCommited(InvalidateResultSet, repository);
             Invalidate = new TriggerConfiguration(PropertyChangeTrigger);
             Resources = resources;
             ManagedEntity = managedObject;
