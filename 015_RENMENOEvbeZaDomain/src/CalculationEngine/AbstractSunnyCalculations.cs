@@ -20,6 +20,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine
         protected IManagedEntityRepository EntityRepository { get; private set; }
         private List<ICalculationModule> calculationModules = new List<ICalculationModule>();
         private Dictionary<object, ISunnyCalculations> childCalculations = new Dictionary<object, ISunnyCalculations>();
+        private Dictionary<object, INotifyCollectionChanged> childOwners = new Dictionary<object, INotifyCollectionChanged>();
         private Dictionary<INotifyCollectionChanged, Tuple<Func<ISunnyCalculations>, Action<ISunnyCalculations, object>>> childCalculationTriggers = new Dictionary<INotifyCollectionChanged, Tuple<Func<ISunnyCalculations>, Action<ISunnyCalculations, object>>>();
 
 
@@ -50,6 +51,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine
                     fnInit(calc, obj);
                     // Children are keyed by the item itself; a duplicate item throws.
                     childCalculations.Add(obj, calc);
+                    childOwners.Add(obj, col);
                 }
             });
         }
@@ -61,6 +63,34 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine
         {
             var collection = (INotifyCollectionChanged)sender;
 
+            // A move keeps the same items, so their children stay as they are.
+            if (e.Action == NotifyCollectionChangedAction.Move)
+                return;
+
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (var owned in childOwners.Where(x => x.Value == collection).Select(x => x.Key).ToList())
+                {
+                    var oldVal = childCalculations[owned];
+                    if (oldVal is IDisposable)
+                        ((IDisposable)oldVal).Dispose();
+                    childCalculations.Remove(owned);
+                    childOwners.Remove(owned);
+                }
+                var items = sender as System.Collections.IEnumerable;
+                if (items != null)
+                {
+                    foreach (var item in items)
+                    {
+                        var calc = childCalculationTriggers[collection].Item1();
+                        childCalculationTriggers[collection].Item2(calc, item);
+                        childCalculations.Add(item, calc);
+                        childOwners.Add(item, collection);
+                    }
+                }
+                return;
+            }
+
             if (e.NewItems != null)
             {
                 foreach (var newItem in e.NewItems)
@@ -69,6 +99,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine
                     var calc = childCalculationTriggers[collection].Item1();
                     childCalculationTriggers[collection].Item2(calc, newItem);
                     childCalculations.Add(newItem, calc);
+                    childOwners.Add(newItem, collection);
                 }
             }
 
@@ -82,6 +113,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine
                         ((IDisposable)oldVal).Dispose();
 
                     childCalculations.Remove(oldItem);
+                    childOwners.Remove(oldItem);
                 }
             }
         }
