@@ -30,9 +30,8 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.MppTrackerModules
             Invalidate.WhenTargetObject(this.Subinstallation).ChangesItsProperty(x => x.Inverter);
             Invalidate.WhenTargetObject(this.MppTracker).ChangesItsProperty(x => x.InvPowerRatio);
             Invalidate.WhenTargetObject(this.MppTracker).ChangesItsProperty(x => x.ConnectedSubgenerator);
-            // This trigger compares against ConnectedGenerator while the calculation reads
-            // ConnectedSubgenerator.
-            Invalidate.WhenAnyObjectOfType<Subgenerator>().ThatIsEqualTo(() => this.ConnectedGenerator).ChangesItsProperty(x => x.UGenMPPdes);
+            // This trigger compares against ConnectedSubgenerator, which the calculation reads.
+            Invalidate.WhenAnyObjectOfType<Subgenerator>().ThatIsEqualTo(() => this.ConnectedSubgenerator).ChangesItsProperty(x => x.UGenMPPdes);
         }
 
         #endregion
