@@ -20,6 +20,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.MppTrackerModules
         {
             Invalidate.WhenTargetObject(Subinstallation).ChangesItsProperty(x => x.USysMax);
             Invalidate.WhenTargetObject(Subinstallation).ChangesItsProperty(x => x.MinUModMax);
+            Invalidate.WhenTargetObject(Subinstallation).ChangesItsProperty(x => x.MinMPPVoltage);
             Invalidate.WhenTargetObject(Subinstallation).ChangesItsProperty(x => x.PowerFactor);
             Invalidate.WhenTargetObject(Subinstallation).ChangesItsProperty(x => x.Inverter);
             Invalidate.WhenTargetObject(MppTracker).ChangesItsProperty(x => x.ConnectedSubgenerator);
