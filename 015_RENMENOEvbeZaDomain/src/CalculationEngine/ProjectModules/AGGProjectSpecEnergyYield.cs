@@ -8,7 +8,7 @@ using RENMENO.EvbeZa.Domain.ManagedEntities;
 namespace RENMENO.EvbeZa.Domain.CalculationEngine.ProjectModules
 {
   /// <summary>
-  /// Aggregates specific energy yield across the project's subinstallations.
+  /// Aggregates specific energy yield across the project's subprojects.
   /// </summary>
   public class AGGProjectSpecEnergyYield : AbstractProjectModule
   {    
@@ -46,7 +46,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.ProjectModules
 
       // Entries missing either yield or power are left out of both sums so the ratio stays
       // consistent.
-      Subinstallations.Where(x => x.YearlyEnergyYield != null && x.PGen != null)
+      Subprojects.Where(x => x.YearlyEnergyYield != null && x.PGen != null)
                       .Iter(x => { sumYield += x.YearlyEnergyYield.Value; sumP += x.PGen.Value; });
 
 
@@ -57,8 +57,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.ProjectModules
 
     public override bool IsSourceSetValid()
     {
-      // Requires at least one subproject with both values, though the sums above are taken over
-      // subinstallations.
+      // Requires at least one subproject with both values, matching the sums above.
       return Subprojects.Where(x => x.YearlyEnergyYield != null && x.PGen != null).Count() > 0;
     }
 
