@@ -77,6 +77,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubgeneratorModules
       return (Generator.PvModule != null)
              && (Generator.UMod0Tmin != null)
              && Generator.UModMPPmin != null
+             && (Subgenerator.ConnectedMPPTracker != null)
              && (ConnectedInverter != null);
     }
 
