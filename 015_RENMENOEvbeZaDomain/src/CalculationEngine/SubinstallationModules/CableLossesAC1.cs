@@ -102,7 +102,8 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
 				&& this.Subinstallation.Inverter != null
 				&& this.Subinstallation.MPPTrackers.Where(x => x.ConnectedSubgenerator != null).All(x => x.CableLossesDc.PowerOnCable.HasValue)
 				&& this.Subinstallation.CableLossesAc1.Current.HasValue
-				&& this.Subinstallation.CableLossesAc1.PowerOnCable.HasValue;
+				&& this.Subinstallation.CableLossesAc1.PowerOnCable.HasValue
+				&& this.Subinstallation.CableAC1.Length.HasValue;
 		}
 
 		/// <summary>	<para>Implements abstract method from base class,</para>
