@@ -21,8 +21,8 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
 
         public override void CalculateResultSet()
         {
-            // Without an inverter the cable counts as not connectable, not as unknown.
-            if (Subinstallation.Inverter == null)
+            // Without an inverter or a cable type the cable counts as not connectable, not as unknown.
+            if (Subinstallation.Inverter == null || Subinstallation.CableAC1.CableType == null)
             {
                 result = false;
                 return;
