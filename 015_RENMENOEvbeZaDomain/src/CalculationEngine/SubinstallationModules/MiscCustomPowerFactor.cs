@@ -43,8 +43,8 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules {
         }
 
         public override bool IsSourceSetValid() {
-            // Always valid, so calculation runs whenever PowerFactor is empty.
-            return true;
+            // Valid once an inverter is selected, so calculation runs whenever PowerFactor is empty.
+            return Subinstallation.Inverter != null;
         }
 
         protected override bool RequiresCalculationInternal() {
