@@ -60,7 +60,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
         {
             // Clears the phase counts only when the inverter is three-phase; for other inverters
             // the phase counts are left as they are.
-            if (Subinstallation.Inverter.PhasesCount == 3)
+            if (Subinstallation.Inverter != null && Subinstallation.Inverter.PhasesCount == 3)
             {
                 ChangeEmitter.AddSetNull(Subinstallation, x => x.ACPhase1InverterCount);
                 ChangeEmitter.AddSetNull(Subinstallation, x => x.ACPhase2InverterCount);
