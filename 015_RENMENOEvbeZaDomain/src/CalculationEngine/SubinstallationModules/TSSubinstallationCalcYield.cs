@@ -159,6 +159,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubinstallationModules
 			// calculation.
 			sourceSetValid &= configuredMppTrackers.All(x => x.CableDC.Resistance != null);
 			sourceSetValid &= Subinstallation.Inverter != null;
+			sourceSetValid &= Subinstallation.InverterCount != null;
 			sourceSetValid &= Subinstallation.PowerFactor != null;
 			sourceSetValid &= Subinstallation.PInvAcEffective != null;
 			sourceSetValid &= Subinstallation.CableAC1.TotalLength != null; 
