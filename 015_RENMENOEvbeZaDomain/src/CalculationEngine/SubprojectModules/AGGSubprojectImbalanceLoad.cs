@@ -72,10 +72,12 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubprojectModules
             {
                 // AG containing mono-phase inverters
                 this.phase1Power = this.Subproject.Subinstallations.Sum(x => x.Inverter.PInvACnom * (double)x.InverterCount);
+                this.phase2Power = 0;
+                this.phase3Power = 0;
             }
 
-            // In the mono-phase branch phases 2 and 3 keep their earlier values, 0 on a new
-            // instance, so the imbalance there is phase 1 minus the smaller of the other two.
+            // In the mono-phase branch phases 2 and 3 are 0, so the imbalance there is phase 1
+            // minus the smaller of the other two.
             var minPhasePower = Math.Min(this.phase1Power, Math.Min(this.phase2Power, this.phase3Power));
             var maxPhasePower = Math.Max(this.phase1Power, Math.Max(this.phase2Power, this.phase3Power));
             this.imbalanceLoad = maxPhasePower - minPhasePower;
