@@ -23,6 +23,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubprojectModules
             // Any subinstallation's efficiency feeding the weighted average must trigger a
             // recalculation, not only changes to the list itself.
             Invalidate.WhenAnyObjectOfType<Subinstallation>().ThatIsPartOf(Subproject).ChangesItsProperty(x=>x.InvEffectiveness);
+            Invalidate.WhenAnyObjectOfType<Subinstallation>().ThatIsPartOf(Subproject).ChangesItsProperty(x=>x.YearlyEnergyYield);
         }
 
         #region AbstractValueModule overrides
@@ -58,7 +59,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubprojectModules
         /// <returns>True/False</returns>
         public override bool IsSourceSetValid()
         {
-            return Subproject.Subinstallations.Where(x => x.EnergyUsability != null && x.InvEffectiveness != null).Count() > 0;
+            return Subproject.Subinstallations.Where(x => x.YearlyEnergyYield != null && x.InvEffectiveness != null).Count() > 0;
         }
 
         /// <summary>
