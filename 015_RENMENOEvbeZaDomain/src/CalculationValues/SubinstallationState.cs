@@ -324,7 +324,7 @@ namespace RENMENO.EvbeZa.Domain.CalculationValues
         
         /// <summary>
         /// The branch order sets the priority. A failed short-circuit check wins over everything.
-        /// The MPP-min AC failure applies only while the previous state was State1 or OKcond. After
+        /// The MPP-min AC failure applies only while the previous state was State1, OKcond or State12. After
         /// that, Tmin, MPP and DC current decide. When none of these apply, the system voltage
         /// checks decide.
         /// </summary>
@@ -335,7 +335,8 @@ namespace RENMENO.EvbeZa.Domain.CalculationValues
                 return (SDSubinstallationState.State11);
             }
             else if (isUGenMPPminACCheck != null && isUGenMPPminACCheck == false &&
-                    (state == SDSubinstallationState.State1 || state == SDSubinstallationState.OKcond))
+                    (state == SDSubinstallationState.State1 || state == SDSubinstallationState.OKcond ||
+                     state == SDSubinstallationState.State12))
             {
                 return (SDSubinstallationState.State12);
             }
