@@ -321,10 +321,14 @@ namespace RENMENO.EvbeZa.Domain.DesignProposition.AutomaticLayout
             // Shared cached configurations may already carry results from an earlier layout, so
             // only those still without a QYP result are calculated. Locking each config stops two
             // threads from filling the same instance at once.
-            foreach (var config in completeConfiguration.SubinstallationConfigurations.Where(x => x.QypResult == null))
+            foreach (var config in completeConfiguration.SubinstallationConfigurations)
             {
                 lock (config)
                 {
+                    if (config.QypResult != null)
+                    {
+                        continue;
+                    }
                     this.CalculateYieldPrognosis(config);
                     this.CalculateNomPowerRatio(config);
                     // The ranking reads QypResult, so the yield prognosis has to run before it.
