@@ -4,14 +4,15 @@ using System.Linq;
 namespace RENMENO.EvbeZa.Domain.DesignProposition.AutomaticLayout
 {
     /// <summary>
-    /// Two layouts count as equal when every subinstallation configuration of x appears in y. The
-    /// test is one-directional, so y may contain extra configurations.
+    /// Two layouts count as equal when every subinstallation configuration of x appears in y and
+    /// every one of y appears in x. The test runs both ways, so neither may contain extra configurations.
     /// </summary>
     public class LayoutComparer : IEqualityComparer<SubprojectLayout>
     {
         public bool Equals(SubprojectLayout x, SubprojectLayout y)
         {
-            return x.SubinstallationConfigurations.All(item => y.SubinstallationConfigurations.Contains(item));
+            return x.SubinstallationConfigurations.All(item => y.SubinstallationConfigurations.Contains(item))
+                && y.SubinstallationConfigurations.All(item => x.SubinstallationConfigurations.Contains(item));
         }
 
         public int GetHashCode(SubprojectLayout obj)
