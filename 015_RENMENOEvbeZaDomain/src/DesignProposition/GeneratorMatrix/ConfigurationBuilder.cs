@@ -320,9 +320,9 @@ namespace RENMENO.EvbeZa.Domain.DesignProposition.GeneratorMatrix
       var plMin = lines[IndexOfMinFrom3(lines)];
       var plMax = Math.Max(lines[0], Math.Max(lines[1], lines[2]));
 
-      // Takes the first phase in L1–L3 order within the min–max range, which is every phase, so
-      // this is the first value of the array.
-      var lSecondMin = lines.Where(x => x >= plMin && x <= plMax).First();
+      // Takes the middle phase load, which lies within the min–max range, after sorting the
+      // three phase loads in ascending order.
+      var lSecondMin = lines.OrderBy(x => x).ElementAt(1);
       double resultSum = 0;
       // Sums how far the spreads exceed the allowed imbalance, giving power that other units would
       // have to make up.
