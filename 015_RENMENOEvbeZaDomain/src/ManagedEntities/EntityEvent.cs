@@ -33,9 +33,9 @@ namespace RENMENO.EvbeZa.Domain.ManagedEntities
                 foreach (var item in g.Item2)
                 {
                     var parameters = ChangeParameters.CreateChanged(item.Item1, item.Item2);
-                    // Adding to dict throws on duplicate property names within one entity, even
-                    // though dict is never used afterwards.
-                    dict.Add(parameters.Property, parameters);
+                    // Later changes to the same property overwrite earlier ones in dict, which is
+                    // never used afterwards.
+                    dict[parameters.Property] = parameters;
                 }
 
                 // A duplicate entity key throws here; Add, by contrast, appends to an existing
