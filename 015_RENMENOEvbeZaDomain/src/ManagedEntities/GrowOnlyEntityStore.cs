@@ -88,9 +88,9 @@ namespace RENMENO.EvbeZa.Domain.ManagedEntities
 			if (ManagedEntities.ContainsKey(managedId))
 			{
 				IManagedEntity e = ManagedEntities[managedId].Item1;
-				// The type must match exactly. A subclass of T, or an entity requested through an
-				// interface type, is rejected even though the cast would succeed.
-				if (e.GetType().Equals(typeof(T)))
+				// The entity must be assignable to T, so a subclass of T or an implemented
+				// interface type is accepted.
+				if (e is T)
 				{
 					return (T)e;
 				}
