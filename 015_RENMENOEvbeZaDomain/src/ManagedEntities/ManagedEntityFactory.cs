@@ -68,13 +68,16 @@ namespace RENMENO.EvbeZa.Domain.ManagedEntities
         }
 
         /// <summary>
-        /// For entities built outside the factory. Unlike Get, the id increment is not under
-        /// syncRoot, and the entity is configured before it is added to the repository.
+        /// For entities built outside the factory. The id is taken under syncRoot as in Get, but
+        /// unlike Get the entity is configured before it is added to the repository.
         /// </summary>
         public void Attach(IManagedEntity unattachedEntity)
         {
             var internalEntity = (IInternalManagedEntity)unattachedEntity;
-            internalEntity.ManagedId = this.nextId++;
+            lock (this.syncRoot)
+            {
+                internalEntity.ManagedId = this.nextId++;
+            }
 
             this.AfterAttachmentProcessing(unattachedEntity);
 
