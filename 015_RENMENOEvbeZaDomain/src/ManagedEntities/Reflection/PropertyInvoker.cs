@@ -335,9 +335,8 @@ namespace RENMENO.EvbeZa.Domain.ManagedEntities.Reflection
         /// </summary>
         private void ResolveSetByManagedIdRule(object target, String propertyName, object value)
         {
-            // Unboxing requires a boxed Int64 or null. A boxed Int32, such as a literal 2, throws
-            // InvalidCastException.
-            var id = (long?)value;
+            // The value is null or any integral ID, such as a literal 2, converted to Int64.
+            var id = value == null ? (long?)null : Convert.ToInt64(value);
             if (id != null)
             {
                 // Whatever the fetch function returns, null included, is assigned.
