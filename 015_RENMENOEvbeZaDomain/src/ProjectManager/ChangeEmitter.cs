@@ -175,11 +175,16 @@ namespace RENMENO.EvbeZa.Domain.ProjectManager
 			// A nested Flush on the same instance would run over the buffer that is being applied.
 			if (_isFlushingChanges) throw new InvalidOperationException("Invalid recursive call of 'ChangeEmitter.Flush()'. Use 'ChangeEmitter.CreateChild()' instead!");
 			_isFlushingChanges = true;
-			fnEmitChanges(EmitChanges);
-			// If the delegate throws, Clear and the reset are skipped, so the buffer and the flag
-			// stay as they were and every later Flush on this instance throws.
-			Clear();
-			_isFlushingChanges = false;
+			try
+			{
+				fnEmitChanges(EmitChanges);
+			}
+			finally
+			{
+				// Cleared even when a change fails, so the next Flush does not replay it.
+				Clear();
+				_isFlushingChanges = false;
+			}
 		}
 
 		public void Clear()
