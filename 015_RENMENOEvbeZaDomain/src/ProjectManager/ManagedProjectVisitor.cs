@@ -521,7 +521,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectManager
 
             visitor.VisitProject(project, delegate(IManagedEntity visited, IManagedEntity parent, string parentProperty)
             {
-                if (!visited.ManagedId.HasValue)
+                if (visited != null && !visited.ManagedId.HasValue)
                 {
                     factory.Attach(visited);
                 }
