@@ -548,7 +548,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectManager
                                  where sinst.Inverter != null
                                  select sinst.Inverter
                                   into x
-                                 select x.GridCode.Contains(powerGrid.GridCode))
+                                 select powerGrid == null || x.GridCode.Contains(powerGrid.GridCode))
                                 .All(x => x);
 
             if (validGridCode)
@@ -912,13 +912,13 @@ namespace RENMENO.EvbeZa.Domain.ProjectManager
             if (mppTracker.ConnectedSubgenerator != null)
             {
                 Subgenerator oldSubgenerator = mppTracker.ConnectedSubgenerator;
-                // This is the parent of the incoming subgenerator, while the list entry removed
-                // from it is the tracker's old subgenerator.
-                Generator oldGenerator = subgenerator.Parent;
+                // This is the parent of the tracker's old subgenerator, which is removed from its
+                // list.
+                Generator oldGenerator = oldSubgenerator.Parent;
                 // remove subgenerator from it's current mppTracker's subinstallation.
-                emitter.Add<Subgenerator, Generator>(subgenerator, x => x.Parent, null);
+                emitter.Add<Subgenerator, Generator>(oldSubgenerator, x => x.Parent, null);
                 emitter.AddRemoveAssociation<Generator, INotifyingList<Subgenerator>>(oldGenerator, x => x.Subgenerators, oldSubgenerator);
-                emitter.Add<Subgenerator, MPPTracker>(subgenerator, x => x.ConnectedMPPTracker, null);
+                emitter.Add<Subgenerator, MPPTracker>(oldSubgenerator, x => x.ConnectedMPPTracker, null);
                 emitter.Add<MPPTracker, Subgenerator>(mppTracker, x => x.ConnectedSubgenerator, null);
             }
 
@@ -986,14 +986,15 @@ namespace RENMENO.EvbeZa.Domain.ProjectManager
                 // greater Index or when no other trackers are connected.
                 int index = otherGenerators.Count;
 
-                // The loop does not stop at the first match, so index ends as the position of the
-                // last entry whose Index is greater than the tracker's Index. With entries of
-                // Index 0, 2 and 3 and a tracker Index of 1, index becomes 2, not 1.
+                // The loop stops at the first match, so index ends as the position of the
+                // first entry whose Index is greater than the tracker's Index. With entries of
+                // Index 0, 2 and 3 and a tracker Index of 1, index becomes 1.
                 foreach (int i in Enumerable.Range(0, otherGenerators.Count))
                 {
                     if (otherGenerators[i].Index > mppTracker.Index)
                     {
                         index = i;
+                        break;
                     }
                 }
 
@@ -1482,10 +1483,9 @@ namespace RENMENO.EvbeZa.Domain.ProjectManager
             {
                 this.AddSubinstallation(clone, this.GetClonedSubinstallation(x));
 
-                // The inner index im counts connected trackers only. When an unconnected tracker
-                // sits between connected ones, im no longer matches the tracker's own position in
-                // MPPTrackers.
-                x.MPPTrackers.Where(m => m.ConnectedSubgenerator != null).Iteri((m, im) =>
+                // Each clone tracker is taken at the source tracker's own position in MPPTrackers,
+                // so unconnected trackers keep their places.
+                x.MPPTrackers.Where(m => m.ConnectedSubgenerator != null).Iter(m =>
                 {
                     // get source objects
                     Subgenerator subgenerator = m.ConnectedSubgenerator;
@@ -1493,7 +1493,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectManager
                     // generators were cloned in the same order first.
                     var sourceGeneratorIndex = source.Generators.IndexOf(subgenerator.Parent);
                     var sourceGenerator = clone.Generators[sourceGeneratorIndex];
-                    var sourceTracker = clone.Subinstallations[ix].MPPTrackers[im];
+                    var sourceTracker = clone.Subinstallations[ix].MPPTrackers[x.MPPTrackers.IndexOf(m)];
 
                     // create new subgenerator and connect
                     Subgenerator newSubgenerator = this.GetNewSubgeneratorWithProposals(sourceTracker, sourceGenerator);
