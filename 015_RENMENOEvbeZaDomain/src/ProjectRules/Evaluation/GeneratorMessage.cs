@@ -119,12 +119,12 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Evaluation
           continue;
         }
 
-        // Every subgenerator writes to the same generator message, so the result of the last
-        // subgenerator checked decides whether the message stays.
+        // Every subgenerator writes to the same generator message, so the message stays if any
+        // subgenerator checked meets the conditions.
+        bool isMessageAdded = false;
         foreach (var subgenerator in generator.Subgenerators)
         {
-          // Assumes each subgenerator has a connected MPP tracker; a null tracker throws here when
-          // reading its parent.
+          // A subgenerator without a connected MPP tracker leaves tracker and subinstallation null.
           Parameter parameters = 
               new Parameter
                   {
@@ -132,18 +132,20 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Evaluation
                     Generator = generator,
                     Subgenerator = subgenerator,
                     MPPTracker = subgenerator.ConnectedMPPTracker,
-                    Subinstallation = subgenerator.ConnectedMPPTracker.Parent
+                    Subinstallation = subgenerator.ConnectedMPPTracker?.Parent
                   };
           
           if (Check(parameters))
           {
             var values = ValueDelegates.Select(x => x(parameters)).ToArray();
             AddMessage(generator, values);
+            isMessageAdded = true;
           }
-          else
-          {
-            RemoveMessage(generator);
-          }
+        }
+
+        if (!isMessageAdded)
+        {
+          RemoveMessage(generator);
         }
       }
     }
