@@ -73,8 +73,9 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Evaluation
         protected override void ApplyInternal(Project project, System.Collections.Generic.IList<Infrastructure.GlobalDomainEvents> eventQueue)
         {
             // Messages are stored per subinstallation. When a subinstallation has several
-            // trackers, the last one checked decides whether its message stays or is removed.
+            // trackers, the message stays while any of them meets the conditions.
             IEnumerable<MPPTracker> mppTrackers = project.Subprojects.SelectMany( x => x.Subinstallations).SelectMany( x => x.MPPTrackers);
+            var subinstallationsWithMessage = new HashSet<Subinstallation>();
 
             foreach (var item in mppTrackers)
             {
@@ -95,11 +96,14 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Evaluation
                     // Message values are worked out from the same parameter that passed the check.
                     object[] values = ValueDelegates.Select(x => x(par)).ToArray();
                     AddMessage(item.Parent, values);
+                    subinstallationsWithMessage.Add(item.Parent);
                 }
-                else
-                {
-                    RemoveMessage( item.Parent );
-                }
+            }
+
+            foreach (var subinstallation in project.Subprojects.SelectMany(x => x.Subinstallations))
+            {
+                if (!subinstallationsWithMessage.Contains(subinstallation))
+                    RemoveMessage( subinstallation );
             }
         }
         protected override void ResetInternal(Project project, IList<Infrastructure.GlobalDomainEvents> eventQueue)
