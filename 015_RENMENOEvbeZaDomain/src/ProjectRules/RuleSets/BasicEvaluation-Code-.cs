@@ -49,7 +49,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
             // false when the list is empty, so no alert is raised then.
             AddProjectRule(new ProjectMessage(MessageType.Alert, DisplayType.List, "FehlerTxt22")
                                 .ShowWhen(x => x.Project.PowerGrid != null && x.Project.PowerGrid.SupportsSinglePhaseLayout &&
-                                               x.Subinstallations.Any(s => s.Inverter.PhasesCount == 3)));
+                                               x.Subinstallations.Any(s => s.Inverter != null && s.Inverter.PhasesCount == 3)));
 
         }
 
@@ -130,11 +130,11 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
             // an error, and with a transformer it is an alert.
             AddProjectRule(new SubinstallationMessage(MessageType.Error, "FehlerTxt9") { DisplayType = DisplayType.Note | DisplayType.List }
                                 .ShowWhen(x => (x.Generator.PvModule != null && (x.Generator.PvModule.Grounding != Grounding.None) &&
-                                                x.Subinstallation.Inverter.IsWithoutTransformer)));
+                                                x.Subinstallation.Inverter != null && x.Subinstallation.Inverter.IsWithoutTransformer)));
 
             AddProjectRule(new SubinstallationMessage(MessageType.Alert, "FehlerTxt21") { DisplayType = DisplayType.Note }
                                 .ShowWhen(x => (x.Generator.PvModule != null && (x.Generator.PvModule.Grounding != Grounding.None) &&
-                                                x.Subinstallation.Inverter.IsWithTransformer)));
+                                                x.Subinstallation.Inverter != null && x.Subinstallation.Inverter.IsWithTransformer)));
 
 
             AddProjectRule(new SubinstallationMessage(MessageType.Alert, "Info_CableNotCompatible")
