@@ -21,11 +21,11 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
 
         private void SetupRules()
         {
-            // Peak power is in watts, so 30000d is 30 kWp; the 0.7 cap applies only below that and
+            // Peak power is in watts, so 30000d is 30 kWp; the 0.7 cap applies only up to that and
             // only when the project opts in.
             AddProjectRule(
                 new EffectivePowerRatioLimit(0.7)
-                .ApplyIf(project => project.GeneratorPeakPower < 30000d && project.ApplyEffectivePowerCutoff));
+                .ApplyIf(project => project.GeneratorPeakPower <= 30000d && project.ApplyEffectivePowerCutoff));
 
             AddProjectRule(
                 new ProjectMessage(MessageType.Info, "Info_EEG2012_100kWp") {
