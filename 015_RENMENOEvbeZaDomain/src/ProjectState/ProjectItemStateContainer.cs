@@ -56,12 +56,6 @@ namespace RENMENO.EvbeZa.Domain.ProjectState
         }
 
 
-        /// <summary>
-        /// One shared instance is returned for every Undefined call, so setting
-        /// SubinstallationState on it affects all holders.
-        /// </summary>
-        private readonly static IProjectItemStateContainer undefined = new ProjectItemStateContainer(ProjectItemState.Undefined);
-
         public static IProjectItemStateContainer Ok()
         {
             return new ProjectItemStateContainer(ProjectItemState.Ok);
@@ -148,9 +142,12 @@ namespace RENMENO.EvbeZa.Domain.ProjectState
             return new ProjectItemStateContainer(ProjectItemState.Finished);
         }
 
+        /// <summary>
+        /// Returns a new container on each call, so SubinstallationState stays per holder.
+        /// </summary>
         public static IProjectItemStateContainer Undefined()
         {
-            return undefined;
+            return new ProjectItemStateContainer(ProjectItemState.Undefined);
         }
 
         public static IProjectItemStateContainer SystemError(string message, object[] values)
