@@ -226,9 +226,9 @@ namespace RENMENO.EvbeZa.Domain.ProjectState {
             if (retVal.IsUGenMPPminCheck == true) changeEmitter.Emit(mppTracker, x => x.UGenMPPMinState, ProjectItemStateContainer.Ok());
             else changeEmitter.Emit(mppTracker, x => x.UGenMPPMinState, ProjectItemStateContainer.Warning());
 
-            // This second emit targets UGenMPPMinState again, so the AC check's result replaces
-            // the one from the UGenMPPmin check above; only the last Emit per property counts.
-            if (retVal.IsUGenMPPminACCheck == true) changeEmitter.Emit(mppTracker, x => x.UGenMPPMinState, ProjectItemStateContainer.Ok());
+            // This second emit targets UGenMPPMinState again and gives Ok only when both the
+            // UGenMPPmin check above and the AC check pass; only the last Emit per property counts.
+            if (retVal.IsUGenMPPminACCheck == true && retVal.IsUGenMPPminCheck == true) changeEmitter.Emit(mppTracker, x => x.UGenMPPMinState, ProjectItemStateContainer.Ok());
             else changeEmitter.Emit(mppTracker, x => x.UGenMPPMinState, ProjectItemStateContainer.Warning());
 
             if (retVal.IsIGenDCmaxCheck == true) changeEmitter.Emit(mppTracker, x => x.IGenDCmaxState, ProjectItemStateContainer.Ok());
