@@ -160,7 +160,7 @@ namespace RENMENO.EvbeZa.Domain.QuickYieldPrognosis
           // Both lists hold the same DistributionClass objects as this instance, so scaling a bin
           // through either list changes it here too.
           List<DistributionClass> low = new List<DistributionClass>(division + 1);
-          List<DistributionClass> high = new List<DistributionClass>(Intervals - (division + 1));
+          List<DistributionClass> high = new List<DistributionClass>(Intervals - division);
           for (int i = 0; i < division; i++)
           {
             low.Add(distributions[i]);
