@@ -267,7 +267,7 @@ namespace RENMENO.EvbeZa.Domain.QuickYieldPrognosis
 
                 // idx_ol counts steps below pmpp_max but never passes the last index, so
                 // cumulations[idx_ol] stays in range.
-                if (idx_ol < cumulations.Length - 1 && item.PMppDivModNenn < pmpp_max)
+                if (idx_ol < cumulations.Length - 1 && item.PMpp < pmpp_max)
                     idx_ol++;
 
                 var m_i = 1.0;
