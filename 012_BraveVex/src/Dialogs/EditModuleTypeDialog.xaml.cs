@@ -188,7 +188,7 @@ namespace BraveVex.Dialogs
       }
 
       // Checking for errors
-      if( !ErrorModel.HasErrors() )
+      if( !result.HasErrors && ErrorModel.ModuleManufacturer == null )
       {
         HasErrors = false;
 

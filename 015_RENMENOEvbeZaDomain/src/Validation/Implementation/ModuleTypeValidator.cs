@@ -98,8 +98,8 @@ namespace RENMENO.EvbeZa.Domain.Validation.Implementation
                 AddError(x => x.TempModISCrel, reasonableValueErrMsg);
             }
 
-            // The warning checks run only after at least one error has been recorded.
-            if (HasErrors)
+            // The warning checks run only when no error has been recorded.
+            if (!HasErrors)
             {
                 // Warns when the stated power differs from voltage times current by more than 5 %,
                 // e.g. 250 W against 30 V * 8 A = 240 W differs by 10, inside the 12.5 limit.
