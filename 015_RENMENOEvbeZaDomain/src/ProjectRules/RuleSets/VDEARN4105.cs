@@ -36,10 +36,10 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
         private void SetupRules()
         {
             // Inverters have to be AR-N 4105 compatible
-            AddProjectRule(new CompatibilityCheck(inv => inv.IsVDEARN4105Compatible).ApplyAlways());
+            AddProjectRule(new CompatibilityCheck(inv => inv == null || inv.IsVDEARN4105Compatible).ApplyAlways());
 
             // Only inverters utilizing reactive power are valid from 3.7 kVA on
-            AddProjectRule(new CompatibilityCheck(inv => inv.IsUtilizingReacPower).ApplyIf(project => project.NominalACPower > 3680));
+            AddProjectRule(new CompatibilityCheck(inv => inv == null || inv.IsUtilizingReacPower).ApplyIf(project => project.NominalACPower > 3680));
 
             // Default power factor for powers between 3.7 and 13.8 kVA
             AddProjectRule(new DefaultPowerFactor(-0.95).ApplyIf(project => project.NominalACPower > 3680 && project.NominalACPower < 13800));
