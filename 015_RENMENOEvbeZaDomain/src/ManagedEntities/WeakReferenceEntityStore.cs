@@ -152,9 +152,9 @@ namespace RENMENO.EvbeZa.Domain.ManagedEntities
             lock (locker)
             {
                 IManagedEntity managedEntity = InternalGet(managedId);
-                // Requires the exact runtime type; a subtype of T is rejected even though the cast
-                // would succeed.
-                if (managedEntity.GetType().Equals(typeof(T)))
+                // The entity must be assignable to T, so a subclass of T or an implemented
+                // interface type is accepted.
+                if (managedEntity is T)
                 {
                     return (T)managedEntity;
                 }
