@@ -33,12 +33,12 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubgeneratorModules
         
         protected Subinstallation ConnectedSubinstallation
         {
-            get { return ManagedEntity.ConnectedMPPTracker.Parent; }
+            get { return ManagedEntity.ConnectedMPPTracker?.Parent; }
         }
         
         protected InverterType ConnectedInverter
         {
-            get { return ManagedEntity.ConnectedMPPTracker.Parent.Inverter; }
+            get { return ConnectedSubinstallation?.Inverter; }
         }
         #endregion
 
