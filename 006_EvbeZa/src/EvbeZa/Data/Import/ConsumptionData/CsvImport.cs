@@ -98,7 +98,7 @@ namespace EvbeZa.Data.Import.ConsumptionData
             }
             // Removes the first day's values, e.g. 96 at 15 minutes, going backwards so the
             // indexes stay valid.
-            for(int x= 24*(60/parameters.Resolution)-1; x >= 0; x--)
+            for(int x= 24*60/parameters.Resolution-1; x >= 0; x--)
             {
                 values.RemoveAt(x);
             }
