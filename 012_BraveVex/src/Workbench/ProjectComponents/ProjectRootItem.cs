@@ -193,7 +193,7 @@ namespace BraveVex.Workbench.ProjectComponents
                 BusinessAccess.ProjectOperations.AddSubproject(newSubproject.KeepAliveToken);
                 // The name is adjusted after the clone is added, so the new name is set on a
                 // subproject that is already part of the project.
-                newSubproject.Name = GetAdjustedName(subproject, x => x.Name);
+                newSubproject.Name = GetAdjustedName(newSubproject, x => x.Name);
             }
         }
 
