@@ -44,9 +44,9 @@ namespace RENMENO.EvbeZa.Domain.CalculationEngine.SubgeneratorModules
 		///				<para>see <see cref="CalculationModuleBase.IsSourceSetValid"/>.</para></summary>
 		public override bool IsSourceSetValid()
 		{
-			// Only the tracker and the module are checked; ConnectedInverter is used without a
-			// check of its own.
+			// The tracker, its inverter and the module must be there.
 			return this.ConnectedMppTracker != null
+				&& this.ConnectedInverter != null
 				&& this.Generator.PvModule != null;
 		}
 
