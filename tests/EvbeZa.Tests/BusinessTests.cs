@@ -141,6 +141,21 @@ namespace EvbeZa.Tests
         }
 
         [Fact]
+        public void ProjectWhoseInverterLeftTheDatabaseStillLoads()
+        {
+            NewCalculatedProject();
+            var path = Path.Combine(root, "Gone.sdp2");
+            facade.SaveProject(path);
+            var xml = XElement.Load(path);
+            xml.Descendants("Inverter").Elements("ID").Single().Value = "999999";
+            xml.Descendants("ACPowerCutoff").Single().Value = "0";
+            xml.Save(path);
+
+            facade.LoadProject(path);
+            Assert.Null(facade.ProjectAccess.GetProject().Subprojects[0].Subinstallations.Single().Inverter);
+        }
+
+        [Fact]
         public void OldFormatProjectIsLinkedToTheDatabase()
         {
             var path = Path.Combine(root, "Old.sdpr");

@@ -45,6 +45,8 @@ namespace EvbeZa.Tests
             Assert.Equal(-0.33, module.TempModU0rel);
             Assert.Equal(60, module.CellsCount);
             Assert.Null(module.ToleranceModUMPP);
+            Assert.Null(module.ToleranceModIMPP);
+            Assert.Equal(3, new ModuleTypeImporter(WriteModules("V1.53", ModuleFields.Replace("Toleranz_MppStrom=|", "Toleranz_MppStrom=3|"))).GetModuleTypes().Single().ToleranceModIMPP);
             Assert.Null(module.ModuleWeight);
             Assert.True(module.IsUserDefined);
             Assert.True(module.IsRelevant && module.IsGeneratorGroundRequired);
@@ -87,6 +89,26 @@ namespace EvbeZa.Tests
             var xml = new DataSource { ModuleData = new ModuleTypeImporter(WriteModules("V1.60", ModuleFields)) };
             AssertCounts(new UserDataImport(xml, target).ExecuteOperation(), 0, 1, 0);
             Assert.Equal(new[] { "SM 250", "SM 250 (2)" }, target.ModuleData.GetModuleTypes(manufacturerId).Select(x => x.Name).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void ImportedModuleMatchingTwoIdenticalTargetModulesIsNotAddedAgain()
+        {
+            MSUserDataSource.Create(Path.Combine(dir, "target.db"));
+            var target = new MSDataSource(Path.Combine(dir, "target.db"));
+            var manufacturerId = Guid.NewGuid();
+            target.ManufacturerData.AddModuleManufacturer(new ModuleManufacturer { ModuleManufacturerID = manufacturerId, Name = "Solara" });
+            var path = WriteModules("V1.60", ModuleFields);
+            foreach (var name in new[] { "SM 250", "SM 250 (2)" })
+            {
+                var copy = new ModuleTypeImporter(path).GetModuleTypes().Single();
+                copy.ModuleTypeID = Guid.NewGuid();
+                copy.ModuleManufacturerID = manufacturerId;
+                copy.Name = name;
+                target.ModuleData.AddModuleType(copy);
+            }
+            AssertCounts(new UserDataImport(new DataSource { ModuleData = new ModuleTypeImporter(path) }, target).ExecuteOperation(), 0, 0, 0);
+            Assert.Equal(2, target.ModuleData.GetModuleTypes(manufacturerId).Count());
         }
     }
 }

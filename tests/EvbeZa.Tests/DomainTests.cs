@@ -1,10 +1,12 @@
 using System.Linq;
 using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.Domain.Calculation;
+using RENMENO.EvbeZa.Domain.CalculationValues;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;
 using RENMENO.EvbeZa.Domain.ProjectState;
+using RENMENO.EvbeZa.Domain.QuickYieldPrognosis;
 using RENMENO.EvbeZa.Domain.Utilities;
 using Xunit;
 
@@ -122,6 +124,43 @@ namespace EvbeZa.Tests
             Assert.Equal(20, proposal.ModulesTotal);
             Assert.Equal(10, proposal[0].ModulesPerString);
             Assert.Equal(2, proposal[0].StringsCount);
+        }
+
+        [Fact]
+        public void StringSearchOverThreeInputsGivesNoNegativeString()
+        {
+            var inverter = Inverter(GridCode.All, true);
+            inverter.InputCount = 3;
+            inverter.IInvDCMax = new[] { 18.0, 18.0, 18.0 };
+            inverter.IInvSCMax = new double?[] { null, null, null };
+            var module = new ModuleType { PModMPP = 250, UModMPP = 30, IModMPP = 8.3, IModSC = 8.9, UMod0 = 37.5, CellTechnology = new CellTechnologyStandard() };
+            var size = SubgeneratorCalculations.CalculateSubgeneratorSize(inverter, 1, 1, module, 12, 8, 10, 30);
+            Assert.DoesNotContain(size.ModulesPerString, x => x < 0);
+            Assert.Equal(10, size.ModulesTotal);
+        }
+
+        [Fact]
+        public void InverterUndersizingCutsTheYieldAboveTheInvertersPower()
+        {
+            var distribution = new Distribution(0, 300, 3);
+            distribution.Add(50, 1);
+            distribution.Add(150, 1);
+            distribution.Add(250, 1);
+            var impact = new QYPSubinstallation().CalculateImpactOfUndersizing(1, 250, 100, 100, 1, x => 1.0, x => x, 1, 1, 3, distribution);
+            Assert.InRange(impact.Item1, 0.5, 0.95);
+        }
+
+        [Fact]
+        public void FailedAcMppCheckKeepsItsStateOverFurtherChecks()
+        {
+            var state = new SubinstallationState();
+            state.SetValueState(SDChecklistState.UGen0TminCheck, true);
+            state.SetValueState(SDChecklistState.UGenMPPdesCheck, true);
+            state.SetValueState(SDChecklistState.UGenMPPminCheck, true);
+            state.SetValueState(SDChecklistState.IGenDCmaxCheck, true);
+            state.SetValueState(SDChecklistState.UGenMPPminACCheck, false);
+            state.SetValueState(SDChecklistState.IGenDCSCCheck, true);
+            Assert.Equal(SDSubinstallationState.State12, state.State);
         }
 
         [Fact]

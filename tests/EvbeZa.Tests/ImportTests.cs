@@ -78,6 +78,23 @@ namespace EvbeZa.Tests
         }
 
         [Fact]
+        public void QuarterHourEpwStampedAtEachStepsEndImports()
+        {
+            Func<int, string> line = q => EpwLine(q / 4).Replace(",60,A7,", string.Format(",{0},A7,", q % 4 * 15 + 15))
+                .Replace(string.Format(Inv, ",{0},0,", Rad(q / 4)), string.Format(Inv, ",{0},0,", Rad(q / 4) / 4));
+            var epw = ImportWeather(Write("q.epw", line, 8760 * 4, EpwHeader.Select(x => x.Replace("DATA PERIODS,1,1,", "DATA PERIODS,1,4,")).ToArray()));
+            Assert.Equal(15, epw.Resolution);
+            Assert.Equal(8760 * 4, epw.RadiationGlobalHorizontal.Length);
+            Assert.Equal(Rad(0), epw.RadiationGlobalHorizontal[0]);
+        }
+
+        [Fact]
+        public void EpwLinesEndingInBlanksImport()
+        {
+            AssertYear(ImportWeather(Write("blank.epw", h => EpwLine(h) + ", ", 8760, EpwHeader)), WeatherDataFormat.EPW);
+        }
+
+        [Fact]
         public void MalformedWeatherFilesGiveImportException()
         {
             var gap = Assert.Throws<ImportException>(() => ImportWeather(Write("gap.epw", h => h == 2 ? null : EpwLine(h), 8760, EpwHeader)));

@@ -169,6 +169,20 @@ namespace EvbeZa.Tests
         }
 
         [Fact]
+        public void PastedSubprojectKeepsTheGeneratorOnTheSecondInverterInput()
+        {
+            var project = NewCalculatedProject(gui);
+            var trackers = project.Subprojects[0].Subinstallations.Single().MPPTrackers;
+            foreach (var tracker in trackers.Where(x => x.ConnectedSubgenerator != null))
+                gui.ProjectOperations.DisconnectSubgenerator(tracker.ConnectedSubgenerator.ManagedEntityId);
+            gui.ProjectOperations.CreateConnectedSubgenerator(trackers[1].KeepAliveToken, project.Subprojects[0].Generators.Single().KeepAliveToken);
+            gui.ProjectOperations.AddSubproject(gui.ProjectFacade.CloneSubproject(project.Subprojects[0]).KeepAliveToken);
+            var pasted = project.Subprojects[1].Subinstallations.Single().MPPTrackers;
+            Assert.Null(pasted[0].ConnectedSubgenerator);
+            Assert.NotNull(pasted[1].ConnectedSubgenerator);
+        }
+
+        [Fact]
         public void CalculatedProjectGivesItsResultValues()
         {
             var project = NewCalculatedProject(gui);
