@@ -1166,7 +1166,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectManager
                                                             .Reverse()
                                                            .ToList();
 
-            // NOTE: if the current Generator has no modules left cannot be used to hook-up the current subinstallation!! SIM Ticket: 85863803
+            // NOTE: if the current Generator has no modules left cannot be used to hook-up the current subinstallation!!
             if (generator.ModulesLeft > 0) // HAS MODULES
             {
                 availableGenerators.Insert(0, generator); 
