@@ -289,6 +289,7 @@ namespace RENMENO.EvbeZa.Domain.Calculation
                 UGenAverage = 0.0;
                 UGenMax = 0.0;
                 pGenMPPsum = 0.0;
+                pInvIn = 0.0;
                 double wUGenMax = 0.0;
                 PCableDC = 0.0;
                 PCableDCLoss = 0.0;
@@ -340,7 +341,7 @@ namespace RENMENO.EvbeZa.Domain.Calculation
 
                         wUGenMax = Uoc * modulesInSeries - PCableDC;
 
-                        if (wUGenMax > inverter.PInvACmax)
+                        if (wUGenMax > inverter.UInvDCmax)
                         {
                             UGenMax = wUGenMax;
                         }

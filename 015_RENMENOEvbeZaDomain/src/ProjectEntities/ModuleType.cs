@@ -250,12 +250,12 @@ namespace RENMENO.EvbeZa.Domain.ProjectEntities
             get
             {
                 // Zero counts as "not yet known", so the efficiency is derived lazily on first
-                // read once both dimensions are positive, and the result is cached in the field.
-                // Example: PModMPP 250 with 1.65 x 1.0 gives 250 / 1.65 ≈ 151.5. Changing power or
-                // size later does not refresh a nonzero cached value; setting EtaMod to 0 forces a
-                // fresh derivation on the next read.
+                // read once both dimensions (in mm) are positive, and the result is cached in the
+                // field. It is in percent at 1000 W/m²: PModMPP 250 with 1650 x 1000 mm gives
+                // 250 * 100000 / 1650000 ≈ 15.15. Changing power or size later does not refresh a
+                // nonzero cached value; setting EtaMod to 0 forces a fresh derivation on the next read.
                 if (etaMod == 0 && ModuleLength > 0 && ModuleWidth > 0)
-                    etaMod = PModMPP / (ModuleLength * ModuleWidth);
+                    etaMod = PModMPP * 100000 / (ModuleLength * ModuleWidth);
                 return etaMod;
             }
             set { this.etaMod = value; }
