@@ -5,6 +5,7 @@ using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.Common;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using RENMENO.EvbeZa.Common.Reflection;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;
@@ -16,6 +17,10 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Evaluation
         protected Func<T, object>[] ValueDelegates { get; private set; }
 
         public EvaluationMessage Message { get; private set; }
+        /// <summary>
+        /// Each item gets its own copy of Message, so it shows the values worked out for it.
+        /// </summary>
+        private readonly ConditionalWeakTable<ISupportsEvaluationMessages, EvaluationMessage> itemMessages = new ConditionalWeakTable<ISupportsEvaluationMessages, EvaluationMessage>();
         public Predicate<T> Check { get; private set; }
 
         public DisplayType DisplayType { set { Message.Display = value; } }
@@ -74,16 +79,15 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Evaluation
         {
             // The message is added only once per item; when it is already present, its values are
             // not refreshed.
-            if (!item.EvaluationMessages.Contains(this.Message))
+            var message = itemMessages.GetValue(item, x => new EvaluationMessage(Message.Type, Message.Display, Message.Context, Message.Key));
+            if (!item.EvaluationMessages.Contains(message))
             {
-                // Values are written to the shared Message instance, so every item holding this
-                // message shows the most recent values.
-                this.Message.Values = values;
+                message.Values = values;
 
                 // A new list is built instead of changing the existing one, so the change goes
                 // through the emitter as a replacement of the whole property value.
                 NotifyingArrayList<EvaluationMessage> messages = new NotifyingArrayList<EvaluationMessage>(
-                    item.EvaluationMessages) { this.Message };
+                    item.EvaluationMessages) { message };
 
                 ChangeEmitter.Add(item, x => x.EvaluationMessages, messages);
             }
@@ -91,12 +95,13 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.Evaluation
 
         protected void RemoveMessage(ISupportsEvaluationMessages item)
         {
-            if (item.EvaluationMessages.Contains(this.Message))
+            EvaluationMessage message;
+            if (itemMessages.TryGetValue(item, out message) && item.EvaluationMessages.Contains(message))
             {
                 NotifyingArrayList<EvaluationMessage> messages = new NotifyingArrayList<EvaluationMessage>(
                     item.EvaluationMessages);
 
-                messages.Remove(this.Message);
+                messages.Remove(message);
 
                 ChangeEmitter.Add(item, x => x.EvaluationMessages, messages);
             }
