@@ -41,8 +41,8 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
             // Only inverters utilizing reactive power are valid from 3.7 kVA on
             AddProjectRule(new CompatibilityCheck(inv => inv == null || inv.IsUtilizingReacPower).ApplyIf(project => project.NominalACPower > 3680));
 
-            // Default power factor for powers between 3.7 and 13.8 kVA
-            AddProjectRule(new DefaultPowerFactor(-0.95).ApplyIf(project => project.NominalACPower > 3680 && project.NominalACPower < 13800));
+            // Default power factor for powers above 3.68 up to 13.8 kVA
+            AddProjectRule(new DefaultPowerFactor(-0.95).ApplyIf(project => project.NominalACPower > 3680 && project.NominalACPower <= 13800));
 
             // Default power factor for powers > 13.8 kVA
             AddProjectRule(new DefaultPowerFactor(-0.9).ApplyIf(project => project.NominalACPower > 13800));
@@ -54,9 +54,9 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
             AddProjectRule(new VDEImbalanceCheck(4600).ApplyAlways());
 
             // Additional messages
-            AddProjectRule(new ProjectMessage(MessageType.Warning, "FehlerTxt60") { DisplayType = DisplayType.ResultView | DisplayType.ProjectPrint }.ShowWhen(x => x.Project.NominalACPower > 3680 && x.Project.NominalACPower < 13800));
-            // The power thresholds are in VA and use strict comparisons, so exactly 3680 or 13800
-            // VA triggers neither band's power factor nor its message.
+            AddProjectRule(new ProjectMessage(MessageType.Warning, "FehlerTxt60") { DisplayType = DisplayType.ResultView | DisplayType.ProjectPrint }.ShowWhen(x => x.Project.NominalACPower > 3680 && x.Project.NominalACPower <= 13800));
+            // The power thresholds are in VA: exactly 3680 VA needs no power factor, exactly
+            // 13800 VA belongs to the lower band.
             AddProjectRule(new ProjectMessage(MessageType.Warning, "FehlerTxt61") { DisplayType = DisplayType.ResultView | DisplayType.ProjectPrint }.ShowWhen(x => x.Project.NominalACPower > 13800));
         }
 
