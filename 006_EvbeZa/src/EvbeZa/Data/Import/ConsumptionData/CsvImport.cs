@@ -28,8 +28,6 @@ namespace EvbeZa.Data.Import.ConsumptionData
         /// <returns>A ConsumptionData object.</returns>
         protected override domain_ConsumptionData Import(string path, ConsumptionDataImportParameters parameters)
         {
-            // This expected count is passed on, but CheckValueCount tests against 365 and 366 days
-            // instead.
             int valuesExcpected = CalculateExpectedNumberOfValues(parameters.ContainedDays, parameters.Resolution);
             var values = ReadValues(parameters, path);
             
@@ -41,7 +39,7 @@ namespace EvbeZa.Data.Import.ConsumptionData
                 ValueCount=values.Count,
                 Resolution=parameters.Resolution,
                 TotalEnergy= values.Sum() * parameters.Resolution/60,
-                ContainedDays=parameters.ContainedDays
+                ContainedDays=values.Count * parameters.Resolution / (24 * 60)
             };
         }
 
@@ -87,14 +85,15 @@ namespace EvbeZa.Data.Import.ConsumptionData
 
         private void CheckValueCount(ConsumptionDataImportParameters parameters, List<double> values, int expectedNumberOfValues)
         {
-            // A 366-day series is shortened to 365 days; any other length throws.
-            if(values.Count == CalculateExpectedNumberOfValues(365,parameters.Resolution))
-            {
-                return;
-            }
-            if (values.Count != CalculateExpectedNumberOfValues(366, parameters.Resolution))
+            // Any length other than the expected one throws; a 366-day series is then shortened
+            // to 365 days.
+            if (values.Count != expectedNumberOfValues)
             {
                 throw new Exception("Number of datapoints does not match the expected number!");
+            }
+            if(values.Count != CalculateExpectedNumberOfValues(366,parameters.Resolution))
+            {
+                return;
             }
             // Removes the first day's values, e.g. 96 at 15 minutes, going backwards so the
             // indexes stay valid.
