@@ -183,29 +183,41 @@ namespace RENMENO.EvbeZa.Update
 
 			// Each entry is installed right after extraction; InstallSingleFile deletes it
 			// afterwards whether it succeeded or not.
-			foreach (var item in zipFile)
+			try
 			{
-				// Fetched per entry but the same folder every time; it is both the extraction root
-				// and the containment check base.
-				string updatePath = Tools.GetUpdatePath();
-				string itemPath = Path.Combine(updatePath, item.FileName);
-
-				// Entries that would end up outside the update folder are not extracted.
-				if (!IsInsideDirectory(updatePath, itemPath))
+				foreach (var item in zipFile)
 				{
-					continue;
+					// Fetched per entry but the same folder every time; it is both the extraction root
+					// and the containment check base.
+					string updatePath = Tools.GetUpdatePath();
+					string itemPath = Path.Combine(updatePath, item.FileName);
+
+					// Entries that would end up outside the update folder are not extracted.
+					if (!IsInsideDirectory(updatePath, itemPath))
+					{
+						continue;
+					}
+
+					// Extract the file, and install it, because we can only handle single files by now.
+					item.Extract(updatePath, ExtractExistingFileAction.OverwriteSilently);
+
+					try
+					{
+						InstallSingleFile(itemPath, updateVersion);
+					}
+					catch (NotSupportedException)
+					{
+						// Some entries might be of an invalid type; the others are still installed.
+					}
 				}
-
-				// Extract the file, and install it, because we can only handle single files by now.
-				item.Extract(updatePath, ExtractExistingFileAction.OverwriteSilently);
-
-				InstallSingleFile(itemPath, updateVersion);
 			}
-
-			// Disposed before deletion because the archive stays open while being read; deletion
-			// would fail otherwise. An exception in an entry skips both steps.
-			zipFile.Dispose();
-			File.Delete(filePath);
+			finally
+			{
+				// Disposed before deletion because the archive stays open while being read;
+				// deletion would fail otherwise.
+				zipFile.Dispose();
+				File.Delete(filePath);
+			}
 		}
 
 		/// <summary>
