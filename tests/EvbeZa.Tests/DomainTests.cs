@@ -1,10 +1,15 @@
+using System.Collections.Generic;
 using System.Linq;
 using RENMENO.EvbeZa.Contracts.Types;
 using RENMENO.EvbeZa.Domain.Calculation;
 using RENMENO.EvbeZa.Domain.CalculationValues;
+using RENMENO.EvbeZa.Domain.Infrastructure;
 using RENMENO.EvbeZa.Domain.ManagedEntities;
 using RENMENO.EvbeZa.Domain.ProjectEntities;
 using RENMENO.EvbeZa.Domain.ProjectManager;
+using RENMENO.EvbeZa.Domain.ProjectRules.Constant;
+using RENMENO.EvbeZa.Domain.ProjectRules.Evaluation;
+using RENMENO.EvbeZa.Domain.ProjectRules.RuleSets;
 using RENMENO.EvbeZa.Domain.ProjectState;
 using RENMENO.EvbeZa.Domain.QuickYieldPrognosis;
 using RENMENO.EvbeZa.Domain.Utilities;
@@ -169,6 +174,58 @@ namespace EvbeZa.Tests
             var module = new ModuleType { CellTechnology = new CellTechnologyThinFilmCell() };
             module.ChooseStrategies();
             Assert.True(module.ModOpenCircuitVoltStrategy.IsThinFilm);
+        }
+        [Fact]
+        public void StepWithOpenCircuitVoltageAboveTheInvertersMaximumGivesNoPower()
+        {
+            // no stored efficiency: 250 W on 1600 x 1000 mm
+            var module = new ModuleType { PModMPP = 250, UModMPP = 30, IModMPP = 8.3, IModSC = 8.9, UMod0 = 37.5, TempModUMPPrel = -0.43,
+                CellTechnology = new CellTechnologyStandard(), ModuleLength = 1600, ModuleWidth = 1000 };
+            module.ChooseStrategies();
+            Assert.Equal(15.625, module.EtaMod, 6);
+            // two steps of one string of 10 modules; in the second its open-circuit voltage, 700 V, is above the inverter's 600 V
+            var mpp = new MPPCalculationValues(2, 262800) { EpvIndT = new[] { 800.0, 800.0 }, U0dt = new[] { 37.0, 70.0 },
+                UMPPdt = new[] { 30.0, 30.0 }, IMPPdt = new[] { 6.4, 6.4 }, EtaMPPdt = new[] { 0.15, 0.15 } };
+            var noCable = new CableCalculationData { Include = false };
+            var result = TimeStepSimulationCalculations.CalcYield(262800, new[] { 20.0, 20.0 }, new[] { mpp }, Inverter(GridCode.All, true), 175, 1, null,
+                new[] { module }, new[] { 1 }, new[] { 10 }, 1, new[] { noCable }, noCable, new PowerGridValues { GridVoltage = 230 });
+            Assert.True(result.PVPower[0] > 0);
+            Assert.Equal(0, result.PVPower[1]);
+            Assert.InRange(result.PerformanceRatio, 0.5, 1);
+        }
+
+        [Fact]
+        public void VdeArN4105DemandsTheLowerPowerFactorAtExactly13800VA()
+        {
+            var rules = new VDEARN4105().Rules.OfType<DefaultPowerFactor>().ToList();
+            rules.ForEach(x => x.Apply(new Project { NominalACPower = 13800 }, new ChangeEmitter(a => { }), new List<GlobalDomainEvents>()));
+            Assert.Equal(new[] { true, false }, rules.Select(x => x.IsActive));
+        }
+
+        [Fact]
+        public void EachSubinstallationShowsTheMessageWithItsOwnValues()
+        {
+            var repository = new ManagedEntityRepository();
+            var factory = new ManagedEntityFactory { EntityRepository = repository };
+            var project = factory.Get<Project>();
+            var subproject = factory.Get<Subproject>();
+            project.Subprojects.Add(subproject);
+            foreach (var count in new[] { 1, 2 })
+            {
+                var subinstallation = factory.Get<Subinstallation>();
+                subinstallation.InverterCount = count;
+                subinstallation.Parent = subproject;
+                subproject.Subinstallations.Add(subinstallation);
+                var tracker = factory.Get<MPPTracker>();
+                tracker.Parent = subinstallation;
+                subinstallation.MPPTrackers.Add(tracker);
+            }
+            var rule = new SubinstallationMessage(MessageType.Warning, "hilfeStatus101").ShowWhen(x => x.Subinstallation.InverterCount > 0)
+                .Insert(x => x.Subinstallation.InverterCount);
+            var emitter = new ChangeEmitter(repository.ExecuteSync);
+            rule.Apply(project, emitter, new List<GlobalDomainEvents>());
+            emitter.Flush();
+            Assert.All(subproject.Subinstallations, x => Assert.Equal((object)x.InverterCount, x.EvaluationMessages.Single().Values[0]));
         }
     }
 }

@@ -110,10 +110,14 @@ namespace EvbeZa.Tests
             var path = Write("lp.csv", h => h < 24 ? "99" : (h % 24 + 1).ToString(Inv), 366 * 24);
             var data = importer.Import<ConsumptionData>(path, new ConsumptionDataImportParameters { ContainedDays = 366, Resolution = 60, Unit = UnitOfMeasure.KiloWatt });
             Assert.Equal(8760, data.ValueCount);
+            Assert.Equal(365, data.ContainedDays);
             Assert.Equal(1000, data.PeakPower[0]);
             Assert.Equal(24000, data.PeakPower[8759]);
             Assert.Equal(365 * 300 * 1000.0, data.TotalEnergy);
             Assert.Throws<Exception>(() => importer.Import<ConsumptionData>(Write("lp2.csv", h => "1", 100), new ConsumptionDataImportParameters { Resolution = 60, Unit = UnitOfMeasure.KiloWatt }));
+            var week = importer.Import<ConsumptionData>(Write("week.csv", h => "1", 7 * 24), new ConsumptionDataImportParameters { ContainedDays = 7, Resolution = 60, Unit = UnitOfMeasure.KiloWatt });
+            Assert.Equal(7, week.ContainedDays);
+            Assert.Equal(7 * 24, week.ValueCount);
         }
 
         [Fact]

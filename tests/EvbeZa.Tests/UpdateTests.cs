@@ -74,12 +74,14 @@ namespace EvbeZa.Tests
             return module.ModuleTypeID;
         }
 
-        /// <summary>Puts a database package (zip of a .sdod and a news file) on the portal.</summary>
-        private void Publish(Version version, byte[] database)
+        /// <summary>Puts a database package (zip of a .sdod and a news file, after an optional other entry) on the portal.</summary>
+        private void Publish(Version version, byte[] database, string firstEntry = null)
         {
             string folder = Directory.CreateDirectory(Path.Combine(root, "portal", "178", version.ToString())).FullName;
             using (var zip = new ZipFile())
             {
+                if (firstEntry != null)
+                    zip.AddEntry(firstEntry, "text");
                 zip.AddEntry("update.sdod", database);
                 zip.AddEntry("news.xml", "<News><Message>Update</Message></News>");
                 zip.Save(Path.Combine(folder, "database.zip"));
@@ -106,6 +108,19 @@ namespace EvbeZa.Tests
             Assert.True(modules.GetModuleType(own).IsUserDefined);
             Assert.True(File.Exists(Path.Combine(Tools.GetNewsPath(), "news.xml")));
             Assert.Contains("UpdDwldOk", File.ReadAllText(portal.NotifyLog));
+        }
+
+        [Fact]
+        public void PackageWithAnUnsupportedEntryInstallsTheOthersAndIsDeleted()
+        {
+            var newer = new Version(DatabaseVersion.Major, DatabaseVersion.Minor + 1);
+            Publish(newer, File.ReadAllBytes(Tools.GetDatabasePath()), "readme.txt");
+
+            Install(Check());
+
+            Assert.Equal(newer, DatabaseVersion);
+            Assert.True(File.Exists(Path.Combine(Tools.GetNewsPath(), "news.xml")));
+            Assert.Empty(Directory.GetFiles(Tools.GetUpdatePath(), "*.zip", SearchOption.AllDirectories));
         }
 
         [Fact]
