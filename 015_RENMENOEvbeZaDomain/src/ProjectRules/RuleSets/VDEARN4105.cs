@@ -41,7 +41,7 @@ namespace RENMENO.EvbeZa.Domain.ProjectRules.RuleSets
             // Only inverters utilizing reactive power are valid from 3.7 kVA on
             AddProjectRule(new CompatibilityCheck(inv => inv == null || inv.IsUtilizingReacPower).ApplyIf(project => project.NominalACPower > 3680));
 
-            // Default power factor for powers above 3.68 up to 13.8 kVA
+            // Default power factor for powers between 3.7 and 13.8 kVA
             AddProjectRule(new DefaultPowerFactor(-0.95).ApplyIf(project => project.NominalACPower > 3680 && project.NominalACPower <= 13800));
 
             // Default power factor for powers > 13.8 kVA
